@@ -1,0 +1,116 @@
+using System;
+using System.CodeDom;
+using Xtee.Core.Utils;
+using Xtee.CodeDom.MetaInfo;
+
+namespace Xtee.CodeDom.CodeBuilders
+{
+    /// <summary>
+    /// Generates public properties with private backing fields, named by prefixing "__" to the
+    /// property name with its first letter lowered.
+    /// </summary>
+    public class PropertyBuilder
+    {
+        public CodeMemberProperty GetProperty(InfoBase clazzPropInfo)
+        {
+            return GetProperty(clazzPropInfo.Name, GetProperyTypeName(clazzPropInfo));
+        }
+
+        public CodeMemberProperty GetProperty(string propertyName, string propertyType)
+        {
+            var clazzProperty = new CodeMemberProperty();
+            clazzProperty.Name = propertyName;
+            clazzProperty.Type = new CodeTypeReference(propertyType);
+            clazzProperty.Attributes = MemberAttributes.Public;
+            clazzProperty.GetStatements.Add(
+                new CodeMethodReturnStatement(
+                    new CodeFieldReferenceExpression(new CodeThisReferenceExpression(),GetPrivatefieldName(propertyName))));
+            clazzProperty.SetStatements.Add(new CodeAssignStatement(
+                new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), GetPrivatefieldName(propertyName)),
+                new CodePropertySetValueReferenceExpression()));
+            return clazzProperty;
+        }
+
+        public CodeMemberField GetPrivateField(InfoBase clazzPropInfo)
+        {
+            // Attributes take a separate path so that fixed or default values can initialize the
+            // field.
+            if (clazzPropInfo is AttributeInfo)
+            {
+                return GetAttributePrivateField((AttributeInfo) clazzPropInfo);
+            }
+        
+            return GetPrivateField(clazzPropInfo.Name, GetProperyTypeName(clazzPropInfo), clazzPropInfo.IsArray);
+        }
+
+        public CodeMemberField GetPrivateField(string propertyName, string propertyType)
+        {
+            return GetPrivateField(propertyName, propertyType, false);
+        }
+
+        private CodeMemberField GetPrivateField(string propertyName, string propertyType, bool isArray)
+        {
+            var clazzPropertyBackingField = new CodeMemberField();
+            clazzPropertyBackingField.Name = GetPrivatefieldName(propertyName);
+            clazzPropertyBackingField.Attributes = MemberAttributes.Private;
+            clazzPropertyBackingField.Type = new CodeTypeReference(propertyType);
+            if (isArray)
+            {
+                // Array fields are created empty, so a generated property never starts out null.
+                clazzPropertyBackingField.InitExpression = new CodeObjectCreateExpression(propertyType);
+            }
+
+            return clazzPropertyBackingField;
+        }
+
+        private CodeMemberField GetAttributePrivateField(AttributeInfo attributeInfo)
+        {
+            var type = GetProperyTypeName(attributeInfo);
+            var fullTypeName = attributeInfo.FullTypeName;
+            var field = GetPrivateField(attributeInfo.Name, type);
+
+            // A fixed value takes precedence over a default value; each is passed as a string
+            // literal to the type's constructor.
+            if (!string.IsNullOrEmpty(attributeInfo.FixedValue))
+            {
+                field.InitExpression = new CodeObjectCreateExpression(fullTypeName, new CodeSnippetExpression(string.Format("\"{0}\"", attributeInfo.FixedValue)));
+            }
+            else if (!string.IsNullOrEmpty(attributeInfo.DefaultValue))
+            {
+                field.InitExpression = new CodeObjectCreateExpression(fullTypeName, new CodeSnippetExpression(string.Format("\"{0}\"", attributeInfo.DefaultValue)));
+            }
+            return field;
+        }
+        
+        /// <summary>
+        /// The flag is not read. Arrays use their array type name, and a system equivalent type is
+        /// preferred over the generated one.
+        /// </summary>
+        public string GetProperyTypeName(InfoBase clazzPropInfo, bool instanciatable)
+        {
+            if (clazzPropInfo.IsArray) return ((ElementInfo)clazzPropInfo).ArrayFullTypeName;
+            
+            if (!string.IsNullOrEmpty(clazzPropInfo.SystemEquivalentFullTypeName)) return clazzPropInfo.SystemEquivalentFullTypeName;
+
+            return clazzPropInfo.FullTypeName;
+        }
+
+        public string GetProperyTypeName(InfoBase clazzPropInfo)
+        {
+            return GetProperyTypeName(clazzPropInfo, true);
+        }
+
+        /// <summary>
+        /// For example, "Name" gives "__name".
+        /// </summary>
+        public string GetPrivatefieldName(string propertyName)
+        {
+            return "__" + StringUtils.LowerFirstCharacter(propertyName);
+        }
+
+        internal string GetPrivateFieldName(InfoBase info)
+        {
+            return GetPrivatefieldName(info.Name);
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System.Configuration;
+using System.Reflection;
+using log4net;
+
+namespace Xtee.Core.Adapter.Config
+{
+    public abstract class BaseConfigurator
+    {
+        private static readonly object syncRoot = new object();
+        protected static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        protected abstract string GetSectionName();
+        
+        protected IAdapterConfiguration LoadAdapterConfiguration(string configPath)
+        {
+            
+            lock (syncRoot)
+            {
+                try
+                {
+                    object configurationSection;
+                    if (string.IsNullOrEmpty(configPath))
+                    {
+                        configurationSection = ConfigurationManager.GetSection(GetSectionName());
+                        if (configurationSection == null)
+                            throw new ConfigurationErrorsException("Unable to find configuration section -> " + GetSectionName() + " from  configuration file!");
+                    }
+                    else
+                    {
+
+                        ExeConfigurationFileMap configMap = new ExeConfigurationFileMap();
+                        configMap.ExeConfigFilename = configPath;
+                        Configuration config = ConfigurationManager.OpenMappedExeConfiguration(configMap, ConfigurationUserLevel.None);
+                        configurationSection = config.GetSection(GetSectionName());
+                        if (configurationSection == null)
+                            throw new ConfigurationErrorsException("Unable to find configuration section -> " + GetSectionName() + " from  configuration file (" + configPath + ")!");
+                    }
+                    return (IAdapterConfiguration)configurationSection;
+                }
+                catch (System.Exception e)
+                {
+                    Log.Error("Exception occured while loading configuration, check Web.config.", e);
+                    throw;
+                }
+            }
+        }
+    }
+}

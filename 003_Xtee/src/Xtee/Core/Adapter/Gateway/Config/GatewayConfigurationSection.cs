@@ -1,0 +1,110 @@
+using Xtee.Core.Adapter.Config;
+using System.Configuration;
+using System.Collections.Generic;
+using System;
+
+namespace Xtee.Core.Adapter.Gateway.Config
+{
+    public class GatewayConfigurationSection : AbstractAdapterConfigurationSection, IGatewayConfiguration
+    {
+        [ConfigurationProperty("producers", IsDefaultCollection = false)]
+        public ProducersCollection Producers
+        {
+            get
+            {
+                ProducersCollection obj = (ProducersCollection)base["producers"];
+                return obj;
+            }
+        }
+
+        [ConfigurationProperty("redirect", IsDefaultCollection = false)]
+        public RedirectionCollection RedirectionCollection
+        {
+            get
+            {
+                RedirectionCollection obj = (RedirectionCollection)base["redirect"];
+                return obj;
+            }
+        }
+
+        public IRedirectionCollection Redirections
+        {
+            get {
+                return RedirectionCollection;
+            }
+        }
+
+        /// <summary>
+        /// The key combines producer, name, version and host. Two redirect entries that differ only
+        /// in their destination URL count as duplicates and raise ConfigurationErrorsException.
+        /// </summary>
+        private void CheckAmbiguousSectionsInRedirectSection()
+        {
+            List<string> identifiers = new List<string>();
+
+            foreach (IXteeRedirectConfigElement redirectConfig in Redirections)
+            {
+                string key = string.Format("Operation: {0}.{1}.{2}, Host:  {3}", redirectConfig.Producer, redirectConfig.Name, redirectConfig.Version, redirectConfig.Host);
+
+                if (identifiers.Contains(key))
+                {
+                    throw new ConfigurationErrorsException(string.Format("Ambiguous section : [{0}], operation and host must be uniquely identifiable", key));
+                }
+                else
+                    identifiers.Add(key);
+            }
+        }
+
+        private void ResolveDestinationUrisInRedirectSection()
+        {
+            foreach (IXteeRedirectConfigElement redirectConfig in Redirections)
+            {
+                redirectConfig.ResolveDestionationUri();
+            }
+        }
+
+        /// <summary>
+        /// Ambiguity is checked before destination URIs are resolved, so a duplicate entry fails
+        /// the load before any resolution work is done.
+        /// </summary>
+        protected override void PostDeserialize()
+        {
+            CheckAmbiguousSectionsInRedirectSection();
+            ResolveDestinationUrisInRedirectSection();
+            base.PostDeserialize();
+        }
+
+        /// <summary>
+        /// Get collections (alternatenames) first value if there is any alternate match more than once, the first one will be returned
+        /// </summary>
+        /// <returns>String</returns>
+        private string GetProducerName(string alternateProducerName)
+        {
+            foreach (ProducerConfigElement e in this.Producers)
+            {
+                foreach (AlternateNameConfigElement ae in e.ProducerAlternateNames)
+                {
+                    if (ae.Value == alternateProducerName) return e.Name;
+                }
+            }
+            return alternateProducerName;
+        }
+
+        /// <summary>
+        /// Find alternate producer name from all configured serviceproviders
+        /// </summary>
+        /// <returns>True if alternate producer name is found</returns>
+        private bool IsAlternateProducer(string producer)
+        {
+            foreach (ProducerConfigElement e in this.Producers)
+            {
+                foreach (AlternateNameConfigElement ae in e.ProducerAlternateNames)
+                {
+                    if (ae.Value == producer) return true;
+                }
+            }
+
+            return false;
+        }
+    }
+}

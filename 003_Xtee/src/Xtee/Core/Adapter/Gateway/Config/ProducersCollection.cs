@@ -1,0 +1,23 @@
+using Xtee.Core.Adapter.Config;
+using System.Configuration;
+
+namespace Xtee.Core.Adapter.Gateway.Config
+{
+    /// <summary>
+    /// Producers are keyed by Name, so each producer name may appear only once.
+    /// </summary>
+    public class ProducersCollection : BaseConfigurationElementCollection<ProducerConfigElement>
+    {
+        protected override ConfigurationElement CreateNewElement(string elementName)
+        {
+            // Only the element name is kept; the temporary instance adds nothing else.
+            ProducerConfigElement tmp = new ProducerConfigElement(elementName);
+            return new ProducerConfigElement(tmp.Name);
+        }
+
+        protected override object GetElementKey(ConfigurationElement element)
+        {
+            return ((ProducerConfigElement)element).Name;
+        }
+    }
+}

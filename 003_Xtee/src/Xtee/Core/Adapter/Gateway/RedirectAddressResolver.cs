@@ -1,0 +1,197 @@
+using log4net;
+using Xtee.Core.Adapter.Gateway.Config;
+using Xtee.Core.Adapter.Service.Config;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Reflection;
+
+namespace Xtee.Core.Adapter.Gateway
+{
+    public class RedirectAddressResolver
+    {
+        private static ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        private static readonly Dictionary<string, string> cachedRedirectAddresses = new Dictionary<string, string>();
+
+        private static readonly object cachedRedirectAddressesLock = new object();
+
+        private readonly IRedirectionCollection conf;
+
+        private delegate IPHostEntry GetHostEntryHandler(string ip);
+
+        public RedirectAddressResolver(IRedirectionCollection conf)
+        {
+            this.conf = conf;
+        }
+
+        private static string GetHostName(string hostOrIp)
+        {
+            try
+            {
+
+                GetHostEntryHandler dlg = Dns.GetHostEntry;
+                var result = dlg.BeginInvoke(hostOrIp, null, null);
+                if (result.AsyncWaitHandle.WaitOne(100, false))
+                {
+                    return dlg.EndInvoke(result).HostName;
+                }
+                return hostOrIp;
+            }
+            catch (Exception)
+            {
+                return hostOrIp;
+            }
+        }
+
+       
+        public bool IsDestinationLoopBack(IXteeOperationInfo operationInfov, Uri requestUrl)
+        {
+            foreach (IXteeRedirectConfigElement element in this.conf)
+            {
+                if ((element.Producer == operationInfov.Producer) && (element.Name == operationInfov.Name) && (element.Version == operationInfov.Version))
+                {
+                    var destinationHostName = GetHostName(element.DestinationUri.Host);
+                    var requestUriHostName = GetHostName(requestUrl.Host);
+
+                    if (destinationHostName == requestUriHostName)
+                    {
+                        bool bIsValid = (element.DestinationUri.Port == requestUrl.Port) && (element.DestinationUri.AbsolutePath == requestUrl.AbsolutePath);
+                        if (bIsValid)
+                        {
+                            return true;
+                        }
+                    }
+                }
+            }
+            return false;
+        }
+
+        public string ResolveAddress(IXteeOperationInfo operationInfov, string ipAddress, Uri requestUri)
+        {
+            RedirectAddressResolver.Validate(ipAddress, requestUri);
+
+            lock (cachedRedirectAddressesLock)
+            {
+                var key = RedirectAddressResolver.GetCacheKeyName(operationInfov, ipAddress, requestUri);
+                if (cachedRedirectAddresses.ContainsKey(key))
+                {
+                    return cachedRedirectAddresses[key];
+                }
+
+                //Checks for endless loop
+                bool bIsNotValid = this.IsDestinationLoopBack(operationInfov, requestUri);
+                if (bIsNotValid)
+                {
+                    throw new InvalidOperationException("Cannot redirect to itself![" + operationInfov + "] [" + requestUri + "] ");
+                }
+
+                var destinationAddress = this.GetIPSpecificDestination(operationInfov, ipAddress);
+                if (destinationAddress != null)
+                {
+                    if (Log.IsInfoEnabled)
+                    {
+                        Log.Info("Resolved destination address : [" + destinationAddress + "] ");
+                    }
+
+                    lock (cachedRedirectAddressesLock)
+                    {
+                        cachedRedirectAddresses.Add(key, destinationAddress);
+                    }
+
+                    return destinationAddress;
+                }
+
+               
+                destinationAddress = this.GetDestinationUrlByOperationInfo(operationInfov);
+                if (destinationAddress == null)
+                {
+                    destinationAddress = this.GetDestinationByProducer(operationInfov);
+                }
+                if (Log.IsInfoEnabled && (destinationAddress != null) && (destinationAddress.Length > 0))
+                {
+                    Log.Info("Resolved destination address : [" + destinationAddress + "] ");
+                }
+
+                lock (cachedRedirectAddressesLock)
+                {
+                    cachedRedirectAddresses.Add(key, destinationAddress);
+                }
+
+                return destinationAddress;
+            }
+        }
+
+        private static string GetCacheKeyName(IXteeOperationInfo operationInfov, string ipAddress, Uri requestUri)
+        {
+            return ipAddress + operationInfov + requestUri;
+        }
+
+
+        private static void Validate(string ipAddress, Uri requestUri)
+        {
+            if (requestUri == null)
+            {
+                throw new ArgumentNullException("requestUri");
+            }
+            if (ipAddress == null)
+            {
+                throw new ArgumentNullException("ipAddress");
+            }
+        }
+
+        private string GetDestinationByProducer(IXteeOperationInfo operationInfov)
+        {
+            foreach (IXteeRedirectConfigElement element in this.conf)
+            {
+                if (((element.Producer == operationInfov.Producer) && string.IsNullOrEmpty(element.Name)) && (string.IsNullOrEmpty(element.Version) && string.IsNullOrEmpty(element.Host)))
+                {
+                    return element.DestinationUrl;
+                }
+            }
+            return null;
+        }
+
+        private string GetDestinationUrlByOperationInfo(IXteeOperationInfo operationInfov)
+        {
+            foreach (IXteeRedirectConfigElement element in this.conf)
+            {
+                if (((element.Producer == operationInfov.Producer) && (element.Name == operationInfov.Name)) && ((element.Version == operationInfov.Version) && string.IsNullOrEmpty(element.Host)))
+                {
+                    return element.DestinationUrl;
+                }
+            }
+            return null;
+        }
+
+        private string GetIPSpecificDestination(IXteeOperationInfo operationInfov, string ipAddress)
+        {
+
+
+            if (ipAddress == null)
+            {
+                return null;
+            }
+            foreach (IXteeRedirectConfigElement element in this.conf)
+            {
+                if (
+                    (element.Host == ipAddress) && 
+                    (element.Producer == operationInfov.Producer) && 
+                    (element.Name == operationInfov.Name) && 
+                    (element.Version == operationInfov.Version))
+                {
+                    return element.DestinationUrl;
+                }
+
+                var requestHostName = GetHostName(ipAddress);
+                var configHostName = GetHostName(element.Host);
+
+                if ((configHostName == requestHostName) && (element.Producer == operationInfov.Producer) && (element.Name == operationInfov.Name) && (element.Version == operationInfov.Version))
+                {
+                    return element.DestinationUrl;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Reflection;
+using Xtee.Core.Envelope;
+using log4net;
+
+namespace Xtee.Core.Adapter
+{
+    public class TechicalFaultResponder
+    {
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        public void RespondFault(HttpContextWrapper contextWrapper, System.Exception exception, System.Uri actor)
+        {
+            var fault = new Fault(exception, actor);
+            var envelope = new SoapEnvelope() { Body = fault };
+            contextWrapper.ClearResponseBuffers();
+            new XteeSerializer().Serialize(contextWrapper.ResponseStream, envelope);
+            contextWrapper.ResponseHeaders.Add("SOAPAction", "");
+            contextWrapper.ResponseHeaders.Add("Mime-Version", "1.0");
+            contextWrapper.ResponseHeaders.Add("Content-Type", "text/xml");
+            Log.Error("Processing failed. Client received techical fault : \r\n" + fault, exception);
+        }
+    }
+
+    public class XteeException : System.Exception
+    {
+        public XteeException(string message) : base(message)
+        {
+        }
+
+        public XteeException(string message, System.Exception innerException):base(message, innerException)
+        {
+        }
+    }
+}

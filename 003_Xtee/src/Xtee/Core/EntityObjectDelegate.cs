@@ -1,0 +1,4 @@
+namespace Xtee.Core
+{
+    public delegate object EntityObjectDelegate();
+}

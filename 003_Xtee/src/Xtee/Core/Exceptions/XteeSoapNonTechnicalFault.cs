@@ -1,0 +1,36 @@
+using System;
+using Xtee.Core.Envelope;
+
+namespace Xtee.Core.Exceptions
+{
+    /// <summary>
+    /// Wraps a non-technical SOAP fault; the message is the fault's text representation.
+    /// </summary>
+    public class XteeSoapNonTechnicalFault : Exception
+    {
+        private Fault fault;
+
+
+		/// <summary>
+		/// A null fault throws when its text is read for the message.
+		/// </summary>
+		public XteeSoapNonTechnicalFault(Fault message) : base(message.ToString())
+        {
+            fault = message;
+        }
+
+        public Fault Fault       
+        {
+            get
+            {
+                return fault;
+            }
+
+            set
+            {
+                fault = value;
+            }
+        }
+
+    }
+}

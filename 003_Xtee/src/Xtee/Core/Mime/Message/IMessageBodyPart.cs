@@ -1,0 +1,18 @@
+using System;
+using System.IO;
+
+namespace Xtee.Core.Mime.Message
+{
+    /// <summary>
+    /// A MIME part with its own headers that can be cloned.
+    /// </summary>
+    public interface IMessageBodyPart : IMessagePart, ICloneable
+    {
+        MessageHeaders MessageHeaders { get; set; }
+        /// <summary>
+        /// inlcudeHeaders decides whether the part headers are written before the body.
+        /// </summary>
+        void Save(Stream outputStream, bool inlcudeHeaders);
+        FileInfo MessageFile { get; }
+    }
+}

@@ -1,0 +1,25 @@
+using Xtee.Core;
+using Xtee.Core.Global;
+using Xtee.Core.Messaging;
+
+namespace XteeGen.XteeGenConfiguraton
+{
+	/// <summary>
+	/// IXteeGenConfiguraton interface defines the structure of the type XteeGenConfiguraton
+	/// </summary>
+	public interface IXteeGenConfiguraton 
+	{
+		/// <summary>
+		/// Each string property must be non-null before writing, or the serializer throws.
+		/// </summary>
+		string Name {get;set;}
+
+		string WsdlPath {get;set;}
+
+		string ModelOutputFolder {get;set;}
+
+		string ImplOutputFolder {get;set;}
+
+		bool GenerateOperationsNamely {get;set;}
+	}
+}
