@@ -1,9 +1,7 @@
 using Xtee.Core;
 using System.Collections.Generic;
-using Xtee.Core.Global;
-using Xtee.Core.Messaging;
 
-namespace XteeGen.XteeGenConfiguraton
+namespace Xtee.Gen.XteeGen.XteeGenConfiguraton.Interfaces
 {
 	/// <summary>
 	/// IConfigurations interface defines the structure of the type Configurations

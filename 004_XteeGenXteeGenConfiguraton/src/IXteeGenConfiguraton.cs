@@ -1,8 +1,6 @@
 using Xtee.Core;
-using Xtee.Core.Global;
-using Xtee.Core.Messaging;
 
-namespace XteeGen.XteeGenConfiguraton
+namespace Xtee.Gen.XteeGen.XteeGenConfiguraton.Interfaces
 {
 	/// <summary>
 	/// IXteeGenConfiguraton interface defines the structure of the type XteeGenConfiguraton

@@ -1,11 +1,8 @@
 using System;
 using Xtee.Core;
-using Xtee.Core.Global;
 using Xtee.Core.IO;
-using Xtee.Core.Tools;
 using Xtee.Core.Schema;
 using Xtee.Core.Types;
-using Xtee.Core.Messaging;
 using Xtee.Core.Attributes;
 using Xtee.Core.Exceptions;
 

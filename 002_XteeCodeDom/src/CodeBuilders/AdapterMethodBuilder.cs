@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using Xtee.CodeDom.MetaInfo;
-using Xtee.Core.Compiler;
 using Xtee.Core.Envelope;
-using Xtee.Core.Extensions;
 using Xtee.Core.Services.Description;
 using Xtee.Core.Utils;
-using Xtee.Core.Wsdl;
 
 namespace Xtee.CodeDom.CodeBuilders
 {

@@ -4,7 +4,6 @@ using System.CodeDom;
 using System.CodeDom.Compiler;
 using System.Reflection;
 using System.Xml.Schema;
-using Xtee.CodeDom.CodeBuilders.Attributes;
 using Xtee.CodeDom.CodeBuilders.SimpleType;
 using Xtee.CodeDom.CodeStatements;
 using Xtee.CodeDom.MetaInfo;

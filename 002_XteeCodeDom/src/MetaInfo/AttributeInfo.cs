@@ -1,10 +1,8 @@
 using System.Xml;
 using System.Xml.Schema;
-using Xtee.Core.Extensions;
 using Xtee.Core.Schema;
 using Xtee.Core.Utils;
 using Xtee.CodeDom.Filewriter;
-using Xtee.CodeDom.Services.Description;
 using Xtee.CodeDom.Wrapper;
 
 namespace Xtee.CodeDom.MetaInfo

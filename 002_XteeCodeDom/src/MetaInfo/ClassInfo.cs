@@ -1,5 +1,4 @@
 using System.IO;
-using Xtee.Core.Checks;
 using Xtee.CodeDom.Filewriter;
 
 namespace Xtee.CodeDom.MetaInfo

@@ -1,6 +1,5 @@
 using System.Xml.Schema;
 using Xtee.Core;
-using Xtee.Core.Extensions;
 using Xtee.CodeDom.Wrapper;
 
 namespace Xtee.CodeDom.MetaInfo

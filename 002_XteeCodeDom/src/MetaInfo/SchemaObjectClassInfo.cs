@@ -130,7 +130,7 @@ namespace Xtee.CodeDom.MetaInfo {
 
             // Only Out headers get requestHash, and only if no property already has that local
             // name, whatever its namespace. It is added as optional.
-            if (header.HeaderType == HeaderType.Out && Properties.OfType<ElementInfo>().All(x => x.Element.Name != "requestHash")) {
+            if (header.HeaderType == HeaderType.Output && Properties.OfType<ElementInfo>().All(x => x.Element.Name != "requestHash")) {
                 var name = new XmlQualifiedName("requestHash", "http://x-road.eu/xsd/xroad.xsd");
                 var element = name.ToSchemaElement(Resolver);
                 element.MinOccurs = 0;

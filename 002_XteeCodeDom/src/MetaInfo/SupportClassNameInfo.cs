@@ -1,6 +1,5 @@
 using System.Xml;
 using Xtee.Core;
-using Xtee.Core.Extensions;
 using Xtee.Core.Schema;
 using Xtee.Core.Services.Description;
 using Xtee.Core.Utils;

@@ -3,7 +3,7 @@ using System.Xml;
 
 namespace Xtee.Core
 {
-  public struct Fault
+  public struct NonTechnicalFault
   {
     public string Detail;
     public string Code;
@@ -22,9 +22,9 @@ namespace Xtee.Core
         );
     }
 
-    public Fault ParseFault(XmlReader reader)
+    public NonTechnicalFault ParseFault(XmlReader reader)
     {
-      Fault fault = new Fault();
+      NonTechnicalFault fault = new NonTechnicalFault();
       // A fault is assumed only when the reader already stands on a fault child element; otherwise
       // an empty fault with HasFault false is returned.
       if (reader.LocalName.ToLower() == "faultdetail" || reader.LocalName.ToLower() == "faultcode" || reader.LocalName.ToLower() == "faultstring" || reader.LocalName.ToLower() == "faultactor")
@@ -64,9 +64,9 @@ namespace Xtee.Core
     /// <summary>
     /// An empty element carries no fault, so a default fault with HasFault false is returned.
     /// </summary>
-    public static Fault ReadNonTechnicalError(XmlReader reader)
+    public static NonTechnicalFault ReadNonTechnicalError(XmlReader reader)
     {
-      Fault fault = new Fault();
+      NonTechnicalFault fault = new NonTechnicalFault();
       if (reader.IsEmptyElement) return fault;
       return fault.ParseFault(reader);
     }

@@ -8,12 +8,12 @@ namespace Xtee.Core
     /// Finds schema elements, attributes, types and WSDL messages by qualified name;
     /// TargetNamespace is the namespace it resolves against.
     /// </summary>
-    public interface ISchemaObjectResolver
+    public interface ISchemaObjectResolver : ISchemaObjectLocater
     {
         XmlSchemaElement LocateElementBy(XmlQualifiedName xmlQualifiedName);
         XmlSchemaAttribute LocateAttributeBy(XmlQualifiedName xmlQualifiedName);
         XmlSchemaType LocateTypeBy(XmlQualifiedName qualifiedName);
-        Message LocateMessage(XmlQualifiedName qualifiedName);
+        System.Web.Services.Description.Message LocateMessage(XmlQualifiedName qualifiedName);
         XmlQualifiedName TargetNamespace { get; }
     }
 }

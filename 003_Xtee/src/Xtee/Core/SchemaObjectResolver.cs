@@ -89,7 +89,7 @@ namespace Xtee.Core
         /// <summary>
         /// Messages are looked up from the service description rather than the schema set.
         /// </summary>
-        public Message LocateMessage(XmlQualifiedName qualifiedName)
+        public System.Web.Services.Description.Message LocateMessage(XmlQualifiedName qualifiedName)
         {
             return description.GetHeaderMessage(qualifiedName);
         }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using Xtee.Core.Validators;
 using System.Collections.Generic;
 using System.Xml.Schema;
 using System.Web.Services.Description;

@@ -224,7 +224,7 @@ namespace Xtee.Core
         private void ReadNonTechnicalFault(bool ignoreNonTechnicalFault) 
         {
             //kehas
-            Fault flt = Fault.ReadNonTechnicalError(reader);//tsekib kas fault node on olemas
+            NonTechnicalFault flt = NonTechnicalFault.ReadNonTechnicalError(reader);//tsekib kas fault node on olemas
             // The fault is still read, which moves the reader, even when it is then ignored.
             if (!ignoreNonTechnicalFault)
             {

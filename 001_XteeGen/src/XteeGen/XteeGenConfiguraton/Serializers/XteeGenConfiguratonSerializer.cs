@@ -13,7 +13,7 @@ namespace Xtee.Gen.XteeGen.XteeGenConfiguraton.Serializers {
     /// Maps this serializer to the XteeGenConfiguraton entity. Elements are written and read in one
     /// fixed order: Name, WsdlPath, ModelOutputFolder, ImplOutputFolder, GenerateOperationsNamely.
     /// </summary>
-    [XmlType(Name = "XteeGenConfiguraton", Namespace = "http://XteeGen/XteeGenConfiguraton.xsd", Target = typeof(XteeGenConfiguraton))]
+    [XmlType(Name = "XteeGenConfiguraton", Namespace = "http://XteeGen/XteeGenConfiguraton.xsd", Target = typeof(Entities.XteeGenConfiguraton))]
     public class XteeGenConfiguratonSerializer :AbstractXteeSerializable {
         protected IXteeGenConfiguraton clazz;
 

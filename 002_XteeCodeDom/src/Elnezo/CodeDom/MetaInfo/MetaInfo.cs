@@ -4,12 +4,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
 using System.Xml.Schema;
-using Elnezo.CodeDom.Filewriter;
-using Elnezo.CodeDom.Wrapper;
-using Elnezo.Core;
-using Elnezo.Core.Util.Extensions;
+using Xtee.CodeDom.Filewriter;
+using Xtee.CodeDom.Wrapper;
+using Xtee.Core;
+using Xtee.Core.Utils;
 
-namespace Elnezo.CodeDom.MetaInfo
+namespace Xtee.CodeDom.MetaInfo
 {
     /// <summary>
     /// MetaInfo om een simple type class te kunnen genereren

@@ -41,7 +41,7 @@ namespace Xtee.Core.Adapter {
         /// cleared so that only those copied in FlushResponse go out.
         /// </summary>
         public HttpContextWrapper( HttpContext httpContext, IAdapterConfiguration config )
-            : this( AssertUtils.ArgumentNotNull( httpContext, "httpContext" ).Request.InputStream,
+            : this( ( (HttpContext) AssertUtils.ArgumentNotNull( httpContext, "httpContext" ) ).Request.InputStream,
                 httpContext.Request.Headers, config ) {
 
             context = httpContext;

@@ -5,13 +5,9 @@ using System.Web.Services.Protocols;
 using Xtee.Core.Envelope;
 using Xtee.Core.Adapter.Gateway;
 using Xtee.Core.Adapter.Service;
-using Xtee.Core.Envelope.Namespaces;
 using log4net;
-using XTeeAdapter.Core.XML.Http;
-using Xtee.Core.Adapter.XTeeMessaging;
-using RequestProcessWatch;
+using static Xtee.Core.Adapter.RequestProcessWatch;
 using Xtee.Core.Adapter.Config;
-using Thirdparty.Logging;
 
 namespace Xtee.Core.Adapter
 {

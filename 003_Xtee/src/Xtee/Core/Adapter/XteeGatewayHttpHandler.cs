@@ -6,13 +6,9 @@ using System.Web.Services.Protocols;
 using Xtee.Core.Envelope;
 using Xtee.Core.Adapter.Gateway;
 using Xtee.Core.Adapter.Service;
-using Xtee.Core.Envelope.Namespaces;
 using log4net;
-using XTeeAdapter.Core.XML.Http;
-using Xtee.Core.Adapter.XTeeMessaging;
-using RequestProcessWatch;
+using static Xtee.Core.Adapter.RequestProcessWatch;
 using Xtee.Core.Adapter.Config;
-using Thirdparty.Logging;
 
 namespace Xtee.Core.Adapter
 {
@@ -31,7 +27,7 @@ namespace Xtee.Core.Adapter
         /// The base handler receives the cached gateway configuration, and the Dao is initialized
         /// from its connection string; an empty string turns saving off.
         /// </summary>
-        public XteeGatewayHttpHandler(IDao dataAccess) :base(new GatewayService(), Configurator.GetConfig())
+        public XteeGatewayHttpHandler(IDao dataAccess) :base(new GatewayService(), Gateway.Configurator.GetConfig())
         {
             this.dao = dataAccess;
             this.dao.Initialize(configuration.DbConnectionString);

@@ -53,13 +53,13 @@ namespace Xtee.Core.Client
             bodyStream.Position = 0; // be ready to read!
             // A missing header or an empty code becomes "unavailable", so a storage path can still
             // be built.
-            var isikukood = requestEnvelope.Header == null || string.IsNullOrEmpty(requestEnvelope.Header.Isikukood)
+            var isikukood = requestEnvelope.Header == null || string.IsNullOrEmpty(requestEnvelope.Header.GetUserId())
                                 ? "unavailable"
-                                : requestEnvelope.Header.Isikukood;
+                                : requestEnvelope.Header.GetUserId();
 
-            var servicecode = requestEnvelope.Header == null || string.IsNullOrEmpty(requestEnvelope.Header.Nimi)
+            var servicecode = requestEnvelope.Header == null || string.IsNullOrEmpty(requestEnvelope.Header.GetServiceName())
                                   ? "unavailable"
-                                  : requestEnvelope.Header.Nimi;
+                                  : requestEnvelope.Header.GetServiceName();
 
             return Run(pathStructureFormat, servicecode, isikukood, storeagePath, @store, bodyStream,request);
         }

@@ -11,7 +11,7 @@ namespace Xtee.Core.Envelope
     /// </summary>
     public interface ISoapEnvelope
     {
-        IHeader Header { get; set; }
+        Header.IHeader Header { get; set; }
         /// <summary>
         /// Header as a stream, alongside the typed Header.
         /// </summary>

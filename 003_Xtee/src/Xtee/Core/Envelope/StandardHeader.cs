@@ -6,7 +6,7 @@ namespace Xtee.Core.Envelope
     /// Mutable header with one settable property per field. Overriding a virtual getter also
     /// changes what the IHeader members return, since those read through the properties.
     /// </summary>
-    public class StandardHeader : IStandardHeader, IHeader
+    public class StandardHeader : IStandardHeader, IHeader, Header.IHeader
     {
         private string __asutus;
         private string __andmekogu;
@@ -154,5 +154,11 @@ namespace Xtee.Core.Envelope
         {
             get { return Nimi; }
         }
+
+        Xroad.Eu.Xsd.Identifiers.XRoadClientIdentifierType Header.IHeader.Client { get; set; }
+        Xroad.Eu.Xsd.Identifiers.XRoadServiceIdentifierType Header.IHeader.Service { get; set; }
+        string Header.IHeader.ProtocolVersion { get; set; }
+        string Header.IHeader.GetServiceName() { return Nimi; }
+        string Header.IHeader.GetUserId() { return Isikukood; }
     }
 }

@@ -7,7 +7,7 @@ using System.Xml;
 
 namespace Xtee.Core.Envelope
 {
-    public class XRoadStandardHeader : IXRoadStandardHeader
+    public class XRoadStandardHeader : IXRoadStandardHeader, Header.IHeader
     {
         public XRoadStandardHeader()
         {
@@ -102,6 +102,11 @@ namespace Xtee.Core.Envelope
                 this.__issue = value;
             }
         }
+        Xroad.Eu.Xsd.Identifiers.XRoadClientIdentifierType Header.IHeader.Client { get; set; }
+        Xroad.Eu.Xsd.Identifiers.XRoadServiceIdentifierType Header.IHeader.Service { get; set; }
+        string Header.IHeader.ProtocolVersion { get; set; }
+        string Header.IHeader.GetServiceName() { return Service; }
+        string Header.IHeader.GetUserId() { return UserId; }
     }
 
     [XmlType(Name = "StandardHeader", Namespace = "http://x-road.ee/xsd/x-road.xsd", Target = typeof(XRoadStandardHeader))]

@@ -8,18 +8,18 @@ namespace Xtee.Core.Exceptions
     /// </summary>
     public class XteeSoapNonTechnicalFault : Exception
     {
-        private Fault fault;
+        private NonTechnicalFault fault;
 
 
 		/// <summary>
 		/// A null fault throws when its text is read for the message.
 		/// </summary>
-		public XteeSoapNonTechnicalFault(Fault message) : base(message.ToString())
+		public XteeSoapNonTechnicalFault(NonTechnicalFault message) : base(message.ToString())
         {
             fault = message;
         }
 
-        public Fault Fault       
+        public NonTechnicalFault Fault       
         {
             get
             {

@@ -464,72 +464,6 @@ namespace Xtee.Core.Schema
 
     }
 
-    /// <summary>
-    /// An xsd:boolean value. Parsing accepts only "true", "1", "false" and "0", case-sensitive, and
-    /// anything else throws FormatException.
-    /// </summary>
-    [Serializable]
-    public class XsdBoolean : SimpleType<bool>
-    {
-        public XsdBoolean(string value) : base(Parse(value)) { }
-        public XsdBoolean(bool value) : base(value) { }
-
-        protected static bool Parse(string value)
-        {
-            if (value == "true" || value == "1")
-                return true;
-            else if (value == "false" || value == "0")
-            {
-                return false;
-            }
-            else
-                throw new FormatException("Invalid boolean value :  " + value);
-        }
-
-        /// <summary>
-        /// Hides the base ToString instead of overriding it, so a call through a base reference
-        /// does not reach this method. Output is "true" or "false".
-        /// </summary>
-        public new string ToString()
-        {
-            return Value.ToString().ToLower();
-        }
-
-
-        public static implicit operator bool(XsdBoolean boolean)
-        {
-            return boolean.Value;
-        }
-        public static implicit operator XsdBoolean(bool boolean)
-        {
-            return new XsdBoolean(boolean);
-        }
-
-        public static Type GetRuntimeType()
-        {
-            return typeof(bool);
-        }
-
-        public bool Value
-        {
-            get { return base.Value; }
-            set { base.Value = value; }
-        }
-
-        public static bool TryParse(string value, out XsdBoolean result)
-        {
-            try
-            {
-                result = new XsdBoolean(value);
-                return true;
-            }
-            catch (Exception)
-            {
-                result = null;
-                return false;
-            }
-        }
-    }
 
     /// <summary>
     /// An xsd:byte value, which is signed (-128 to 127), so it is held as sbyte and not byte.
@@ -778,62 +712,6 @@ namespace Xtee.Core.Schema
     }
 
 
-    /// <summary>
-    /// Parsing and formatting use the fixed en-US culture, so the decimal separator is always '.'
-    /// whatever the thread culture is.
-    /// </summary>
-    [Serializable]
-    public class XsdDecimal : SimpleType<decimal>
-    {
-        static CultureInfo culture = new CultureInfo("en-US");
-        public XsdDecimal(string value) : base(Parse(value)) { }
-        public XsdDecimal(decimal value) : base(value) { }
-
-        public static implicit operator decimal(XsdDecimal val)
-        {
-            return val.Value;
-        }
-        public static implicit operator XsdDecimal(decimal val)
-        {
-            return new XsdDecimal(val);
-        }
-
-        public static Type GetRuntimeType()
-        {
-            return typeof(decimal);
-        }
-
-        public override string ToString()
-        {
-            return ToString(culture);
-        }
-
-        public decimal Value
-        {
-            get { return base.Value; }
-            set { base.Value = value; }
-        }
-
-
-        protected static decimal Parse(string value)
-        {
-            return decimal.Parse(value, culture);
-        }
-
-        public static bool TryParse(string value, out XsdDecimal result)
-        {
-            try
-            {
-                result = new XsdDecimal(value);
-                return true;
-            }
-            catch (Exception)
-            {
-                result = null;
-                return false;
-            }
-        }
-    }
 
     /// <summary>
     /// Uses en-US like XsdDecimal, so "1.5" parses the same way on every machine.
@@ -893,69 +771,6 @@ namespace Xtee.Core.Schema
 
     }
 
-    /// <summary>
-    /// An xsd:duration held as a TimeSpan, read and written in ISO 8601 form through SoapDuration.
-    /// </summary>
-    [Serializable]
-    public class XsdDuration : SimpleType<TimeSpan>
-    {
-        public XsdDuration(string value) : this(Parse(value)) { }
-        public XsdDuration(TimeSpan value) : base(value) { }
-
-        /// <summary>
-        /// Hides the base ToString instead of overriding it, so only calls through this type return
-        /// the duration form.
-        /// </summary>
-        public new string ToString()
-        {
-            return SoapDuration.ToString(base.Value);
-        }
-
-        public string GetXsiType()
-        {
-            return SoapDuration.XsdType;
-        }
-
-        public static implicit operator TimeSpan(XsdDuration val)
-        {
-            return val.Value;
-        }
-        public static implicit operator XsdDuration(TimeSpan val)
-        {
-            return new XsdDuration(val);
-        }
-
-        public static Type GetRuntimeType()
-        {
-            return typeof(TimeSpan);
-        }
-
-        public TimeSpan Value
-        {
-            get { return base.Value; }
-            set { base.Value = value; }
-        }
-
-        protected static TimeSpan Parse(string value)
-        {
-            return SoapDuration.Parse(value);
-        }
-
-        public static bool TryParse(string value, out XsdDuration result)
-        {
-            try
-            {
-                result = new XsdDuration(value);
-                return true;
-            }
-            catch (Exception)
-            {
-                result = null;
-                return false;
-            }
-        }
-
-    }
 
 
     /// <summary>

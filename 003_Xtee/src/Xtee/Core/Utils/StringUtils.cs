@@ -6,14 +6,14 @@ namespace Xtee.Core.Utils {
 	/// <summary>
     /// Utility class providing hepful string methods.
 	/// </summary>
-	public sealed class StringUtils {
+	public static class StringUtils {
 
 	    /// <summary>
         /// Converts type's namespace to valid namespace for generated code.
 	    /// </summary>
 	    /// <param name="qname">Qualified name of the type</param>
 	    /// <returns>Valid namespace</returns>
-	    public static string ToCodeNamespace(XmlQualifiedName qname) {
+	    public static string ToCodeNamespace(this XmlQualifiedName qname) {
 			if (qname.IsEmpty)
 				return String.Empty;
 			return ToCodeNamespace(qname.Namespace);
@@ -95,7 +95,7 @@ namespace Xtee.Core.Utils {
 		/// </summary>
 		/// <param name="text">Text that will be converted.</param>
 		/// <returns>Converted text</returns>
-		public static string LowerFirstCharacter(string text)
+		public static string LowerFirstCharacter(this string text)
 		{
 			// Null and empty input both give an empty string.
 			if (string.IsNullOrEmpty(text))

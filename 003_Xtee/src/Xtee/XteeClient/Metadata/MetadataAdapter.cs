@@ -9,6 +9,7 @@ using Metadata.Xroad.Eu.Messages;
 using Xtee.Core;
 using Xtee.Core.Client;
 using Xtee.Core.Client.Config;
+using ListMethodsResponse = Metadata.Xroad.Eu.Messages.ListMethodsResponse;
 using Xtee.Core.Envelope;
 using Xtee.Core.Services.Description;
 using Xtee.Core.Utils;

@@ -2,10 +2,7 @@ using Xtee.Core.Attributes;
 using Xtee.Core.Schema;
 using Xtee.Core.Types;
 using Xtee.Core.Envelope;
-using Xtee.Core.Envelope.Request;
-using Xtee.Core.Envelope.Response;
 using Xtee.Core.Envelope.Header;
-using Xtee.Core.Envelope.Fault;
 using System;
 using System.Xml;
 

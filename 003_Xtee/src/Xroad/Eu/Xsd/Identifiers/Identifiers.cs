@@ -3,10 +3,8 @@ using System.Xml.Schema;
 using Xtee.Core;
 using Xtee.Core.Schema;
 using Xtee.Core.Attributes;
-using Xtee.Core.Messaging;
 using Xtee.Core.Exceptions;
 using Xtee.Core.Types;
-using Xtee.Core.Serialization;
 
 
 namespace Xroad.Eu.Xsd.Identifiers

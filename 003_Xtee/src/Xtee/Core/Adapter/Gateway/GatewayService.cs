@@ -1,16 +1,13 @@
 using Xtee.Core.Envelope;
 using System.Web;
-using XTeeAdapter.Core.XML;
 using Xtee.Core.Adapter.Gateway.Config;
 using System.Web.Configuration;
 using System.Security.Cryptography.X509Certificates;
 using Xtee.Core.Adapter.Service;
 using Xtee.Core.Adapter.Service.Config;
 using log4net;
-using Xtee.Core.Util;
 using System.Security.Cryptography.Xml;
 using System.Xml.Serialization;
-using Xtee.Core.Envelope.Namespaces;
 
 
 namespace Xtee.Core.Adapter.Gateway

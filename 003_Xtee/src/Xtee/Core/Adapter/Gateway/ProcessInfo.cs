@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using RequestProcessWatch;
+using static Xtee.Core.Adapter.RequestProcessWatch;
 using System.Web;
 
 namespace Xtee.Core.Adapter.Gateway

@@ -20,7 +20,7 @@ namespace Xtee.Core.Adapter.Service {
             serviceConfiguration = Configurator.GetConfig();
         }
 
-        protected override IHeader OnServe(HttpContextWrapper context)
+        protected override Envelope.Header.IHeader OnServe(HttpContextWrapper context)
         {
             using (ISoapMessage requestMessage = context.LoadInputMessage())
             using (ISoapMessage responseMessage = context.LoadOutputMessage())

@@ -60,7 +60,7 @@ namespace Xtee.Core.Services.Description
 
 			// Parts are projected lazily, so each enumeration of Parts creates new MessagePart
 			// instances.
-			ourMessage.Parts = message.Parts.Select(x => MessagePart.Create(x, ourMessage));
+			ourMessage.Parts = message.Parts.Cast<System.Web.Services.Description.MessagePart>().Select(x => MessagePart.Create(x, ourMessage));
 
 			return ourMessage;
 		}
@@ -128,12 +128,12 @@ namespace Xtee.Core.Services.Description
 			// The port type has to live in the description's target namespace; lookups below match
 			// on local name only.
 			description.EnsureInTargetNamespace(operationBinding.Binding.Type, "PortType", "binding", operationBinding.Name);
-			var portType = description.PortTypes.FirstOrDefault(x => x.Name == operationBinding.Binding.Type.Name);
+			var portType = description.PortTypes.Cast<System.Web.Services.Description.PortType>().FirstOrDefault(x => x.Name == operationBinding.Binding.Type.Name);
 			if (portType == null)
 			{
 				throw new ServiceDescriptionException("Couldn't find portType '{0}' as referenced in binding '{1}'.", operationBinding.Binding.Type.Name, operationBinding.Binding.Name);
 			}
-			var operation = portType.Operations.FirstOrDefault(x => x.Name == operationBinding.Name);
+			var operation = portType.Operations.Cast<System.Web.Services.Description.Operation>().FirstOrDefault(x => x.Name == operationBinding.Name);
 			if (operation == null)
 			{
 				throw new ServiceDescriptionException("Couldn't find operation '{0}' in portType '{1}' as described in binding '{2}'.", operationBinding.Name, operationBinding.Binding.Type.Name, operationBinding.Binding.Name);
@@ -161,8 +161,8 @@ namespace Xtee.Core.Services.Description
 
 			// Messages are matched by local name only, which is why the namespace check above has
 			// to come first.
-			var inputMessage = description.Messages.FirstOrDefault(x => x.Name == operationInput.Message.Name);
-			var outputMessage = description.Messages.FirstOrDefault(x => x.Name == operationOutput.Message.Name);
+			var inputMessage = description.Messages.Cast<System.Web.Services.Description.Message>().FirstOrDefault(x => x.Name == operationInput.Message.Name);
+			var outputMessage = description.Messages.Cast<System.Web.Services.Description.Message>().FirstOrDefault(x => x.Name == operationOutput.Message.Name);
 
 			var format = "Unable to locate {3} message '{0}' referenced in portType '{1}' -> operation '{2}'";
 			if (inputMessage == null)
@@ -221,7 +221,7 @@ namespace Xtee.Core.Services.Description
 		public static Port Create(System.Web.Services.Description.Port port, Description description, bool justOperations)
 		{
 			// First throws if the port names a binding missing from the description.
-			var binding = port.Service.ServiceDescription.Bindings.First(x => x.Name == port.Binding.Name);
+			var binding = port.Service.ServiceDescription.Bindings.Cast<System.Web.Services.Description.Binding>().First(x => x.Name == port.Binding.Name);
 			var soapBinding = binding.Extensions.OfType<SoapBinding>().FirstOrDefault();
 			// First throws if no namespace prefix is declared for the target namespace.
 			var targetNamespace = port.Service.ServiceDescription.Namespaces
@@ -240,7 +240,7 @@ namespace Xtee.Core.Services.Description
 
 			// ToList forces every operation to be built now, so description errors surface at
 			// creation time.
-			var operations = binding.Operations.Select(x => Operation.Create(ourPort, x, justOperations)).ToList();
+			var operations = binding.Operations.Cast<System.Web.Services.Description.OperationBinding>().Select(x => Operation.Create(ourPort, x, justOperations)).ToList();
             ourPort.Operations = operations;
             // Assigns the port back onto the description; the most recently created port replaces
             // any earlier one.

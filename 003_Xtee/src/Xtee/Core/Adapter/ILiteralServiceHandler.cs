@@ -1,0 +1,9 @@
+namespace Xtee.Core.Adapter
+{
+    /// <summary>
+    /// Marks a handler that takes the literal-style request.
+    /// </summary>
+    public interface ILiteralServiceHandler
+    {
+    }
+}
