@@ -19,13 +19,21 @@ namespace Xtee.Core
     private static readonly ILog log = LogManager.GetLogger(typeof(SchemaSetCompiler));
     private readonly Assembly _assembly;
     private SchemaObjectResolver resolver;
-    public SchemaSetCompiler(SchemaObjectResolver resolver)
+    private readonly XmlSchemaSet schemaSet;
+    public SchemaSetCompiler(SchemaObjectResolver resolver) : this(resolver.SchemaSet)
     {
       this.resolver = resolver;
+    }
+    /// <summary>
+    /// Without a resolver, Compile adds only the bundled schemas to what was added through Add.
+    /// </summary>
+    public SchemaSetCompiler(XmlSchemaSet schemaSet)
+    {
+      this.schemaSet = schemaSet;
       _assembly = typeof(Schema.XsdByte).Assembly;
       // Hooked on the shared schema set, so validation errors from Add and Compile go through the
       // handler below and abort with an exception.
-      resolver.SchemaSet.ValidationEventHandler += WsdlSchemaSet_ValidationEventHandler;
+      schemaSet.ValidationEventHandler += WsdlSchemaSet_ValidationEventHandler;
     }
     private void WsdlSchemaSet_ValidationEventHandler(object sender, ValidationEventArgs e)
     {
@@ -46,19 +54,19 @@ namespace Xtee.Core
     {
       return Add(new[] { schema });
     }
-    SchemaSetCompiler Add(IEnumerable<XmlSchema> schemas)
+    public SchemaSetCompiler Add(IEnumerable<XmlSchema> schemas)
     {
-      schemas.ToList().ForEach(x => { resolver.SchemaSet.Add(x);});
+      schemas.ToList().ForEach(x => { schemaSet.Add(x);});
       return this;
     }
     public virtual XmlSchemaSet Compile()
     {
       // WSDL schemas are added before the bundled ones, so a namespace a WSDL already defines
       // keeps its own schema and the bundled copy is skipped.
-      Add(resolver.AllWsdlTypesSchemas());
+      if (resolver != null) Add(resolver.AllWsdlTypesSchemas());
       foreach (var name in LocalXsdSchemaNames) { AddLocalSchemas(name); }
-      resolver.SchemaSet.Compile();
-      return resolver.SchemaSet;
+      schemaSet.Compile();
+      return schemaSet;
     }
     protected IEnumerable<string> LocalXsdSchemaNames
     {
@@ -72,6 +80,8 @@ namespace Xtee.Core
         yield return "xsd.xsd";
         yield return "xtee.xsd";
         yield return "xrd.xsd";
+        yield return "identifiers.xsd";
+        yield return "swaref.xsd";
       }
     }
     private void AddLocalSchemas(string name)
@@ -85,9 +95,9 @@ namespace Xtee.Core
         XmlSchema objSchema = XmlSchema.Read(reader, WsdlSchemaSet_ValidationEventHandler);
         // Only one schema per target namespace is added; a second one for the same namespace would
         // clash on duplicate global declarations.
-        if (!resolver.SchemaSet.Contains(objSchema.TargetNamespace))
+        if (!schemaSet.Contains(objSchema.TargetNamespace))
         {
-          resolver.SchemaSet.Add(objSchema);
+          schemaSet.Add(objSchema);
         }
       }
     }

@@ -103,10 +103,10 @@ namespace Xtee.Core
             .Select(x =>
             {
               var header = new SoapHeaderBinding();
-              // The message attribute must carry a prefix, e.g. "tns:header" gives "header"; its
-              // prefix is ignored and the given namespace is used instead. A missing message or
-              // part attribute makes First throw.
-              header.Message = new XmlQualifiedName(x.Attributes.OfType<XmlAttribute>().First(attribute => attribute.LocalName == "message").Value.Split(':')[1], targetNameSpace.Namespace);
+              // The local name of the message attribute is taken, e.g. "tns:header" or "header"
+              // gives "header"; a prefix is ignored and the given namespace is used instead. A
+              // missing message or part attribute makes First throw.
+              header.Message = new XmlQualifiedName(x.Attributes.OfType<XmlAttribute>().First(attribute => attribute.LocalName == "message").Value.Split(':').Last(), targetNameSpace.Namespace);
               header.Part = x.Attributes.OfType<XmlAttribute>().First(attribute => attribute.LocalName == "part").Value;
               header.Use = SoapBindingUse.Literal;
               return header;

@@ -52,7 +52,7 @@ namespace Xtee.Core
                 {
                     // A relative file path is tried as given first, then under the application
                     // base directory.
-                    if (!File.Exists(wsdlPath) && !File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\" + wsdlPath))
+                    if (!File.Exists(wsdlPath) && !File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, wsdlPath)))
                     {
                         log.Error("", new FileNotFoundException(wsdlPath, wsdlPath));
                         throw new FileNotFoundException(wsdlPath, wsdlPath);
@@ -60,9 +60,9 @@ namespace Xtee.Core
 
                     if (File.Exists(wsdlPath))
                         reader = XmlReader.Create(wsdlPath);
-                    else if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\" + wsdlPath))
+                    else if (File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, wsdlPath)))
                     {
-                        FileInfo finfo = new FileInfo(AppDomain.CurrentDomain.BaseDirectory + "\\" + wsdlPath);
+                        FileInfo finfo = new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, wsdlPath));
                         reader = XmlReader.Create(finfo.FullName);
                     }
                 }

@@ -43,6 +43,11 @@ namespace Xtee.Core.Services.Description
 
         public Port Port { get; internal set; }
 
+        /// <summary>
+        /// Where the WSDL was loaded from; relative schema locations resolve against it.
+        /// </summary>
+        public WsdlLocation Location { get; private set; }
+
         public Description(List<XmlSchema> schemas)
         {
             _schemas = schemas;
@@ -96,11 +101,11 @@ namespace Xtee.Core.Services.Description
             using (XmlReader reader = XmlReader.Create(location.FullPath))
             {
                 ServiceDescription sd = ServiceDescription.Read(reader, true);
-                return Create(sd, justOperations);
+                return Create(sd, location, justOperations);
             }
         }
 
-        private static Description Create(ServiceDescription fromDescription, bool justOperations)
+        private static Description Create(ServiceDescription fromDescription, WsdlLocation location, bool justOperations)
         {
             List<System.Web.Services.Description.Port> ports = fromDescription.Services.Cast<System.Web.Services.Description.Service>().SelectMany(y => y.Ports.Cast<System.Web.Services.Description.Port>()).ToList();
             // The count covers ports across all services, so two services with one port each are
@@ -118,7 +123,7 @@ namespace Xtee.Core.Services.Description
             fromDescription.EnsureInTargetNamespace(port.Binding, "Binding", "port", port.Name);
 
             List<XmlSchema> schemas = fromDescription.Types.Schemas.ToList();
-            var toReturn = new Description(schemas);
+            var toReturn = new Description(schemas) { Location = location };
             // _serviceDescription is assigned only after Port.Create returns. Code run during that
             // call must not read Namespaces or call GetHeaderMessage.
             Services.Description.Port.Create(port, toReturn, justOperations);

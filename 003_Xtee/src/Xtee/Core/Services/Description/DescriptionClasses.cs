@@ -211,7 +211,7 @@ namespace Xtee.Core.Services.Description
         {
             // Each port gets its own empty schema set, so resolvers are never shared between
             // ports.
-            var schemaSet = new System.Xml.Schema.XmlSchemaSet();
+            var schemaSet = new System.Xml.Schema.XmlSchemaSet { XmlResolver = new BundledSchemaResolver(description.Location) };
             Resolver = new SchemaObjectResolver(targetNamespace, schemaSet, description);
             TargetNamespace = targetNamespace;
             Compiler = new SchemaSetCompiler(Resolver as SchemaObjectResolver);
