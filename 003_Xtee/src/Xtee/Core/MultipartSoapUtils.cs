@@ -6,8 +6,10 @@ using Xtee.Core.Mime.Message;
 using log4net;
 using System.Reflection;
 using System;
+using System.Linq;
 using System.Net;
 using System.Web;
+using System.Xml;
 
 namespace Xtee.Core
 {
@@ -26,7 +28,7 @@ namespace Xtee.Core
         NameValueCollection targetHeaders = target.Headers;
         foreach (string key in headers.Keys)
         {
-            if (new PassedHttpHeaders().All().Contains(key))
+            if (new PassedHttpHeaders().All().Contains(key, StringComparer.OrdinalIgnoreCase))
                 targetHeaders.Add(key, headers[key]);
         }
      }
@@ -45,19 +47,19 @@ namespace Xtee.Core
             try
             {
 
-                if (key == "Content-Type")
+                if (string.Equals(key, "Content-Type", StringComparison.OrdinalIgnoreCase))
                 {
                     target.ContentType = headers[key];
                 }
-                else if (key == "User-Agent")
+                else if (string.Equals(key, "User-Agent", StringComparison.OrdinalIgnoreCase))
                 {
                     ((HttpWebRequest)target).UserAgent = headers[key];
                 }
-                else if (key == "Referer")
+                else if (string.Equals(key, "Referer", StringComparison.OrdinalIgnoreCase))
                 {
                     ((HttpWebRequest)target).Referer = headers[key];
                 }
-                else if (key == "Connection")
+                else if (string.Equals(key, "Connection", StringComparison.OrdinalIgnoreCase))
                 {
                     string configuration = headers[key];
                     if(!string.IsNullOrEmpty(configuration))
@@ -71,17 +73,17 @@ namespace Xtee.Core
                           ((HttpWebRequest)target).KeepAlive = false;
                     }
                 }
-                else if (key == "Accept")
+                else if (string.Equals(key, "Accept", StringComparison.OrdinalIgnoreCase))
                 {
                     ((HttpWebRequest)target).Accept = headers[key];
                 }
-                else if (key == "Keep-Alive")
+                else if (string.Equals(key, "Keep-Alive", StringComparison.OrdinalIgnoreCase))
                 {
                     ((HttpWebRequest)target).KeepAlive = Convert.ToBoolean(headers[key]);
                 }
                 else
                 {
-                    if (new PassedHttpHeaders().All().Contains(key))
+                    if (new PassedHttpHeaders().All().Contains(key, StringComparer.OrdinalIgnoreCase))
                         targetHeaders.Add(key, headers[key]);
                 }
             } catch (Exception e)
@@ -98,7 +100,7 @@ namespace Xtee.Core
          {
              try
              {
-                 if (new PassedHttpHeaders().All().Contains(key))
+                 if (new PassedHttpHeaders().All().Contains(key, StringComparer.OrdinalIgnoreCase))
                      target.AddHeader(key, headers[key]);
              }
              catch (Exception e)
@@ -156,9 +158,20 @@ namespace Xtee.Core
      }
 
      public static MultipartFile ReadMtomAttachment(string elementName, IXteeXmlReader reader, string expectedContentType) {
+       // An empty element, <el/> or <el></el>, references no attachment.
+       if (reader.IsEmptyElement)
+       {
+         reader.Read();
+         return null;
+       }
        // GetAttribute is read after ReadStartElement, so the reader must be on the xop:Include
        // element when href is taken.
        reader.ReadStartElement(elementName);
+       if (reader.NodeType == XmlNodeType.EndElement)
+       {
+         reader.ReadEndElement();
+         return null;
+       }
 
        string contentId = reader.GetAttribute("href");
        MultipartFile file = null;

@@ -12,7 +12,7 @@ namespace Xtee.Core
     {
         public List<string> All()
         {
-          // A new list is built on each call, and Contains compares case-sensitively.
+          // A new list is built on each call; header names compare without regard to case.
           return new List<string>() { "Content-Type", "SOAPAction", "Content-Transfer-Encoding", "Mime-Version", "Content-Description" };
         }
     }

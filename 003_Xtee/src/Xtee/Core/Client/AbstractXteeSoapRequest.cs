@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using log4net;
+using Xtee.Core.Attachments;
 using Xtee.Core.Envelope;
 using Xtee.Core.Mime;
 using Xtee.Core.Mime.Message;
@@ -37,7 +38,7 @@ namespace Xtee.Core.Client
                 // that same message.
                 if (requestEnvelope.Attachments != null)
                     foreach (var _attachment in requestEnvelope.Attachments)
-                        soapmessage.AddAttachment(TransferEncoding.Base64, _attachment); 
+                        soapmessage.AddAttachment(TransferEncoding.Base64, _attachment, AttachmentType.SwaRef); 
                 
                 serializer.Serialize(bodyStream, requestEnvelope, soapmessage);
                 
@@ -85,7 +86,6 @@ namespace Xtee.Core.Client
                         soaprequest.SaveRequest(requestStream); // save envelope
                     }
                 }
-                soaprequest.GetRequestSoapMessage().StoragePath = storeagePath;
                 var response = soaprequest.GetResponse();
                 
                 // The response is saved only after GetResponse returns. If saving fails, the

@@ -15,6 +15,7 @@ namespace Xtee.Core.Mime.Message
             TransferEncoding = transferEncoding;
             Attachment = attachment;
             AttachmentType = attachmentType;
+            BodyInfo = new BodyInfo(transferEncoding);
             MessageHeaders = new MessageHeaders();
             MessageHeaders["Content-Type"] = attachment.MimeType;
             MessageHeaders["Content-Transfer-Encoding"] = ToHeaderValue(transferEncoding);
@@ -56,12 +57,10 @@ namespace Xtee.Core.Mime.Message
                 var headers = MessageHeaders.ToByteArray();
                 outputStream.Write(headers, 0, headers.Length);
             }
-            var content = Attachment.AllBytes();
-            if (TransferEncoding == TransferEncoding.Base64)
+            using (var content = Attachment.OpenRead())
             {
-                content = System.Text.Encoding.ASCII.GetBytes(Convert.ToBase64String(content, Base64FormattingOptions.InsertLineBreaks));
+                BodyInfo.Encode(content, outputStream);
             }
-            outputStream.Write(content, 0, content.Length);
         }
 
         public object Clone()
