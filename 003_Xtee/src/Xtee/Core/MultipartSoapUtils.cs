@@ -21,7 +21,8 @@ namespace Xtee.Core
     private static readonly ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
     /// <summary>
-    /// Only headers in the PassedHttpHeaders list are copied; others are dropped.
+    /// Only headers in the PassedHttpHeaders list are copied; others are dropped. A copied header
+    /// replaces the message's own (a new message already names its Content-Type).
     /// </summary>
     public static void CopyHeaders(NameValueCollection headers, ISoapMessage target)
     {
@@ -29,7 +30,7 @@ namespace Xtee.Core
         foreach (string key in headers.Keys)
         {
             if (new PassedHttpHeaders().All().Contains(key, StringComparer.OrdinalIgnoreCase))
-                targetHeaders.Add(key, headers[key]);
+                targetHeaders[key] = headers[key];
         }
      }
 
