@@ -19,7 +19,7 @@ namespace Xtee.Core.Mime.Message
         public TransferEncoding TransferEncoding { get; private set; }
         public long Length { get; set; }
         public long StartIndex { get; set; }
-        public FileInfo MessageFile { get; set; }
+        public FileInfo MessageFile { get; private set; }
 
         public Memory Size
         {
