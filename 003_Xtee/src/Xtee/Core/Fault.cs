@@ -36,9 +36,9 @@ namespace Xtee.Core
         {
           switch (reader.LocalName.ToLower())
           {
-            // This checks "detail" while the entry test above checks "faultdetail", so a
-            // "faultdetail" element matches no case and the reader does not advance past it.
+            // The entry test above names "faultdetail"; both it and "detail" carry the detail.
             case "detail":
+            case "faultdetail":
               reader.MoveToContent();
               fault.Detail = reader.ReadElementString();
               reader.MoveToContent();
@@ -53,6 +53,11 @@ namespace Xtee.Core
               break;
             case "faultactor":
               fault.Actor = reader.ReadElementString();
+              reader.MoveToContent();
+              break;
+            default:
+              // An unknown sibling is stepped over, so the loop always moves on.
+              reader.Skip();
               reader.MoveToContent();
               break;
           }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using Xtee.Core.Types;
 using Xtee.Core.Attributes;
+using Xtee.Core.Mime.Message;
 
 namespace Xtee.Core
 {

@@ -25,6 +25,19 @@ namespace Xtee.Core
 
         private ISoapMessage mess;
 
+        /// <summary>
+        /// The settings' fault detail serializer, else the default one.
+        /// </summary>
+        public IFaultDetailSerializer FaultDetailSerializer
+        {
+            get
+            {
+                if (readerSettings != null && readerSettings.FaultDetailSerializer != null)
+                    return readerSettings.FaultDetailSerializer;
+                return _faultDetailSerializer;
+            }
+        }
+
         internal XmlReader InnerReader { get { return reader; } }
 
         /// <summary>
@@ -41,7 +54,7 @@ namespace Xtee.Core
         public static IXteeXmlReader Create(Stream stream, XteeXmlReaderSettings readerSettings, ISoapMessage inputMessage)
         {
             XteeXmlReader xr = new XteeXmlReader();
-            xr.readerSettings = readerSettings;
+            xr.readerSettings = readerSettings ?? new XteeXmlReaderSettings(false);
             xr.reader = InternalCreate(stream);
             xr.InputMessage = inputMessage;
             return xr;
@@ -165,8 +178,10 @@ namespace Xtee.Core
             if (LocalName == "keha") return false;
             if (LocalName == "Body" && NamespaceURI == "http://schemas.xmlsoap.org/soap/envelope/")
             {
+                // Step in first: a Fault is Body's child, not Body itself.
+                bool v = Read();
                 CheckTechFault();
-                return Read();
+                return v;
             }
             else if (reader.ReadToDescendant("Body", "http://schemas.xmlsoap.org/soap/envelope/")) 
             {
@@ -197,7 +212,7 @@ namespace Xtee.Core
                 // method always throws once a Fault is found.
                 ReadStartElement(LocalName, reader.NamespaceURI);
                 Fault fault = new Fault();
-                new FaultSerializer(fault).Set(this._faultDetailSerializer).ReadXml(this);
+                new FaultSerializer(fault).Set(FaultDetailSerializer).ReadXml(this);
                 ReadEndElement();
                 throw new XteeSoapTechnicalFault(fault);
             }
@@ -205,15 +220,14 @@ namespace Xtee.Core
 
         private void CheckNonTechFault(bool ignoreNonTechnicalFault)
         {
-            if (reader.LocalName == "keha")//let olla keha sees
+            if (reader.LocalName == "keha" || reader.ReadToFollowing("keha"))// liigume keha juurde
             {
                 // An empty keha carries no fault and is accepted as it is.
                 if (reader.IsEmptyElement) return; //tühja keha jaoks on lubatud approve
-                ReadNonTechnicalFault(ignoreNonTechnicalFault);
-            }
-            else if (reader.ReadToFollowing("keha"))// liigume keha juurde
-            {
-                if (reader.IsEmptyElement) return;//tühja keha jaoks on lubatud approve
+                // The fault elements are keha's children, so step in before looking for them; the
+                // reader is then left inside keha.
+                reader.Read();
+                reader.MoveToContent();
                 ReadNonTechnicalFault(ignoreNonTechnicalFault);
             } 
             else
@@ -368,6 +382,18 @@ namespace Xtee.Core
             ignorenontech = ignoreNonTechnicalFault;
         }
 
+        public XteeXmlReaderSettings(bool ignoreNonTechnicalFault, IFaultDetailSerializer faultDetailSerializer)
+            : this(ignoreNonTechnicalFault)
+        {
+            FaultDetailSerializer = faultDetailSerializer;
+        }
+
         public bool IgnoreNonTechnicalFault { get { return ignorenontech; } set { ignorenontech = value; } }
+
+        /// <summary>
+        /// Reads (and writes) the detail of a SOAP Fault; null means the default
+        /// FirstTextContentOrUnprocessedtDetailSerializer.
+        /// </summary>
+        public IFaultDetailSerializer FaultDetailSerializer { get; set; }
     }
 }

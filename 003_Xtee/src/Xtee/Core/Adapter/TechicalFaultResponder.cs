@@ -20,15 +20,4 @@ namespace Xtee.Core.Adapter
             Log.Error("Processing failed. Client received techical fault : \r\n" + fault, exception);
         }
     }
-
-    public class XteeException : System.Exception
-    {
-        public XteeException(string message) : base(message)
-        {
-        }
-
-        public XteeException(string message, System.Exception innerException):base(message, innerException)
-        {
-        }
-    }
 }

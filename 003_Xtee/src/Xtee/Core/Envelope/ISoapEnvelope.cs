@@ -29,5 +29,9 @@ namespace Xtee.Core.Envelope
         /// Distinguishes request envelopes from response envelopes.
         /// </summary>
         bool IsRequestEnvelope { get; }
+        /// <summary>
+        /// Files sent or received as attachments with this envelope.
+        /// </summary>
+        MultipartFile[] Attachments { get; set; }
     }
 }

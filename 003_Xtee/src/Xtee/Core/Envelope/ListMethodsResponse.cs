@@ -54,7 +54,8 @@ namespace Xtee.Core.Envelope
 			if (clazz.Keha  != null)
 			{
 				Writer.WriteTypeAttribute("http://schemas.xmlsoap.org/soap/encoding/", "Array");
-				Writer.WriteArrayTypeAttribute("string", "http://www.w3.org/2001/XMLSchema", clazz.Keha.Count);
+				// Null items are not written, so they are not counted either.
+				Writer.WriteArrayTypeAttribute("string", "http://www.w3.org/2001/XMLSchema", clazz.Keha.Count(item => item != null));
 				for (int i = 0; (clazz.Keha != null) && (i < clazz.Keha.Count); i++)
 				{
 					if (clazz.Keha[i] != null)

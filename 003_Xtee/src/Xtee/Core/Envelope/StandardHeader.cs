@@ -1,4 +1,8 @@
 using System;
+using System.Xml;
+using Xtee.Core.Attributes;
+using Xtee.Core.Schema;
+using Xtee.Core.Types;
 
 namespace Xtee.Core.Envelope
 {
@@ -160,5 +164,83 @@ namespace Xtee.Core.Envelope
         string Header.IHeader.ProtocolVersion { get; set; }
         string Header.IHeader.GetServiceName() { return Nimi; }
         string Header.IHeader.GetUserId() { return Isikukood; }
+    }
+
+    /// <summary>
+    /// Serializer of the old xtee.xsd header (X-tee v2: asutus, andmekogu, isikukood, ...). Writes
+    /// the fields that are set, in schema order; reads them in any order and skips the children
+    /// it does not know, stopping at the end of the header.
+    /// </summary>
+    [XmlType(Name = "StandardHeader", Namespace = "http://x-tee.riik.ee/xsd/xtee.xsd", Target = typeof(StandardHeader))]
+    public class StandardHeaderSerializer : AbstractXteeSerializable
+    {
+        private const string Ns = "http://x-tee.riik.ee/xsd/xtee.xsd";
+
+        protected IStandardHeader clazz;
+
+        public StandardHeaderSerializer(IStandardHeader clazz)
+        {
+            this.clazz = clazz;
+        }
+
+        public override void WriteXml(IXteeXmlWriter Writer)
+        {
+            base.WriteXml(Writer);
+            WriteField(Writer, "asutus", clazz.Asutus);
+            WriteField(Writer, "andmekogu", clazz.Andmekogu);
+            WriteField(Writer, "isikukood", clazz.Isikukood);
+            WriteField(Writer, "ametnik", clazz.Ametnik);
+            WriteField(Writer, "id", clazz.Id);
+            WriteField(Writer, "nimi", clazz.Nimi);
+            WriteField(Writer, "toimik", clazz.Toimik);
+            WriteField(Writer, "allasutus", clazz.Allasutus);
+            WriteField(Writer, "amet", clazz.Amet);
+            WriteField(Writer, "ametniknimi", clazz.Ametniknimi);
+            WriteField(Writer, "autentija", clazz.Autentija);
+            if (clazz.Timestamp.HasValue)
+                WriteField(Writer, "timestamp", new XsdDateTime(clazz.Timestamp.Value).ToString());
+        }
+
+        private static void WriteField(IXteeXmlWriter writer, string name, string value)
+        {
+            if (value == null) return;
+            writer.WriteStartElement(writer.LookupPrefix(Ns) ?? "xtee", name, Ns);
+            writer.WriteString(new XsdString(value).ToString());
+            writer.WriteEndElement();
+        }
+
+        public override void ReadXml(IXteeXmlReader Reader)
+        {
+            base.ReadXml(Reader);
+            while (Reader.NodeType != XmlNodeType.EndElement && !Reader.EOF)
+            {
+                if (Reader.NodeType != XmlNodeType.Element || Reader.IsElementNil() || Reader.IsEmptyElement)
+                {
+                    Reader.Skip();
+                    continue;
+                }
+                switch (Reader.LocalName)
+                {
+                    case "asutus": clazz.Asutus = ReadString(Reader); break;
+                    case "andmekogu": clazz.Andmekogu = ReadString(Reader); break;
+                    case "isikukood": clazz.Isikukood = ReadString(Reader); break;
+                    case "ametnik": clazz.Ametnik = ReadString(Reader); break;
+                    case "id": clazz.Id = ReadString(Reader); break;
+                    case "nimi": clazz.Nimi = ReadString(Reader); break;
+                    case "toimik": clazz.Toimik = ReadString(Reader); break;
+                    case "allasutus": clazz.Allasutus = ReadString(Reader); break;
+                    case "amet": clazz.Amet = ReadString(Reader); break;
+                    case "ametniknimi": clazz.Ametniknimi = ReadString(Reader); break;
+                    case "autentija": clazz.Autentija = ReadString(Reader); break;
+                    case "timestamp": clazz.Timestamp = new XsdDateTime(ReadString(Reader)).Value; break;
+                    default: Reader.Skip(); break;
+                }
+            }
+        }
+
+        private static string ReadString(IXteeXmlReader reader)
+        {
+            return new XsdString(reader.ReadElementString(reader.LocalName, reader.NamespaceURI)).Value;
+        }
     }
 }

@@ -115,12 +115,14 @@ namespace Xtee.Core.IO{
 		
 		
 		private static void ValidateArgs(Stream input, int count, int buffersize){
-			if(count != -1 && input.Length <= count)
-				new ArgumentException("input.Length <= count");
 			if(input==null)
-				new ArgumentException("input");
+				throw new ArgumentNullException("input");
+			if(count < -1)
+				throw new ArgumentOutOfRangeException("count", count, "count must be -1 (all) or not negative");
+			if(count != -1 && input.CanSeek && input.Length < count)
+				throw new ArgumentException("input.Length < count");
 			if(buffersize<1)
-				new ArgumentException("buffer cannot be less than "+buffersize);
+				throw new ArgumentException("buffer cannot be less than 1: "+buffersize);
 		}
 		
 		/// <summary>
