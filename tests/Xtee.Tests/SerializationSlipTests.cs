@@ -91,6 +91,16 @@ namespace Xtee.Tests
         }
 
         [Fact]
+        public void TheEncodingOfTheXmlDeclarationIsHonoured()
+        {
+            var xml = "<?xml version=\"1.0\" encoding=\"ISO-8859-1\"?><Configurations xmlns=\"http://XteeGen/XteeGenConfiguraton.xsd\"><item><Name>Õun</Name>" +
+                      "<WsdlPath>a.wsdl</WsdlPath><ModelOutputFolder>m</ModelOutputFolder><ImplOutputFolder>i</ImplOutputFolder>" +
+                      "<GenerateOperationsNamely>false</GenerateOperationsNamely></item></Configurations>";
+            var read = new XteeSerializer().Deserialize<Configurations>(new MemoryStream(Encoding.GetEncoding("ISO-8859-1").GetBytes(xml)));
+            Assert.Equal("Õun", read.Item[0].Name);
+        }
+
+        [Fact]
         public void TheWriterBindsThePrefixesItsAttributesNeed()
         {
             var stream = new MemoryStream();
@@ -122,6 +132,17 @@ namespace Xtee.Tests
                 Assert.EndsWith(":string[0]", arrayType);
                 Assert.Equal("http://www.w3.org/2001/XMLSchema", reader.LookupNamespace(arrayType.Substring(0, arrayType.IndexOf(':'))));
             }
+        }
+
+        [Fact]
+        public void AnEmptySoapEnvelopeIsReadByItsOwnSerializer()
+        {
+            var xml = "<SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xtee=\"http://x-tee.riik.ee/xsd/xtee.xsd\">" +
+                      "<SOAP-ENV:Header><xtee:asutus>70000001</xtee:asutus><xtee:unknown>x</xtee:unknown><xtee:nimi>demo.listMethods</xtee:nimi></SOAP-ENV:Header>" +
+                      "<SOAP-ENV:Body><xtee:listMethods/></SOAP-ENV:Body></SOAP-ENV:Envelope>";
+            var read = new XteeSerializer().Deserialize<EmptySoapEnvelope>(Stream(xml));
+            Assert.IsType<ListMethodsRequest>(read.Body);
+            Assert.Equal("demo.listMethods", Assert.IsType<StandardHeader>(read.Header).Nimi);
         }
 
         [Fact]

@@ -27,7 +27,8 @@ namespace Xtee.Core
         private static readonly Dictionary<Type, SerializationMetadata> Derived = new Dictionary<Type, SerializationMetadata>();
         private static readonly HashSet<string> Scanned = new HashSet<string>();
         private static readonly List<IXteeOperationMetainfoList> OperationLists = new List<IXteeOperationMetainfoList>();
-        private static bool initialized;
+        private static readonly HashSet<string> RegisteredNames = new HashSet<string>();
+        private static volatile bool initialized;
 
         private static readonly string CoreName = typeof(SerializationMetaRegistry).Assembly.GetName().Name;
 
@@ -140,7 +141,16 @@ namespace Xtee.Core
             foreach (var name in assemblyNames)
             {
                 if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(name.Trim())) continue;
+                lock (SyncRoot)
+                {
+                    // Callers may pass their configured list on every call; each name loads once.
+                    if (RegisteredNames.Contains(name.Trim())) continue;
+                }
                 Register(Assembly.Load(name.Trim()));
+                lock (SyncRoot)
+                {
+                    RegisteredNames.Add(name.Trim());
+                }
             }
         }
 
@@ -169,13 +179,14 @@ namespace Xtee.Core
             lock (SyncRoot)
             {
                 if (initialized) return;
-                initialized = true;
+                // The first scans run under the lock, so no lookup sees a half-filled registry.
                 AppDomain.CurrentDomain.AssemblyLoad += OnAssemblyLoad;
+                Scan(typeof(SerializationMetaRegistry).Assembly);
+                var entry = Assembly.GetEntryAssembly();
+                if (entry != null) Scan(entry);
+                ScanLoadedAssemblies();
+                initialized = true;
             }
-            Scan(typeof(SerializationMetaRegistry).Assembly);
-            var entry = Assembly.GetEntryAssembly();
-            if (entry != null) Scan(entry);
-            ScanLoadedAssemblies();
         }
 
         private static void OnAssemblyLoad(object sender, AssemblyLoadEventArgs args)

@@ -48,6 +48,8 @@ namespace Xtee.Core.Client
             // or this first dereference fails.
             if (configuration.ProxyURL == null)
                 throw new NoNullAllowedException("ProxyURL cannot be null!");
+            // The serializers of the configured mapping assemblies become known to the serializer.
+            SerializationMetaRegistry.Register(configuration.MappingAssemblies);
             if (log.IsInfoEnabled)
                 log.Info(string.Format("Executing command : Operation [{0}], Message: [{1}] .", requestEnvelope.OperationName, requestEnvelope.Body.GetType().Name));
 

@@ -34,7 +34,12 @@ namespace Xtee.Core.Adapter.Config
                         if (configurationSection == null)
                             throw new ConfigurationErrorsException("Unable to find configuration section -> " + GetSectionName() + " from  configuration file (" + configPath + ")!");
                     }
-                    return (IAdapterConfiguration)configurationSection;
+                    var adapterConfiguration = (IAdapterConfiguration)configurationSection;
+                    // The serializers of the configured type assemblies become known to the
+                    // serializer (the generated code of the services).
+                    if (adapterConfiguration.XteeTypeAssemblies != null)
+                        SerializationMetaRegistry.Register(adapterConfiguration.XteeTypeAssemblies.ToStringArray());
+                    return adapterConfiguration;
                 }
                 catch (System.Exception e)
                 {
