@@ -158,6 +158,10 @@ namespace Xtee.Tests
                 Assert.Equal(message, fault.Faultstring);
 
                 stream.Position = 0;
+                var asBody = Assert.Throws<XteeSoapTechnicalFault>(() => new XteeSerializer().Deserialize<ListMethodsResponse>(stream));
+                Assert.Equal(message, asBody.Fault.Faultstring);
+
+                stream.Position = 0;
                 using (var reader = XteeXmlReader.Create(stream))
                 {
                     reader.MoveToEnvelope();

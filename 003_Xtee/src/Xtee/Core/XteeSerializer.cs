@@ -29,7 +29,9 @@ namespace Xtee.Core
     /// </para>
     /// <para>
     /// A plain root object is written as the root element named by its serializer's XmlType and
-    /// read by typeof(T), else by the root's xsi:type or qualified name.
+    /// read by typeof(T), else by the root's xsi:type or qualified name. Deserialize of a
+    /// non-envelope type from an envelope gives its body (a Fault there is thrown as
+    /// XteeSoapTechnicalFault).
     /// </para>
     /// </summary>
     public class XteeSerializer : IXteeSerializer
@@ -106,6 +108,9 @@ namespace Xtee.Core
             writer.DeclareNamespace(XteeXmlWriter.XsdPrefix, XteeXmlWriter.XsdNamespace);
             writer.DeclareNamespace(XteeXmlWriter.XsiPrefix, XteeXmlWriter.XsiNamespace);
             var serializer = metadata.NewSerializer(obj);
+            var faultSerializer = serializer as FaultSerializer;
+            if (faultSerializer != null)
+                faultSerializer.Set(DetailSerializer);
             serializer.WriteXmlAttributes(writer);
             serializer.WriteXml(writer);
             writer.WriteEndElement();
@@ -283,6 +288,15 @@ namespace Xtee.Core
                         return ReadWithSerializer<T>(xteeReader, own);
                     return (T)ReadEnvelope(xteeReader, typeof(T));
                 }
+                if (reader.LocalName == "Envelope" && reader.NamespaceURI == SoapEnv)
+                {
+                    // Asked for the body of an envelope: a Fault there is thrown.
+                    var envelope = (ISoapEnvelope)ReadEnvelope(xteeReader, typeof(SoapEnvelope));
+                    var fault = envelope.Body as Fault;
+                    if (fault != null)
+                        throw new XteeSoapTechnicalFault(fault);
+                    return (T)envelope.Body;
+                }
                 return ReadRoot<T>(xteeReader);
             }
         }
@@ -301,10 +315,14 @@ namespace Xtee.Core
             return ReadWithSerializer<T>(xteeReader, metadata);
         }
 
-        private static T ReadWithSerializer<T>(XteeXmlReader xteeReader, SerializationMetadata metadata)
+        private T ReadWithSerializer<T>(XteeXmlReader xteeReader, SerializationMetadata metadata)
         {
             var entity = metadata.NewEntity<T>();
-            ReadElement(xteeReader, metadata.NewSerializer(entity));
+            var serializer = metadata.NewSerializer(entity);
+            var faultSerializer = serializer as FaultSerializer;
+            if (faultSerializer != null)
+                faultSerializer.Set(xteeReader.FaultDetailSerializer);
+            ReadElement(xteeReader, serializer);
             return entity;
         }
 
