@@ -4,15 +4,16 @@ using System.CodeDom;
 using System.Xml;
 using Xtee.Core;
 using Xtee.CodeDom.MetaInfo;
-using Xtee.Core.Attributes;
 using Xtee.Core.Exceptions;
-using System.Linq;
-using Xtee.Core.Enums;
-using System.Collections;
 
-namespace Xtee.CodeDom.Generator
+namespace Xtee.CodeDom.CodeStatements
 {
-    public class BaseTypeGenerator
+    /// <summary>
+    /// Builds the serializer statements that write and read one property (element or attribute) of
+    /// a generated class. The subclasses supply the value part for built-in, user-defined, complex
+    /// and array types.
+    /// </summary>
+    public abstract class CodeStatementsBase
     {
         #region Properties
         /// <summary>
@@ -20,16 +21,26 @@ namespace Xtee.CodeDom.Generator
         /// already have it.
         /// </summary>
         public static string GLOBAL = "global::";
-        protected ClassPropertyInfo PropertyInfo;
-        public BaseTypeGenerator(ClassPropertyInfo element)
+        protected InfoBase PropertyInfo;
+        protected CodeStatementsBase(InfoBase element)
         {
             this.PropertyInfo = element;
+        }
+        /// <summary>
+        /// Null for an attribute.
+        /// </summary>
+        protected ElementInfo ElementPropertyInfo
+        {
+            get
+            {
+                return PropertyInfo as ElementInfo;
+            }
         }
         protected virtual bool IsArray
         {
             get
             {
-                return PropertyInfo.TypeInfo.Occurence.IsArray;
+                return PropertyInfo.IsArray;
             }
         }
         #endregion
@@ -40,15 +51,15 @@ namespace Xtee.CodeDom.Generator
         {
             string ns = PropertyInfo.QualifiedName.Namespace;
             if (this.IsArray)
-                ns = PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.QualifiedName.Namespace;
+                ns = ElementPropertyInfo.ArrayItemElementInfo.QualifiedName.Namespace;
 
             return ns;
         }
         public bool IsAnonymous()
         {
             if (this.IsArray)
-                return PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.TypeInfo.IsAnonymous;
-            return PropertyInfo.TypeInfo.IsAnonymous;
+                return ElementPropertyInfo.ArrayItemElementInfo.IsAnonymous;
+            return PropertyInfo.IsAnonymous;
         }
         /// <summary>
         /// For an array, the item type's name is used. The global:: prefix stops the generated code
@@ -57,10 +68,10 @@ namespace Xtee.CodeDom.Generator
         /// </summary>
         public string GetFullTypeName()
         {
-            string fullTypeName = PropertyInfo.TypeInfo.FullTypeName;
+            string fullTypeName = PropertyInfo.FullTypeName;
             if (this.IsArray)
             {
-                fullTypeName = PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.TypeInfo.FullTypeName;
+                fullTypeName = ElementPropertyInfo.ArrayItemElementInfo.FullTypeName;
             }
             if (fullTypeName.StartsWith(GLOBAL) || IsAnonymous())
                 return fullTypeName;
@@ -68,13 +79,11 @@ namespace Xtee.CodeDom.Generator
                 return GLOBAL + fullTypeName;
         }
         /// <summary>
-        /// Choice classes keep their value in a single field named Choice, so the property name is
-        /// ignored there. Array items are indexed with "x", which the surrounding generated loop
-        /// must declare.
+        /// Array items are indexed with "x", which the surrounding generated loop must declare.
         /// </summary>
         public string GetElementAccessExpression(bool forArrayItem)
         {
-            string fieldName = "clazz." + (PropertyInfo.Clazz.ParticleType == ParticleType.Choice ? "Choice" : PropertyInfo.PropertyName);
+            string fieldName = "clazz." + PropertyInfo.Name;
             if (forArrayItem) fieldName += "[" + "x" + "]";
             return fieldName;
         }
@@ -86,46 +95,43 @@ namespace Xtee.CodeDom.Generator
         {
             // When there is no array item info, the property's own element name is used even when
             // forArry is true.
-            if (forArry && PropertyInfo.TypeInfo.Occurence.ArrayItemInfo != null)
-                return PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.QualifiedName.Name;
+            if (forArry && ElementPropertyInfo?.ArrayItemElementInfo != null)
+                return ElementPropertyInfo.ArrayItemElementInfo.QualifiedName.Name;
             return PropertyInfo.QualifiedName.Name;
         }
         public bool IsNillable()
         {
             if (IsArray)
-                return PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.TypeInfo.Occurence.IsNillable;
-            return PropertyInfo.TypeInfo.Occurence.IsNillable;
+                return ElementPropertyInfo.ArrayItemElementInfo.IsNullable;
+            return PropertyInfo.IsNullable;
         }
         /// <summary>
-        /// The generated code reads the start tag, the content and the end tag only when the
-        /// element is not empty. An empty element such as &lt;x/&gt; is skipped, so no content
-        /// statements run for it.
+        /// The content statements run only when the element is not empty; they read the start
+        /// tag, the content and the end tag themselves. An empty element such as &lt;x/&gt; is
+        /// skipped.
         /// </summary>
         public CodeStatement[] GetEmptyCheckCondition(CodeStatement[] contentReadStatements)
         {
             List<CodeStatement> result = new List<CodeStatement>();
             CodeConditionStatement ifStatement = GetReaderEmptyElementCheckExpression();
-            string elementName = this.GetElementName();
-            ifStatement.TrueStatements.Add(GetReadStartElement(elementName, GetNamespace()));
             ifStatement.TrueStatements.AddRange(contentReadStatements);
-            ifStatement.TrueStatements.Add(GetReadEndElement());
             result.Add(ifStatement);
             return result.ToArray();
         }
         /// <summary>
-        /// For an array item, the path and MinOccurs come from the item info instead of the
+        /// For an array item, the path and MinOccurs come from the item element instead of the
         /// property. The description passed on is the path followed by the element name.
         /// </summary>
         public List<CodeStatement> GetElementReadConditionBlock(ParticleType particleType, List<CodeStatement> assignStatements, bool forArrayItem)
         {
-            string propertyName = this.PropertyInfo.PropertyName;
-            string description = this.PropertyInfo.GetElementPath();
-            decimal MinOccurs = this.PropertyInfo.TypeInfo.Occurence.MinOccurs;
+            string propertyName = this.PropertyInfo.Name;
+            string description = this.PropertyInfo.ElementPath;
+            decimal MinOccurs = this.ElementPropertyInfo.OccurenceInfo.MinOccurs;
             if (forArrayItem)
             {
-                ArrayItemTypeInfo info = this.PropertyInfo.TypeInfo.Occurence.ArrayItemInfo;
+                ElementInfo info = this.ElementPropertyInfo.ArrayItemElementInfo;
                 description = info.ElementPath;
-                MinOccurs = info.TypeInfo.Occurence.MinOccurs;
+                MinOccurs = info.OccurenceInfo.MinOccurs;
             }
             string elementName = GetElementName(forArrayItem);
 
@@ -158,10 +164,10 @@ namespace Xtee.CodeDom.Generator
                 result.Add(new CodeConditionStatement(GetIsElementNil(), assigneStatement.ToArray(), falseStatement.ToArray()));
             }
             // For non-All groups, an optional element (occurs 0) returns without a name check
-            // here. For a non-array sequence member, GetReadStatements wraps the block in its own
-            // LocalName test. A required element is read only when the reader's LocalName matches.
-            // Any other name throws UnExpectedElementException with the path and the actual
-            // LocalName.
+            // here. For a non-array sequence or choice member, GetReadStatements wraps the block
+            // in its own LocalName test. A required element is read only when the reader's
+            // LocalName matches. Any other name throws UnExpectedElementException with the path
+            // and the actual LocalName.
             if (particleType != ParticleType.All)
             {
                 if (occurs == 0)
@@ -173,7 +179,7 @@ namespace Xtee.CodeDom.Generator
                     )});
                 return retList;
             }
-            else if (particleType == ParticleType.All)
+            else
             {
                 // In an All group, each non-array element gets a label and ends with goto START,
                 // so the dispatcher in ReadXml picks whichever element comes next. Labels drop
@@ -187,16 +193,10 @@ namespace Xtee.CodeDom.Generator
                 }
                 return result;
             }
-            else
-                return new List<CodeStatement>();
         }
-        /// <summary>
-        /// The element name is inserted into the snippet without escaping, so it must not contain
-        /// quotes.
-        /// </summary>
-        private static CodeSnippetExpression GetReaderLocalNameEquals(string elementName)
+        private static CodeBinaryOperatorExpression GetReaderLocalNameEquals(string elementName)
         {
-            return new CodeSnippetExpression("Reader.LocalName==\"" + elementName + "\"");
+            return new CodeBinaryOperatorExpression(GetReaderProperty("LocalName"), CodeBinaryOperatorType.IdentityEquality, new CodePrimitiveExpression(elementName));
         }
         private static CodeThrowExceptionStatement GetUnexpectedElemntException(string description)
         {
@@ -229,7 +229,7 @@ namespace Xtee.CodeDom.Generator
         }
         public CodeMethodInvokeExpression CallEntityConstructor()
         {
-            return new CodeMethodInvokeExpression(new CodeVariableReferenceExpression("meta" + PropertyInfo.PropertyName), "NewEntity<" + GetFullTypeName() + ">");
+            return new CodeMethodInvokeExpression(new CodeVariableReferenceExpression("meta" + PropertyInfo.Name), "NewEntity<" + GetFullTypeName() + ">");
         }
         /// <summary>
         /// Declares meta&lt;PropertyName&gt;. CallEntityConstructor and the serializer helpers
@@ -238,14 +238,15 @@ namespace Xtee.CodeDom.Generator
         /// </summary>
         public CodeStatement GetTypeMapItemReaderAssignementStatement()
         {
-            CodeMethodInvokeExpression meta = new CodeMethodInvokeExpression(new CodeThisReferenceExpression(), "GetMetaData<" + GetFullTypeName() + ">", new CodeExpression[] { new CodeSnippetExpression("Reader"), new CodePrimitiveExpression(GetElementQualifedName(IsArray).Name), new CodePrimitiveExpression(GetElementQualifedName(IsArray).Namespace) });
-            CodeVariableDeclarationStatement var = new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.PropertyName, meta);
+            XmlQualifiedName typeName = GetElementQualifedName(IsArray);
+            CodeMethodInvokeExpression meta = new CodeMethodInvokeExpression(new CodeThisReferenceExpression(), "GetMetaData<" + GetFullTypeName() + ">", new CodeExpression[] { new CodeSnippetExpression("Reader"), new CodePrimitiveExpression(typeName.Name), new CodePrimitiveExpression(typeName.Namespace) });
+            CodeVariableDeclarationStatement var = new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.Name, meta);
             return var;
         }
         public CodeStatement GetTypeMapItemWriterAssignementStatement()
         {
             CodeMethodInvokeExpression meta = new CodeMethodInvokeExpression(new CodeThisReferenceExpression(), "GetMetaData", new CodeExpression[] { GetElementAccessExpressionStatement() });
-            CodeVariableDeclarationStatement var = new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.PropertyName, meta);
+            CodeVariableDeclarationStatement var = new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.Name, meta);
             return var;
         }
         /// <summary>
@@ -263,7 +264,7 @@ namespace Xtee.CodeDom.Generator
         /// </summary>
         protected virtual CodeConditionStatement GetNillabilityCondition(CodeStatement[] trueStatements)
         {
-            string fieldName = PropertyInfo.PropertyName;
+            string fieldName = PropertyInfo.Name;
             CodeConditionStatement nillableCond = new CodeConditionStatement(GetElementNotEqualsNull(IsArray), trueStatements,
                 new CodeStatement[] {
                     GetWriteThrowIfNillableNotAllowed(IsNillable(),fieldName) });
@@ -271,81 +272,29 @@ namespace Xtee.CodeDom.Generator
         }
 
         /// <summary>
-        /// Anonymous types have no schema type name, so a name is built from the element path
-        /// joined directly to the element name, with no separator added. For path "P" and element
-        /// "E" the result is "PE". The namespace is taken from the element instead of the schema
-        /// type.
+        /// The name under which the type's serializer is registered: the schema type name, or for
+        /// an anonymous type the element path joined to the element name (the nested serializer's
+        /// XmlType Name, its DeclarationPath) in the namespace of the outermost containing class.
         /// </summary>
         public XmlQualifiedName GetElementQualifedName(bool forArrayItem)
         {
-            string name = PropertyInfo.SchemaTypeName.Name;
-            string nameSpace = PropertyInfo.SchemaTypeName.Namespace;
-            if (forArrayItem)
-            {
-                name = PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.ElementSchemaType.Name;
-                nameSpace = PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.ElementSchemaType.Namespace;
-            }
-            if (PropertyInfo.IsAnonymous)
-            {
-                name = PropertyInfo.GetElementPath() + PropertyInfo.QualifiedName.Name;
-                nameSpace = PropertyInfo.QualifiedName.Namespace;
+            InfoBase info = forArrayItem ? ElementPropertyInfo.ArrayItemElementInfo : PropertyInfo;
+            if (!info.IsAnonymous)
+                return info.SchemaTypeName;
 
-                if (forArrayItem)
-                {
-                    name = PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.ElementPath + PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.QualifiedName.Name;
-                    nameSpace = PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.QualifiedName.Namespace;
-                }
-            }
-            return new XmlQualifiedName(name, nameSpace);
-        }
-        public CodePropertyReferenceExpression GetCreateTypeInvocationValue(string typename, string elementAccess)
-        {
-            return GetCreateTypeInvocationValue(null, typename, GetReadString(new CodeSnippetQuotedExpression(elementAccess), PropertyInfo.QualifiedName.Namespace));
-        }
-        /// <summary>
-        /// With fromMeta, the type name and namespace are read at run time from the
-        /// meta&lt;Property&gt; variable, so GetTypeMapItemWriterAssignementStatement must be
-        /// emitted before this statement. Otherwise the schema type name is used, or for anonymous
-        /// types the element path joined to the element name.
-        /// </summary>
-        public CodeStatement GetWriteTypeAttributeStatement(bool fromMeta)
-        {
-            if (fromMeta)
-                return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Writer"), "WriteTypeAttribute", new CodeExpression[]{
-                        new CodeSnippetExpression("meta"+PropertyInfo.PropertyName+".TypeQualifiedName.Namespace"),
-                        new CodeSnippetExpression("meta"+PropertyInfo.PropertyName+".TypeQualifiedName.Name")}));
-            else
-            {
-                if (!PropertyInfo.IsAnonymous)
-                {
-                    CodeStatement writeTypeAttr = null;
-                    if (!IsArray)
-                    {
-                        writeTypeAttr = GetWriteTypeAttribute(PropertyInfo.SchemaTypeName.Namespace, PropertyInfo.SchemaTypeName.Name);
-                        return writeTypeAttr;
-                    }
-                    else
-                    {
-                        writeTypeAttr = GetWriteTypeAttribute(PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.ElementSchemaType.Namespace, PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.ElementSchemaType.Name);
-                        return writeTypeAttr;
-                    }
-                }
-                else if (!IsArray)
-                {
-                    CodeStatement writeTypeAttr = GetWriteTypeAttribute(PropertyInfo.QualifiedName.Namespace, PropertyInfo.GetElementPath() + GetElementName());
-                    return writeTypeAttr;
-                }
-                else
-                {
-                    CodeExpressionStatement writeTypeArrtr = GetWriteTypeAttribute(PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.QualifiedName.Namespace, PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.ElementPath + GetElementName());
-                    return writeTypeArrtr;
-                }
-            }
+            SchemaObjectClassInfo container = PropertyInfo.Owner;
+            while (container.NestContainer != null)
+                container = container.NestContainer;
+            return new XmlQualifiedName(info.ElementPath + info.QualifiedName.Name, container.NameInfo.QualifiedName.Namespace);
         }
         public CodeSnippetExpression GetElementAccessExpressionStatement()
         {
             string fieldName = GetElementAccessExpression(IsArray);
             return new CodeSnippetExpression(fieldName);
+        }
+        public static CodeMemberMethod GetWriteXmlAttributesMethodBody(List<CodeStatement> writeStatements)
+        {
+            return GetMethodBody("WriteXmlAttributes", typeof(IXteeXmlWriter), "Writer", writeStatements);
         }
         /// <summary>
         /// base.WriteXml is called before any property is written, so base-class content always
@@ -353,17 +302,28 @@ namespace Xtee.CodeDom.Generator
         /// </summary>
         public static CodeMemberMethod GetXmlWriteMethodBody(List<CodeStatement> writeStatements)
         {
+            return GetMethodBody("WriteXml", typeof(IXteeXmlWriter), "Writer", writeStatements);
+        }
+        public static CodeMemberMethod GetReadXmlAttributesBody(List<CodeStatement> readStatements)
+        {
+            return GetMethodBody("ReadXmlAttributes", typeof(IXteeXmlReader), "Reader", readStatements);
+        }
+        /// <summary>
+        /// An override that calls the base method with its one parameter first, then runs the
+        /// statements.
+        /// </summary>
+        private static CodeMemberMethod GetMethodBody(string name, Type parameterType, string parameterName, List<CodeStatement> statements)
+        {
             CodeMemberMethod method = new CodeMemberMethod();
-            method.Name = "WriteXml";
+            method.Name = name;
             method.Attributes = MemberAttributes.Override | MemberAttributes.Public;
-            CodeParameterDeclarationExpression writerParam = new CodeParameterDeclarationExpression("global::" + typeof(IXteeXmlWriter).FullName, "Writer");
-            method.Parameters.Add(writerParam);
+            method.Parameters.Add(new CodeParameterDeclarationExpression("global::" + parameterType.FullName, parameterName));
             method.Statements.Add(new CodeExpressionStatement(
                     new CodeMethodInvokeExpression(
-                        new CodeBaseReferenceExpression(), "WriteXml",
-                            new CodeExpression[] { new CodeSnippetExpression("Writer") })));
+                        new CodeBaseReferenceExpression(), name,
+                            new CodeExpression[] { new CodeSnippetExpression(parameterName) })));
 
-            method.Statements.AddRange(writeStatements.ToArray());
+            method.Statements.AddRange(statements.ToArray());
             return method;
         }
         /// <summary>
@@ -373,13 +333,6 @@ namespace Xtee.CodeDom.Generator
         /// </summary>
         public static CodeMemberMethod GetXmlReadMethodBody(List<CodeStatement> readStatements, ParticleType particleType, List<string> elements)
         {
-            CodeMemberMethod method = new CodeMemberMethod();
-            method.Name = "ReadXml";
-            method.Attributes = MemberAttributes.Override | MemberAttributes.Public;
-
-            CodeParameterDeclarationExpression readerParam = new CodeParameterDeclarationExpression("global::" + typeof(IXteeXmlReader).FullName, "Reader");
-            method.Parameters.Add(readerParam);
-
             List<CodeStatement> startStatements = new List<CodeStatement>();
 
             // The dispatcher is a START label followed by a nested if/else chain over the element
@@ -428,58 +381,91 @@ namespace Xtee.CodeDom.Generator
                     }
                 }
             }
-            method.Statements.Add(new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeBaseReferenceExpression(), "ReadXml", new CodeExpression[] { new CodeSnippetExpression("Reader") })));
-            method.Statements.AddRange(startStatements.ToArray());
-            method.Statements.AddRange(readStatements.ToArray());
-            return method;
+            startStatements.AddRange(readStatements);
+            return GetMethodBody("ReadXml", typeof(IXteeXmlReader), "Reader", startStatements);
         }
         public virtual CodeStatement[] GetValueWriteStatements()
         {
             return new CodeStatement[] { };
         }
         /// <summary>
-        /// Start and end tags are omitted for a non-array property whose occurrence is
-        /// IsSpecialCase, and only its content is written. Array items always get their own tags.
-        /// An optional non-special, non-array property is wrapped in a not-null check, so a null
-        /// value writes no element at all.
+        /// Start and end tags are omitted for a non-array property that is a repeated element
+        /// without a wrapper (IsSpecialArray), and only its content is written. Array items
+        /// always get their own tags. An optional non-special, non-array property is wrapped in a
+        /// not-null check, so a null value writes no element at all.
         /// </summary>
         public IEnumerable<CodeStatement> GetWriteStatements(bool forArrayItem)
         {
+            bool isSpecialArray = ElementPropertyInfo.IsSpecialArray;
             List<CodeStatement> ret = new List<CodeStatement>();
-            if (forArrayItem || !PropertyInfo.TypeInfo.Occurence.IsSpecialCase)
+            if (forArrayItem || !isSpecialArray)
                 ret.Add(GetWriteStartElement(forArrayItem));
             ret.AddRange(GetTypeContentWriteStatement());
 
-            if (forArrayItem || !PropertyInfo.TypeInfo.Occurence.IsSpecialCase)
+            if (forArrayItem || !isSpecialArray)
                 ret.Add(GetWriteEndElement());
 
-            if (!forArrayItem && !PropertyInfo.TypeInfo.Occurence.IsSpecialCase && PropertyInfo.TypeInfo.Occurence.MinOccurs == 0)
+            if (!forArrayItem && !isSpecialArray && ElementPropertyInfo.OccurenceInfo.MinOccurs == 0)
                 return new List<CodeStatement>() { new CodeConditionStatement(GetElementNotEqualsNull(IsArray), ret.ToArray()) };
             else
             {
                 return ret;
             }
         }
-        private IEnumerable<CodeStatement> GetChoiceCond(List<CodeStatement> truStatements)
+
+        /// <summary>
+        /// Writes the attribute as Writer.WriteAttributeString(prefix, name, namespace, text). A
+        /// required attribute that is null throws AttributeRequiredException; an optional one is
+        /// left out.
+        /// </summary>
+        public IEnumerable<CodeStatement> GetWriteXmlAttributesStatements()
         {
-            string typename = PropertyInfo.TypeInfo.SystemEquivalentFullTypeName;
+            string ns = PropertyInfo.QualifiedName.Namespace;
+            CodeSnippetExpression access = GetElementAccessExpressionStatement();
+            CodeExpression text = PropertyInfo.TypeInfo.IsBuiltIn()
+                ? (CodeExpression)GetCreateTypeInvocationToString(PropertyInfo.TypeInfo.RuntimeType, GetFullTypeName(), access)
+                : new CodeMethodInvokeExpression(access, "ToString");
+            CodeStatement write = new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Writer"), "WriteAttributeString",
+                new CodeSnippetExpression("Writer.LookupPrefix(" + new CodePrimitiveExpression(ns).ConvertToString() + ")"), new CodePrimitiveExpression(GetElementName(false)), new CodePrimitiveExpression(ns), text));
 
-            if (string.IsNullOrEmpty(typename))
-                typename = PropertyInfo.TypeInfo.FullTypeName;
-
-            CodeSnippetExpression expr = new CodeSnippetExpression(GetElementAccessExpression(false) + " is " + typename);
-            CodeConditionStatement cond = new CodeConditionStatement(expr, truStatements.ToArray());
-            return new List<CodeStatement>() { cond };
+            if (!PropertyInfo.IsRequired)
+                return new List<CodeStatement>() { new CodeConditionStatement(GetElementNotEqualsNull(false), write) };
+            return new List<CodeStatement>() {
+                new CodeConditionStatement(new CodeSnippetExpression(GetElementAccessExpression(false) + "==null"), GetAttributeRequiredStatement()),
+                write };
         }
 
         /// <summary>
-        /// FileInfo values also need Exists to be true, so a reference to a missing file is treated
-        /// like null.
+        /// Reads the attribute with Reader.GetAttribute(name, namespace) into val_&lt;Property&gt;
+        /// and assigns it when present; a missing required attribute throws
+        /// AttributeRequiredException.
         /// </summary>
+        public IEnumerable<CodeStatement> GetReadXmlAttributesStatements()
+        {
+            string variable = "val_" + PropertyInfo.Name;
+            CodeExpression value = PropertyInfo.TypeInfo.IsBuiltIn()
+                ? (CodeExpression)new CodePropertyReferenceExpression(new CodeObjectCreateExpression(GetFullTypeName(), new CodeVariableReferenceExpression(variable)), "Value")
+                : new CodeObjectCreateExpression(GetFullTypeName(), new CodeVariableReferenceExpression(variable));
+            CodeConditionStatement assign = new CodeConditionStatement(
+                new CodeBinaryOperatorExpression(new CodeVariableReferenceExpression(variable), CodeBinaryOperatorType.IdentityInequality, new CodePrimitiveExpression(null)),
+                new CodeAssignStatement(GetElementAccessExpressionStatement(), value));
+            if (PropertyInfo.IsRequired)
+                assign.FalseStatements.Add(GetAttributeRequiredStatement());
+
+            return new List<CodeStatement>() {
+                new CodeVariableDeclarationStatement(typeof(string), variable, new CodeMethodInvokeExpression(new CodeSnippetExpression("Reader"), "GetAttribute",
+                    new CodePrimitiveExpression(GetElementName(false)), new CodePrimitiveExpression(PropertyInfo.QualifiedName.Namespace))),
+                assign };
+        }
+
+        private CodeStatement GetAttributeRequiredStatement()
+        {
+            return new CodeThrowExceptionStatement(new CodeObjectCreateExpression("global::" + typeof(AttributeRequiredException).FullName,
+                new CodePrimitiveExpression(PropertyInfo.ElementPath + GetElementName(false))));
+        }
+
         public CodeSnippetExpression GetElementNotEqualsNull(bool forArrayItem)
         {
-            if (PropertyInfo.TypeInfo.FullTypeName == typeof(System.IO.FileInfo).FullName)
-                return new CodeSnippetExpression(GetElementAccessExpression(forArrayItem) + "!=null && " + GetElementAccessExpression(forArrayItem) + ".Exists");
             return new CodeSnippetExpression(GetElementAccessExpression(forArrayItem) + "!=null");
         }
         public virtual List<CodeStatement> GetTypeContentWriteStatement()
@@ -488,15 +474,15 @@ namespace Xtee.CodeDom.Generator
         }
         /// <summary>
         /// MinOccurs is taken from the array item when the property is an array. For an optional
-        /// non-array element in a sequence, the read runs only when the reader is on that element's
-        /// name. Optional arrays and All members get no outer name test here. For an optional
-        /// element in any other particle type, nothing is emitted.
+        /// non-array element in a sequence or a choice, the read runs only when the reader is on
+        /// that element's name; of a choice's alternatives only the one present is read. Optional
+        /// arrays and All members get no outer name test here.
         /// </summary>
         public virtual IEnumerable<CodeStatement> GetReadStatements(ParticleType particleType)
         {
-            decimal MinOccurs = PropertyInfo.TypeInfo.Occurence.MinOccurs;
+            decimal MinOccurs = ElementPropertyInfo.OccurenceInfo.MinOccurs;
             if (IsArray)
-                MinOccurs = PropertyInfo.TypeInfo.Occurence.ArrayItemInfo.TypeInfo.Occurence.MinOccurs;
+                MinOccurs = ElementPropertyInfo.ArrayItemElementInfo.OccurenceInfo.MinOccurs;
 
             List<CodeStatement> ret = new List<CodeStatement>();
             if (MinOccurs == 0)
@@ -504,6 +490,7 @@ namespace Xtee.CodeDom.Generator
                 switch (particleType)
                 {
                     case ParticleType.Sequence:
+                    case ParticleType.Choice:
                         if (IsArray)
                             ret.AddRange(GetTypeReadStatements(particleType));
                         else
@@ -557,68 +544,81 @@ namespace Xtee.CodeDom.Generator
                 new CodeMethodInvokeExpression(new CodeSnippetExpression("Reader"), "ReadEndElement"));
         }
 
+        /// <summary>
+        /// The owner class decides whether the element is written and read with its namespace
+        /// (qualified) or by local name only.
+        /// </summary>
+        private bool NeedsPrefix(string elementNamespace, bool forArrayItem)
+        {
+            return PropertyInfo.Owner.PropertyNeedsPrefix(elementNamespace, forArrayItem, ElementPropertyInfo);
+        }
+
         protected CodeStatement GetWriteStartElement(bool forArrayItem)
         {
-            return GetWriteStartElement(GetElementName(forArrayItem), GetNamespace());
+            return GetWriteStartElement(GetElementName(forArrayItem), GetNamespace(), forArrayItem);
         }
         /// <summary>
-        /// An element in a foreign namespace is written with the prefix the writer already has for
-        /// that namespace plus the explicit namespace. An element in an empty namespace or the
-        /// context's target namespace is written by local name only.
+        /// A qualified element is written with the prefix the writer already has for its
+        /// namespace plus the explicit namespace; any other is written by local name only.
         /// </summary>
-        protected virtual CodeStatement GetWriteStartElement(string elementName, string elementNamespace)
+        protected virtual CodeStatement GetWriteStartElement(string elementName, string elementNamespace, bool forArrayItem)
         {
-            List<CodeStatement> ret = new List<CodeStatement>();
-            if (!string.IsNullOrEmpty(elementNamespace) && elementNamespace != Context.Current.TargetNamespace)
+            if (NeedsPrefix(elementNamespace, forArrayItem))
                 return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Writer"), "WriteStartElement",
-                    new CodeSnippetExpression("Writer.LookupPrefix(\"" + elementNamespace + "\")"), new CodePrimitiveExpression(elementName), new CodePrimitiveExpression(elementNamespace)));
+                    new CodeSnippetExpression("Writer.LookupPrefix(" + new CodePrimitiveExpression(elementNamespace).ConvertToString() + ")"), new CodePrimitiveExpression(elementName), new CodePrimitiveExpression(elementNamespace)));
             else
-                return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Writer"), "WriteStartElement", new CodeSnippetQuotedExpression(elementName)));
+                return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Writer"), "WriteStartElement", new CodePrimitiveExpression(elementName)));
         }
         /// <summary>
         /// The reading side follows the same namespace rule as GetWriteStartElement, so written and
         /// read elements match.
         /// </summary>
-        protected virtual CodeStatement GetReadStartElement(string elementName, string elementNamespace)
+        protected virtual CodeStatement GetReadStartElement(string elementName, string elementNamespace, bool forArrayItem)
         {
-            List<CodeStatement> ret = new List<CodeStatement>();
-            if (!string.IsNullOrEmpty(elementNamespace) && elementNamespace != Context.Current.TargetNamespace)
+            if (NeedsPrefix(elementNamespace, forArrayItem))
                 return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Reader"), "ReadStartElement",
                     new CodePrimitiveExpression(elementName), new CodePrimitiveExpression(elementNamespace)));
             else
                 return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Reader"), "ReadStartElement", new CodePrimitiveExpression(elementName)));
         }
 
-        protected virtual CodeExpressionStatement GetWriteTypeAttribute(string nameSpace, string elementName)
-        {
-            return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Writer"), "WriteTypeAttribute", new CodeSnippetQuotedExpression(nameSpace), new CodeSnippetQuotedExpression(elementName)));
-        }
-        protected virtual CodeExpressionStatement GetWriteArrayTypeAttribute(string nameSpace, string elementName, CodeExpression count)
-        {
-            return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Writer"), "WriteArrayTypeAttribute", new CodeSnippetQuotedExpression(nameSpace), new CodeSnippetQuotedExpression(elementName), count));
-        }
         protected virtual CodeMethodInvokeExpression GetWriteString(CodeExpression value)
         {
             return new CodeMethodInvokeExpression(new CodeSnippetExpression("Writer"), "WriteString", new CodeExpression[] { value });
         }
         /// <summary>
-        /// The namespace argument is passed only for a non-empty namespace that differs from the
-        /// target namespace.
+        /// The namespace argument is passed only for a qualified element.
         /// </summary>
-        protected virtual CodeMethodInvokeExpression GetReadString(CodeExpression value, string elementNamespace)
+        protected virtual CodeMethodInvokeExpression GetReadString(CodeExpression value, string elementNamespace, bool forArrayItem)
         {
-            if (!string.IsNullOrEmpty(elementNamespace) && elementNamespace != Context.Current.TargetNamespace)
+            if (NeedsPrefix(elementNamespace, forArrayItem))
                 return new CodeMethodInvokeExpression(new CodeSnippetExpression("Reader"), "ReadElementString", value, new CodePrimitiveExpression(elementNamespace));
             else
                 return new CodeMethodInvokeExpression(new CodeSnippetExpression("Reader"), "ReadElementString", value);
         }
-        protected virtual CodeMethodInvokeExpression GetGetSerializerWrite(CodeExpression clazzProperty, ClassPropertyInfo p)
+        protected virtual CodeMethodInvokeExpression GetCreateSerializerStatement(CodeExpression clazzProperty, InfoBase p)
         {
-            return new CodeMethodInvokeExpression(new CodeMethodInvokeExpression(new CodeVariableReferenceExpression("meta" + p.PropertyName), "NewSerializer", clazzProperty), "WriteXml", new CodeSnippetExpression("Writer"));
+            return new CodeMethodInvokeExpression(new CodeVariableReferenceExpression("meta" + p.Name), "NewSerializer", clazzProperty);
         }
-        protected virtual CodeMethodInvokeExpression GetGetSerializerRead(CodeExpression clazzProperty, ClassPropertyInfo p)
+        protected virtual CodeStatement GetWriteXmlAttributesStatement(string serializerVariableName)
         {
-            return new CodeMethodInvokeExpression(new CodeMethodInvokeExpression(new CodeVariableReferenceExpression("meta" + p.PropertyName), "NewSerializer", clazzProperty), "ReadXml", new CodeSnippetExpression("Reader"));
+            return GetSerializerCall(serializerVariableName, "WriteXmlAttributes", "Writer");
+        }
+        protected virtual CodeStatement GetWriteXmlStatement(string serializerVariableName)
+        {
+            return GetSerializerCall(serializerVariableName, "WriteXml", "Writer");
+        }
+        protected virtual CodeStatement GetReadXmlAttributesStatement(string serializerVariableName)
+        {
+            return GetSerializerCall(serializerVariableName, "ReadXmlAttributes", "Reader");
+        }
+        protected virtual CodeStatement GetReadXmlStatement(string serializerVariableName)
+        {
+            return GetSerializerCall(serializerVariableName, "ReadXml", "Reader");
+        }
+        private static CodeStatement GetSerializerCall(string serializerVariableName, string methodName, string argument)
+        {
+            return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeVariableReferenceExpression(serializerVariableName), methodName, new CodeSnippetExpression(argument)));
         }
 
         protected virtual CodeMethodInvokeExpression GetCreateTypeInvocationToString(Type cast, string createType, CodeExpression parameter)
@@ -628,12 +628,12 @@ namespace Xtee.CodeDom.Generator
             else
                 return new CodeMethodInvokeExpression(new CodeObjectCreateExpression(createType, new CodeCastExpression(cast, parameter)), "ToString");
         }
-        protected virtual CodePropertyReferenceExpression GetCreateTypeInvocationValue(Type cast, string createType, CodeExpression parameter)
+        /// <summary>
+        /// new &lt;typeName&gt;(Reader.ReadElementString(elementName[, namespace])).Value
+        /// </summary>
+        protected virtual CodePropertyReferenceExpression GetCreateTypeInvocationValue(string typeName, string elementName, bool forArrayItem)
         {
-            if (cast == null)
-                return new CodePropertyReferenceExpression(new CodeObjectCreateExpression(createType, parameter), "Value");
-            else
-                return new CodePropertyReferenceExpression(new CodeObjectCreateExpression(createType, new CodeCastExpression(cast, parameter)), "Value");
+            return new CodePropertyReferenceExpression(new CodeObjectCreateExpression(typeName, GetReadString(new CodePrimitiveExpression(elementName), GetNamespace(), forArrayItem)), "Value");
         }
         /// <summary>
         /// A nillable element gets xsi:nil="1". The null third argument leaves the namespace to the
@@ -644,8 +644,7 @@ namespace Xtee.CodeDom.Generator
             //write nil = true
             if (!isNillable)
             {
-                string exceptionLabel = "\"Nullable is not allowed for element : " + elementname + "\"";
-                return new CodeThrowExceptionStatement(new CodeObjectCreateExpression("global::" + typeof(NillableNotAllowedException).FullName, new CodeSnippetExpression(exceptionLabel)));
+                return new CodeThrowExceptionStatement(new CodeObjectCreateExpression("global::" + typeof(NillableNotAllowedException).FullName, new CodePrimitiveExpression("Nullable is not allowed for element : " + elementname)));
             }
             else
                 return GetWriteNilAttributeString(new CodeSnippetExpression("Writer"));

@@ -72,6 +72,8 @@ namespace Xtee.Core
         yield return "xsd.xsd";
         yield return "xtee.xsd";
         yield return "xrd.xsd";
+        yield return "identifiers.xsd";
+        yield return "swaref.xsd";
       }
     }
     private void AddLocalSchemas(string name)
