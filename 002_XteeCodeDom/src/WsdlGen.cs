@@ -102,15 +102,18 @@ namespace Xtee.CodeDom
             classes.AddRange(schemaClasses);
 
             var otherNamespaces = OtherUsedNamespaces(classes.OfType<SchemaObjectClassInfo>()).ToList();
-            // These namespaces are referenced but never generated; the identifiers namespace is
-            // skipped unless the constructor flag asks for it.
+            // This namespace is referenced but never generated.
             otherNamespaces.Remove("http://ws-i.org/profiles/basic/1.1/xsd");
-            if(!_generateXroadIdentifiers)
-                otherNamespaces.Remove("http://x-road.eu/xsd/identifiers");
 
             // Must run before recursing, so a namespace missing from the description's
-            // declarations fails before deeper namespaces are visited.
+            // declarations fails before deeper namespaces are visited. The identifiers namespace
+            // is declared on the envelope even when its classes are not generated.
             AddSoapEnvelopOthereNamespaceDeclarations(otherNamespaces, targetNamespace);
+
+            // The identifiers namespace is skipped unless the constructor flag asks for it; its
+            // classes come with Xtee.Core.
+            if(!_generateXroadIdentifiers)
+                otherNamespaces.Remove("http://x-road.eu/xsd/identifiers");
 
             _codeCandidates.AddRange(classes);
             // Recursion happens after this namespace's classes are added, so candidates are
@@ -170,19 +173,27 @@ namespace Xtee.CodeDom
         }
 
         /// <summary>
-        /// Keeps property type namespaces other than XML Schema and SOAP encoding that have not
-        /// been visited yet; the prefix match also covers variants under those URIs.
+        /// Keeps the namespaces of property types and base types, of the classes and of their
+        /// nested anonymous classes, other than XML Schema and SOAP encoding that have not been
+        /// visited yet; the prefix match also covers variants under those URIs.
         /// </summary>
         private IEnumerable<string> OtherUsedNamespaces(IEnumerable<SchemaObjectClassInfo> generatedClasses)
         {
-            return generatedClasses.SelectMany(
+            return generatedClasses.SelectMany(WithNestedClasses).SelectMany(
                 y =>
-                y.Properties.Where(
-                    k => !k.SchemaTypeName.IsEmpty
-                         && !k.SchemaTypeName.Namespace.StartsWith("http://www.w3.org/2001/XMLSchema", System.StringComparison.OrdinalIgnoreCase)
-                         && !k.SchemaTypeName.Namespace.StartsWith("http://schemas.xmlsoap.org/soap/encoding", System.StringComparison.OrdinalIgnoreCase)
-                         && !_generatedForNamespaces.Contains(k.SchemaTypeName.Namespace)).Select(
-                             m => m.SchemaTypeName.Namespace)).Distinct();
+                y.Properties.Select(k => k.SchemaTypeName)
+                 .Concat(y.Extension != null ? new[] { y.Extension.NameInfo.QualifiedName } : new XmlQualifiedName[0])
+                 .Where(
+                    k => !k.IsEmpty
+                         && !k.Namespace.StartsWith("http://www.w3.org/2001/XMLSchema", System.StringComparison.OrdinalIgnoreCase)
+                         && !k.Namespace.StartsWith("http://schemas.xmlsoap.org/soap/encoding", System.StringComparison.OrdinalIgnoreCase)
+                         && !_generatedForNamespaces.Contains(k.Namespace)).Select(
+                             m => m.Namespace)).Distinct();
+        }
+
+        private static IEnumerable<SchemaObjectClassInfo> WithNestedClasses(SchemaObjectClassInfo clazz)
+        {
+            return new[] { clazz }.Concat(clazz.GetAnonymousClasses().SelectMany(WithNestedClasses));
         }
 
         private IList<ClassInfo> GetSchemaClasses(IEnumerable<XmlSchema> schemas)

@@ -125,7 +125,8 @@ namespace Xtee.CodeDom
 
         /// <summary>
         /// Only the first appinfo block is read; documentation is used only when there is no
-        /// appinfo. A repeated markup node name makes Add throw.
+        /// appinfo. Of markup nodes with the same name (xrd:title in two languages) the first is
+        /// kept.
         /// </summary>
         private static Dictionary<string, string> GetAppinfoList(XmlSchemaAnnotation annot)
         {
@@ -139,7 +140,7 @@ namespace Xtee.CodeDom
                     for (int z = 0; z <= ((XmlSchemaAppInfo) xi).Markup.Length - 1; z++)
                     {
                         XmlNode aa = ((XmlSchemaAppInfo) xi).Markup[z];
-                        annotationData.Add(aa.Name, aa.InnerText);
+                        if (!annotationData.ContainsKey(aa.Name)) annotationData.Add(aa.Name, aa.InnerText);
                     }                    
                     return annotationData;
                 }
@@ -151,7 +152,7 @@ namespace Xtee.CodeDom
                     for (int z = 0; z <= ((XmlSchemaDocumentation) xi).Markup.Length - 1; z++)
                     {
                         XmlNode aa = ((XmlSchemaDocumentation) xi).Markup[z];
-                        annotationData.Add(aa.Name, aa.InnerText);
+                        if (!annotationData.ContainsKey(aa.Name)) annotationData.Add(aa.Name, aa.InnerText);
                     }                    
                     return annotationData;
                 }

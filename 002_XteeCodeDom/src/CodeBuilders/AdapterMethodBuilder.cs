@@ -148,8 +148,9 @@ namespace Xtee.CodeDom.CodeBuilders
             foreach (InfoBase pi in _inputClass.Properties)
             {
                 // Input arguments reuse the parameter names from AddParameters, so both must use
-                // the same LowerFirstCharacter naming and the same property order.
-                parameters.Add(new CodeSnippetExpression(pi.Name.LowerFirstCharacter()));
+                // the same LowerFirstCharacter naming and the same property order; both are escaped
+                // alike (@class).
+                parameters.Add(new CodeArgumentReferenceExpression(pi.Name.LowerFirstCharacter()));
             }
 
             var createInput = new CodeObjectCreateExpression(_inputClass.NameInfo.GlobalName, parameters.ToArray());
@@ -198,10 +199,10 @@ namespace Xtee.CodeDom.CodeBuilders
             var headerElements = _inputHeader.Properties.OfType<ElementInfo>().ToList();
 
             var service = headerElements.FirstOrDefault(i => i.Name == "Service" && i.IsXroadSpecific);
-            // The service block is emitted only when the Service element is required; the
-            // generated code then needs a Service member in scope and overwrites its code and
-            // version with this operation's values.
-            if(service != null && service.IsRequired)
+            // The service block is emitted whenever the header has the Service element, required
+            // or optional; the generated code then needs a Service member in scope and overwrites
+            // its code and version with this operation's values.
+            if(service != null)
             {
                 var expr = new CodeVariableReferenceExpression("Service");
             

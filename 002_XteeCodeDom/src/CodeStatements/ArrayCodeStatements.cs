@@ -176,8 +176,8 @@ namespace Xtee.CodeDom.CodeStatements
         {
             var  arrayStatements = new List<CodeStatement>();
 
-            // Item minOccurs of 0 writes only non-null items; 1 writes every item; any other value
-            // throws, so minOccurs above 1 is not supported here.
+            // Item minOccurs of 0 writes only non-null items; 1 or more writes every item, after
+            // the loop's check of the item count.
             if (ElementPropertyInfo.ArrayItemElementInfo.OccurenceInfo.MinOccurs == 0)
             {
                 var loopStatements = new List<CodeStatement>();
@@ -191,13 +191,8 @@ namespace Xtee.CodeDom.CodeStatements
                 return arrayStatements;
             }
 
-            if (ElementPropertyInfo.ArrayItemElementInfo.OccurenceInfo.MinOccurs == 1)
-            {
-                arrayStatements.AddRange(GetWriterLoop(GetArrayItemTypeWriteStatements()));
-                return arrayStatements;
-            }
-
-            throw new NotImplementedException("Option not implemented!");
+            arrayStatements.AddRange(GetWriterLoop(GetArrayItemTypeWriteStatements()));
+            return arrayStatements;
         }
 
         /// <summary>

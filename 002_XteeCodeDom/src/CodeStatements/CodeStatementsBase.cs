@@ -629,11 +629,14 @@ namespace Xtee.CodeDom.CodeStatements
                 return new CodeMethodInvokeExpression(new CodeObjectCreateExpression(createType, new CodeCastExpression(cast, parameter)), "ToString");
         }
         /// <summary>
-        /// new &lt;typeName&gt;(Reader.ReadElementString(elementName[, namespace])).Value
+        /// new &lt;typeName&gt;(Reader.ReadElementString(elementName[, namespace])), and its .Value
+        /// for a built-in wrapper; a generated simple type is itself the property's value.
         /// </summary>
-        protected virtual CodePropertyReferenceExpression GetCreateTypeInvocationValue(string typeName, string elementName, bool forArrayItem)
+        protected virtual CodeExpression GetCreateTypeInvocationValue(string typeName, string elementName, bool forArrayItem)
         {
-            return new CodePropertyReferenceExpression(new CodeObjectCreateExpression(typeName, GetReadString(new CodePrimitiveExpression(elementName), GetNamespace(), forArrayItem)), "Value");
+            CodeExpression create = new CodeObjectCreateExpression(typeName, GetReadString(new CodePrimitiveExpression(elementName), GetNamespace(), forArrayItem));
+            TypeInfo typeInfo = forArrayItem ? ElementPropertyInfo.ArrayItemElementInfo.TypeInfo : PropertyInfo.TypeInfo;
+            return typeInfo.IsBuiltIn() ? new CodePropertyReferenceExpression(create, "Value") : create;
         }
         /// <summary>
         /// A nillable element gets xsi:nil="1". The null third argument leaves the namespace to the

@@ -70,20 +70,20 @@ namespace Xtee.CodeDom.DeclarationBuilders
                 var commandMember = new PropertyMember("XteeCommand", typeof (IXteeCommand));
 
                 // The service identity is baked into the generated getter as a snippet object
-                // initializer; each ServiceInfo value is placed between quotes unescaped, so a
-                // value holding a quote or backslash yields source that will not compile.
+                // initializer; each ServiceInfo value is written as a C# literal, so an unset
+                // (null) value stays null.
                 yield return new PropertyMember("Service", typeof(XsdIdentifiers.XRoadServiceIdentifierType),
                                                 new CodeStatementCollection()
                                                 {
-                                                    new CodeMethodReturnStatement(new CodeSnippetExpression(string.Format("new {0}(){{ObjectType = \"{1}\", XRoadInstance = \"{2}\",MemberClass = \"{3}\", MemberCode = \"{4}\", SubsystemCode = \"{5}\"}}",
+                                                    new CodeMethodReturnStatement(new CodeSnippetExpression(string.Format("new {0}(){{ObjectType = {1}, XRoadInstance = {2},MemberClass = {3}, MemberCode = {4}, SubsystemCode = {5}}}",
                                                                                      new object[]
                                                                                          {
                                                                                              serviceTypeReference.FullName,
-                                                                                             _serviceInfo.ObjectType,
-                                                                                             _serviceInfo.XroadInstance,
-                                                                                             _serviceInfo.MemberClass,
-                                                                                             _serviceInfo.MemberCode,
-                                                                                             _serviceInfo.SubsystemCode
+                                                                                             new CodePrimitiveExpression(_serviceInfo.ObjectType?.Value).ConvertToString(),
+                                                                                             new CodePrimitiveExpression(_serviceInfo.XroadInstance).ConvertToString(),
+                                                                                             new CodePrimitiveExpression(_serviceInfo.MemberClass).ConvertToString(),
+                                                                                             new CodePrimitiveExpression(_serviceInfo.MemberCode).ConvertToString(),
+                                                                                             new CodePrimitiveExpression(_serviceInfo.SubsystemCode).ConvertToString()
                                                     })))});
 
                 // The protocol version is a fixed string initializer, not read from the

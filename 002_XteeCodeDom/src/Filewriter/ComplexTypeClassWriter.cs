@@ -211,7 +211,7 @@ namespace Xtee.CodeDom.Filewriter
             var propNames = new List<string>();
             foreach (var prop in clazz.Properties)
             {
-                propNames.Add(prop.QualifiedName.Name);
+                if (prop is ElementInfo) propNames.Add(prop.QualifiedName.Name);
                 classDeclaration.Members.Add(new PropertyBuilder().GetPrivateField(prop));
                 classDeclaration.Members.Add(new PropertyBuilder().GetProperty(prop));
                 if (serializerDeclaration != null)
@@ -280,7 +280,8 @@ namespace Xtee.CodeDom.Filewriter
                 serializerDeclaration.Members.Add(CodeStatementsBase.GetWriteXmlAttributesMethodBody(writeAtributeStatements));
                 serializerDeclaration.Members.Add(CodeStatementsBase.GetXmlWriteMethodBody(writeStatements));
                 serializerDeclaration.Members.Add(CodeStatementsBase.GetReadXmlAttributesBody(readAtributeStatements));
-                // The read method also receives propNames, in the same order as clazz.Properties.
+                // The read method also receives propNames, the element names in the order of
+                // clazz.Properties.
                 serializerDeclaration.Members.Add(CodeStatementsBase.GetXmlReadMethodBody(readStatements, clazz.ParticleType, propNames));
             }
             //header specific metods

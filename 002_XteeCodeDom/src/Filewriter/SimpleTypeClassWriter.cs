@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.CodeDom;
+using System.Globalization;
 using System.CodeDom.Compiler;
 using System.Reflection;
 using System.Xml.Schema;
@@ -228,9 +229,10 @@ namespace Xtee.CodeDom.Filewriter
             foreach (XmlSchemaEnumerationFacet facet in swrapper.EnumerationFacets)
             {
                 Type type = swrapper.RuntimeType;
-                // A runtime type of IComparable cannot hold a constant, so such values are emitted
-                // as strings.
-                if (type == typeof(IComparable))
+                // Only numbers, bool and char can be constants besides strings, so the values of any
+                // other runtime type (IComparable, DateTime, TimeSpan, byte[]) are emitted as
+                // strings.
+                if (!type.IsPrimitive && type != typeof(decimal))
                     type = typeof(string);
 
                 string nameCandidate = facet.Annotation.FindAppInfo();
@@ -254,12 +256,9 @@ namespace Xtee.CodeDom.Filewriter
                 field.Attributes = (field.Attributes & ~MemberAttributes.AccessMask &
                                     ~MemberAttributes.ScopeMask) | MemberAttributes.Public | MemberAttributes.Const;
 
-                // String constants are quoted without escaping; non-string values are emitted as
-                // raw literals, so the facet value must already be valid C# for that type.
-                field.InitExpression = new CodeSnippetExpression("\"" + facet.Value + "\"");
-
-                if (type.FullName != "System.String")
-                    field.InitExpression = new CodeSnippetExpression(facet.Value);
+                // The value is written as a C# literal of the constant's type (escaped string,
+                // 1.5m, 1.5F ...).
+                field.InitExpression = new CodePrimitiveExpression(Convert.ChangeType(facet.Value, type, CultureInfo.InvariantCulture));
 
                 cls.Members.Add(field);
             }

@@ -78,7 +78,7 @@ namespace Xtee.CodeDom.MetaInfo {
                     string result = TypeInfo.Builtintype.FullName;
                     if (!IsRequired && (TypeInfo.Builtintype.FullName != "System.String" && TypeInfo.Builtintype.FullName != "System.Byte[]" && TypeInfo.Builtintype.FullName != typeof(MultipartFile).FullName))
                         result = _systemEquivalentFullTypeName = result + "?";
-                    if (_systemEquivalentFullTypeName == typeof(MultipartFile).FullName)
+                    if (result == typeof(MultipartFile).FullName)
                         result = _systemEquivalentFullTypeName = "global::" + typeof(MultipartFile).FullName;
                     return _systemEquivalentFullTypeName = result;
                 }

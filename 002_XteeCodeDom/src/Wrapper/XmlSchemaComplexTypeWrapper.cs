@@ -121,7 +121,8 @@ namespace Xtee.CodeDom.Wrapper
 
         /// <summary>
         /// Returns attributes first, then the elements of the content particle; an array type with
-        /// no elements yields only its single array item element.
+        /// no elements yields only its single array item element. The attributes of an extension
+        /// base are left to the base class.
         /// </summary>
         public XmlSchemaObjectCollection GetItems()
         {
@@ -132,7 +133,7 @@ namespace Xtee.CodeDom.Wrapper
                 foreach (DictionaryEntry item in ComplexType.AttributeUses)
                 {
                     var attribute = item.Value as XmlSchemaAttribute;
-                    if (attribute != null)
+                    if (attribute != null && (extType == null || !extType.ComplexType.AttributeUses.Contains((XmlQualifiedName)item.Key)))
                     {
                         // Anonymous attribute types stop generation instead of being skipped, so
                         // no attribute is silently dropped.
@@ -151,9 +152,9 @@ namespace Xtee.CodeDom.Wrapper
                         GetNestedChoiceAndSequenceElementsItems(items, (XmlSchemaSequence)particle);
                         break;
                     case "XmlSchemaAll":
-                        // An all group replaces the collection, so any attributes gathered above
-                        // are not returned for this case.
-                        items = ((XmlSchemaAll)particle).Items;
+                        // The all group's elements follow the attributes gathered above.
+                        foreach (XmlSchemaObject item in ((XmlSchemaAll)particle).Items)
+                            items.Add(item);
                         break;
                     case "XmlSchemaChoice":
                         GetNestedChoiceAndSequenceElementsItems(items, (XmlSchemaChoice)particle);

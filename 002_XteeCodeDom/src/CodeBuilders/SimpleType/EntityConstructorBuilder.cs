@@ -76,7 +76,7 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
                     var localVariableName = StringUtils.LowerFirstCharacter(extension.NameInfo.Name);
                     // The "@" prefix keeps a lowered name that happens to be a C# keyword valid as
                     // an identifier.
-                    var p = new CodeParameterDeclarationExpression(extension.NameInfo.Name, "@" + localVariableName);
+                    var p = new CodeParameterDeclarationExpression(extension.NameInfo.GlobalName, "@" + localVariableName);
                     cons.Parameters.Add(p);
                     cons.BaseConstructorArgs.Add(new CodeSnippetExpression("@" + localVariableName));
                     contructors.Add(cons);

@@ -1,4 +1,6 @@
+using System;
 using System.CodeDom;
+using System.Globalization;
 using Xtee.CodeDom.CodeStatements;
 using Xtee.CodeDom.MetaInfo;
 using Xtee.CodeDom.Utils;
@@ -27,27 +29,31 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
                 // Falls back to the raw enumeration value when the facet has no appinfo
                 // annotation.
                 if (string.IsNullOrEmpty(singleAnnot)) singleAnnot = enumerationFacet.Value;
-                var singleValueEqualExpression = string.Format("Value == {0}", enumerationFacet.Value);
-                var singleStringValueEqualExpression = string.Format("Value == \"{0}\"", enumerationFacet.Value);
+                // The facet value is written as a C# literal: a typed number for numeric runtime
+                // types, Parse of the text for the other non-string ones.
+                var facetLiteral = new CodePrimitiveExpression(enumerationFacet.Value).ConvertToString();
+                var singleValueEqualExpression = string.Format("Value == {0}", wrapper.RuntimeType.IsNumeric()
+                    ? new CodePrimitiveExpression(Convert.ChangeType(enumerationFacet.Value, wrapper.RuntimeType, CultureInfo.InvariantCulture)).ConvertToString()
+                    : "Parse(" + facetLiteral + ")");
+                var singleStringValueEqualExpression = string.Format("Value == {0}", facetLiteral);
                 // For IComparable-typed wrappers the comparison is made on the constructor
                 // argument's string form.
                 if (wrapper.RuntimeType == typeof(System.IComparable))
                 {
-                    singleValueEqualExpression = string.Format("value.ToString() == {1}", typeof(string).FullName, "\"" + enumerationFacet.Value + "\"");
-                    singleStringValueEqualExpression = string.Format("value.ToString() == {1}", typeof(string).FullName, "\"" + enumerationFacet.Value + "\"");
+                    singleValueEqualExpression = string.Format("value.ToString() == {1}", typeof(string).FullName, facetLiteral);
+                    singleStringValueEqualExpression = string.Format("value.ToString() == {1}", typeof(string).FullName, facetLiteral);
                 }
                 // List types whose constructor takes no string, or takes no arguments, compare the
                 // instance's own ToString output.
                 if (( type.ToString() == "System.Xml.Schema.Datatype_List" && clsConstructor.Parameters.Count > 0 && clsConstructor.Parameters[0].Type.BaseType != typeof(string).FullName) ||
                     (type.ToString() == "System.Xml.Schema.Datatype_List" && clsConstructor.Parameters.Count == 0))
                 {
-                    singleValueEqualExpression = string.Format("ToString() == {1}", typeof(string).FullName, "\"" + enumerationFacet.Value + "\"");
-                    singleStringValueEqualExpression = string.Format("ToString() == {1}", typeof(string).FullName, "\"" + enumerationFacet.Value + "\"");
+                    singleValueEqualExpression = string.Format("ToString() == {1}", typeof(string).FullName, facetLiteral);
+                    singleStringValueEqualExpression = string.Format("ToString() == {1}", typeof(string).FullName, facetLiteral);
                 }
                 var singleValueEqualSnippet = new CodeSnippetExpression(singleValueEqualExpression);
-                var singleAnnoteSnippet = new CodeSnippetExpression("\"" + singleAnnot + "\"");
-                // String runtime types need the facet value quoted in the comparison; other types
-                // compare against it as a literal.
+                var singleAnnoteSnippet = new CodePrimitiveExpression(singleAnnot);
+                // String runtime types compare against the facet value's string literal.
                 if (wrapper.RuntimeType.FullName == typeof(string).FullName)
                     singleValueEqualSnippet = new CodeSnippetExpression(singleStringValueEqualExpression);
                 var singleAnnotationIfStatement = new CodeConditionStatement(
@@ -100,14 +106,14 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
                     CodeExpression newValueExpr;
                     if (!wrapper.RuntimeType.IsNumeric())
                         newValueExpr = new CodeMethodInvokeExpression(null, "Parse",
-                                                                      new CodeSnippetQuotedExpression(facet.Value));
+                                                                      new CodePrimitiveExpression(facet.Value));
                     else
                         newValueExpr = new CodeCastingExpression(wrapper.RuntimeType.FullName, facet.Value);
                     if (facet is System.Xml.Schema.XmlSchemaPatternFacet)
                     {
-                        // Written as a verbatim string so backslashes in the regex pattern are not
-                        // treated as escape sequences.
-                        clsConstructor.Statements.Add(new CodeAssignStatement(new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), "Pattern"), new CodeSnippetQuotedExpression(facet.Value).AsVerbatim()));
+                        // Written as an escaped string literal, so backslashes and quotes in the
+                        // regex pattern are kept as they are.
+                        clsConstructor.Statements.Add(new CodeAssignStatement(new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), "Pattern"), new CodePrimitiveExpression(facet.Value)));
                     }
                     else if (facet is System.Xml.Schema.XmlSchemaFractionDigitsFacet)
                     {

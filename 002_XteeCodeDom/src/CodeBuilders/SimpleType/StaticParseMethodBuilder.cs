@@ -21,8 +21,8 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
             codeMemberMethod.Parameters.Add(p);
 
             codeMemberMethod.ReturnType = new CodeTypeReference(wrapper.NameInfo.GlobalName);
-            // A list type parses by its own TryParse and wraps the result; other types try each
-            // non-string constructor parameter type's TryParse in constructor order.
+            // A list type parses by its own TryParse and wraps the result's item list; other types
+            // try each non-string constructor parameter type's TryParse in constructor order.
             if (wrapper.Datatype.ToString() == "System.Xml.Schema.Datatype_List")
             {
                 var globalName = wrapper.NameInfo.GlobalName;
@@ -35,7 +35,7 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
                     new CodeSnippetExpression(globalName + ".TryParse(value,out " + resultVariableName + ")"),
                     new CodeMethodReturnStatement(new CodeObjectCreateExpression(wrapper.NameInfo.Name,
                                                                                  new CodeSnippetExpression(
-                                                                                     resultVariableName))));
+                                                                                     resultVariableName + ".Value"))));
                 codeMemberMethod.Statements.Add(ifStatement);
             }
             else

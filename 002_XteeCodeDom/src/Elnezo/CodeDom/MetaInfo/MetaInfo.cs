@@ -95,8 +95,8 @@ namespace Xtee.CodeDom.MetaInfo
                 foreach (var memberType in wrapper.MemberTypes)
                 {
                     // Every member type must resolve; an unresolved member stops loading of the
-                    // whole union.
-                    var schemaObject = memberType.ToSchemaType(resolver);
+                    // whole union. A built-in member (xs:int) is not in the schema set.
+                    var schemaObject = memberType.HasBuiltInType() ? XmlSchemaType.GetBuiltInSimpleType(memberType) : memberType.ToSchemaType(resolver);
                     // Onbekende typen worden niet gevonden
                     if (schemaObject == null)
                     {
