@@ -68,8 +68,8 @@ namespace Xtee.Tests
         {
             // Two xrd:title of one enumeration value, quotes in values and patterns, decimal and
             // date enumerations, a union with xs:int, items with minOccurs 2, an xs:all type with
-            // an attribute, a base type with an attribute in another namespace, an element named
-            // class and a header without the service part.
+            // an attribute, a base type with an attribute in another namespace, an array of MTOM
+            // attachments, an element named class and a header without the service part.
             var root = GenerateAndCompile("generator-corners.wsdl", "Corners");
             try
             {

@@ -8,7 +8,8 @@ namespace Xtee.CodeDom.CodeStatements
 {
     /// <summary>
     /// Emits read and write statements for a property whose type is a built-in value or a binary
-    /// file attachment; attachments are recognised by a non-null AttachmentInfo on the element.
+    /// file attachment; attachments are recognised by a non-null AttachmentInfo on the element (on
+    /// the item element for an array).
     /// </summary>
     internal class BuiltinTypeCodeStatements : CodeStatementsBase
     {
@@ -44,8 +45,8 @@ namespace Xtee.CodeDom.CodeStatements
 
             if (IsTypeFileInfo())
             {
-                var swaRefAttachmentInfo = ElementPropertyInfo.AttachmentInfo as SwaRefAttachmentInfo;
-                var mtomAttachmentInfo = ElementPropertyInfo.AttachmentInfo as MtomAttachmentInfo;
+                var swaRefAttachmentInfo = AttachmentInfo as SwaRefAttachmentInfo;
+                var mtomAttachmentInfo = AttachmentInfo as MtomAttachmentInfo;
 
                 // Argument order is value, element name, writer; the MTOM branch appends the
                 // expected content type as a fourth argument, so this list must stay first.
@@ -69,7 +70,7 @@ namespace Xtee.CodeDom.CodeStatements
                     statements.Add(GetWriteAttachmentStatement("WriteMtomAttachment", writeAttachmentParameters));
                 }
                 else
-                    throw new NotImplementedException(ElementPropertyInfo.AttachmentInfo.GetType().ToString());
+                    throw new NotImplementedException(AttachmentInfo.GetType().ToString());
             }
             else 
             {
@@ -120,8 +121,8 @@ namespace Xtee.CodeDom.CodeStatements
                     new CodeSnippetExpression("Reader")
                 };
 
-                var swaRefAttachmentInfo = ElementPropertyInfo.AttachmentInfo as SwaRefAttachmentInfo;
-                var mtomAttachmentInfo = ElementPropertyInfo.AttachmentInfo as MtomAttachmentInfo;
+                var swaRefAttachmentInfo = AttachmentInfo as SwaRefAttachmentInfo;
+                var mtomAttachmentInfo = AttachmentInfo as MtomAttachmentInfo;
 
 
                 if (swaRefAttachmentInfo != null)
@@ -135,7 +136,7 @@ namespace Xtee.CodeDom.CodeStatements
                     expression = GetReadAttachmentExpression("ReadMtomAttachment", methodParams);
                 }
                 else
-                    throw new NotImplementedException(ElementPropertyInfo.AttachmentInfo.GetType().ToString());
+                    throw new NotImplementedException(AttachmentInfo.GetType().ToString());
             }
             else
                 expression = GetCreateTypeInvocationValue(GetFullTypeName(), GetElementName(), IsArray);
@@ -163,9 +164,16 @@ namespace Xtee.CodeDom.CodeStatements
 
         private bool IsTypeFileInfo()
         {
-            // Null-conditional access makes properties without element info count as
-            // non-attachments.
-            return ElementPropertyInfo?.AttachmentInfo != null;
+            return AttachmentInfo != null;
+        }
+
+        /// <summary>
+        /// Null-conditional access makes properties without element info count as
+        /// non-attachments.
+        /// </summary>
+        private AttachmentInfo AttachmentInfo
+        {
+            get { return (IsArray ? ElementPropertyInfo.ArrayItemElementInfo : ElementPropertyInfo)?.AttachmentInfo; }
         }
 
         public override List<CodeStatement> GetTypeContentWriteStatement()
