@@ -116,44 +116,6 @@ namespace Xtee.Core.Client
             OfRequest = ofRequest;
             OfResponse = ofResponse;
         }
-
-        internal void AddFor(ISoapHttpResponse response)
-        {
-            if (_settings.Storage.StoreMessages)
-            {
-                OfResponse = new FileInfo(ResolvePath(false));
-                // CreateNew throws if the file already exists, so an existing message is never
-                // overwritten.
-                using (Stream writer = File.Open(OfResponse.FullName, FileMode.CreateNew, FileAccess.ReadWrite))
-                {
-                    response.SaveResponse(writer);
-                }
-            }
-        }
-
-        internal void AddFor(ISoapHttpRequest request)
-        {
-            if (_settings.Storage.StoreMessages)
-            {
-                OfRequest = new FileInfo(ResolvePath(true));
-                using (Stream writer = File.Open(OfRequest.FullName, FileMode.CreateNew, FileAccess.ReadWrite))
-                {
-                    request.SaveRequest(writer);
-                }
-            }
-        }
-
-        /// <summary>
-        /// Builds the path from the storage root, direction, user id and service name in the
-        /// configured format, creating the folder if needed.
-        /// </summary>
-        private string ResolvePath(bool forRequest)
-        {
-            return
-                new MessagePathStructure(_settings.Storage.MainRoot, forRequest, null,
-                                         _personalCode, _serviceCode).SetFormat(
-                                             _settings.Storage.MessagePathFormat).EnsureFolder().FullPath;
-        }
     }
 
 

@@ -13,6 +13,7 @@ namespace Xtee.Core.Client
     public abstract class AbstractXteeCommand : IXteeCommand
     {
         private IXteeClientConfiguration configuration;
+        private IFaultDetailSerializer faultDetailSerializer;
 
         protected AbstractXteeCommand(Config.Configuration configuration)
         {
@@ -33,6 +34,15 @@ namespace Xtee.Core.Client
             set { configuration = value; }
         }
 
+        public abstract void Add(ICommandInterceptor interceptor);
+
+        /// <summary>
+        /// The reader of the response takes the fault detail with this serializer.
+        /// </summary>
+        public void Set(IFaultDetailSerializer faultDetailSerializer)
+        {
+            this.faultDetailSerializer = faultDetailSerializer;
+        }
 
         /// <summary>
         ///  Execute action 
@@ -42,7 +52,15 @@ namespace Xtee.Core.Client
         /// <exception cref="NoNullAllowedException">if request url is not specified</exception>
         /// <exception cref="Exception">validation failed on response or  plain .net exceptions like no connection or no response </exception>
         /// <exception cref="XteeResponseProcessingFailedException">Wrapping exception for all possible exceptions which can be raised durin process</exception>
-        public ISoapEnvelope Execute(ISoapEnvelope requestEnvelope)
+        public virtual ISoapEnvelope Execute(ISoapEnvelope requestEnvelope)
+        {
+            return Execute(requestEnvelope, new XteeSoapRequest(configuration));
+        }
+
+        /// <summary>
+        /// Execute through the given request, whose stored files and events the caller follows.
+        /// </summary>
+        protected ISoapEnvelope Execute(ISoapEnvelope requestEnvelope, XteeSoapRequest xteerequest)
         {
             // With the parameterless constructor, Configuration must be assigned before Execute,
             // or this first dereference fails.
@@ -54,7 +72,6 @@ namespace Xtee.Core.Client
                 log.Info(string.Format("Executing command : Operation [{0}], Message: [{1}] .", requestEnvelope.OperationName, requestEnvelope.Body.GetType().Name));
 
 
-            var xteerequest = new XteeSoapRequest(configuration);
             using (var response = xteerequest.RunSoap(requestEnvelope))
             {
                 try
@@ -66,7 +83,7 @@ namespace Xtee.Core.Client
                         throw new Exception("Response returned a Http WebException!");
                     using (var content = response.GetResponseSoapMessage().GetEnvelope())
                     {
-                        var result = new XteeSerializer().Deserialize<SoapEnvelope>(content, response.GetResponseSoapMessage());
+                        var result = new XteeSerializer { FaultDetailSerializer = faultDetailSerializer }.Deserialize<SoapEnvelope>(content, response.GetResponseSoapMessage());
                         result.Attachments = response.GetResponseSoapMessage().Attachments;
 
                         // The fault thrown here is caught below, so callers receive it wrapped, as

@@ -86,6 +86,7 @@ namespace Xtee.Core.Client
                         soaprequest.SaveRequest(requestStream); // save envelope
                     }
                 }
+                OnBeforeMakingHttpRequest();
                 var response = soaprequest.GetResponse();
                 
                 // The response is saved only after GetResponse returns. If saving fails, the
@@ -108,6 +109,13 @@ namespace Xtee.Core.Client
                 // is left for the caller to dispose.
                 if (soaprequest != null) soaprequest.Dispose();
             }
+        }
+
+        /// <summary>
+        /// Called once the request is stored, just before it is sent.
+        /// </summary>
+        protected virtual void OnBeforeMakingHttpRequest()
+        {
         }
         #endregion
         private static readonly ILog logger =
