@@ -13,10 +13,21 @@ namespace Xtee.Core.Client.Config
     public class Configuration : IXteeClientConfiguration
     {
         public const string SectionName = "client.configuration";
+        private static readonly object syncRoot = new object();
 
         public Configuration()
         {
-            var section = (ClientConfigurationSection)ConfigurationManager.GetSection(SectionName);
+            ClientConfigurationSection section;
+            lock (syncRoot)
+            {
+                section = (ClientConfigurationSection)ConfigurationManager.GetSection(SectionName);
+                // Under Mono, once System.Web's configuration is in use (System.Web.Services reads
+                // it), GetSection looks only there: the application's own file is read then.
+                if (section == null)
+                    section = (ClientConfigurationSection)ConfigurationManager.OpenMappedExeConfiguration(
+                        new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile },
+                        ConfigurationUserLevel.None).GetSection(SectionName);
+            }
             if (section == null)
                 throw new ConfigurationErrorsException("Unable to find configuration section -> " + SectionName + " from  configuration file!");
 
