@@ -35,7 +35,7 @@ namespace Xtee.Core.Adapter.Gateway
         /// Always returns the header of the envelope loaded at the start, whichever branch served
         /// the request.
         /// </summary>
-        protected override IHeader OnServe(HttpContextWrapper wrapper)
+        protected override Envelope.Header.IHeader OnServe(HttpContextWrapper wrapper)
         {
             var requestEnvelope = wrapper.LoadEmptyEnvelope();
             var serviceService = new AdapterService();
