@@ -180,6 +180,15 @@ namespace Xtee.CodeDom
         }
 
         /// <summary>
+        /// A simple-content extension of a simple type that adds attributes: it is generated as an
+        /// entity with the attributes and a Value property for the text, not as a simple type.
+        /// </summary>
+        public static bool IsSimpleContentWithAttributes(this XmlSchemaComplexType complexType)
+        {
+            return complexType.ContentModel is XmlSchemaSimpleContent && complexType.AttributeUses.Count > 0 && complexType.BaseXmlSchemaType is XmlSchemaSimpleType;
+        }
+
+        /// <summary>
         /// User defined means the type name is outside the XML Schema namespace and the SOAP
         /// encoding types.
         /// </summary>

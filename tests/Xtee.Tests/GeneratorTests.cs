@@ -69,7 +69,8 @@ namespace Xtee.Tests
             // Two xrd:title of one enumeration value, quotes in values and patterns, decimal and
             // date enumerations, a union with xs:int, items with minOccurs 2, an xs:all type with
             // an attribute, a base type with an attribute in another namespace, an array of MTOM
-            // attachments, an element named class and a header without the service part.
+            // attachments, an element named class, a header without the service part and
+            // simple-content types with attributes on xs:decimal and on a simple type.
             var root = GenerateAndCompile("generator-corners.wsdl", "Corners");
             try
             {
@@ -77,6 +78,10 @@ namespace Xtee.Tests
                 Assert.Contains("Service.ServiceCode = \"doIt\"", query);
                 Assert.Contains("(@class,", query);
                 Assert.Contains("public const decimal N15 = 1.5m;", Text(root, "Rate.cs"));
+                // The simple-content type keeps its attribute beside the text value.
+                var amount = Text(root, "AmountSerializer.cs");
+                Assert.Contains("\"currency\"", amount);
+                Assert.Contains("Writer.WriteString(", amount);
             }
             finally
             {

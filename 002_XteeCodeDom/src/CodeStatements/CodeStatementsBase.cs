@@ -421,10 +421,7 @@ namespace Xtee.CodeDom.CodeStatements
         public IEnumerable<CodeStatement> GetWriteXmlAttributesStatements()
         {
             string ns = PropertyInfo.QualifiedName.Namespace;
-            CodeSnippetExpression access = GetElementAccessExpressionStatement();
-            CodeExpression text = PropertyInfo.TypeInfo.IsBuiltIn()
-                ? (CodeExpression)GetCreateTypeInvocationToString(PropertyInfo.TypeInfo.RuntimeType, GetFullTypeName(), access)
-                : new CodeMethodInvokeExpression(access, "ToString");
+            CodeExpression text = GetTextExpression();
             CodeStatement write = new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeSnippetExpression("Writer"), "WriteAttributeString",
                 new CodeSnippetExpression("Writer.LookupPrefix(" + new CodePrimitiveExpression(ns).ConvertToString() + ")"), new CodePrimitiveExpression(GetElementName(false)), new CodePrimitiveExpression(ns), text));
 
@@ -443,9 +440,7 @@ namespace Xtee.CodeDom.CodeStatements
         public IEnumerable<CodeStatement> GetReadXmlAttributesStatements()
         {
             string variable = "val_" + PropertyInfo.Name;
-            CodeExpression value = PropertyInfo.TypeInfo.IsBuiltIn()
-                ? (CodeExpression)new CodePropertyReferenceExpression(new CodeObjectCreateExpression(GetFullTypeName(), new CodeVariableReferenceExpression(variable)), "Value")
-                : new CodeObjectCreateExpression(GetFullTypeName(), new CodeVariableReferenceExpression(variable));
+            CodeExpression value = GetValueExpression(new CodeVariableReferenceExpression(variable));
             CodeConditionStatement assign = new CodeConditionStatement(
                 new CodeBinaryOperatorExpression(new CodeVariableReferenceExpression(variable), CodeBinaryOperatorType.IdentityInequality, new CodePrimitiveExpression(null)),
                 new CodeAssignStatement(GetElementAccessExpressionStatement(), value));
@@ -456,6 +451,46 @@ namespace Xtee.CodeDom.CodeStatements
                 new CodeVariableDeclarationStatement(typeof(string), variable, new CodeMethodInvokeExpression(new CodeSnippetExpression("Reader"), "GetAttribute",
                     new CodePrimitiveExpression(GetElementName(false)), new CodePrimitiveExpression(PropertyInfo.QualifiedName.Namespace))),
                 assign };
+        }
+
+        /// <summary>
+        /// The value as text: through the Xsd wrapper of a built-in type, else the simple type's
+        /// own ToString.
+        /// </summary>
+        private CodeExpression GetTextExpression()
+        {
+            CodeSnippetExpression access = GetElementAccessExpressionStatement();
+            return PropertyInfo.TypeInfo.IsBuiltIn()
+                ? (CodeExpression)GetCreateTypeInvocationToString(PropertyInfo.TypeInfo.RuntimeType, GetFullTypeName(), access)
+                : new CodeMethodInvokeExpression(access, "ToString");
+        }
+
+        private CodeExpression GetValueExpression(CodeExpression text)
+        {
+            return PropertyInfo.TypeInfo.IsBuiltIn()
+                ? (CodeExpression)new CodePropertyReferenceExpression(new CodeObjectCreateExpression(GetFullTypeName(), text), "Value")
+                : new CodeObjectCreateExpression(GetFullTypeName(), text);
+        }
+
+        /// <summary>
+        /// The text of a simple-content type with attributes (SimpleContentInfo), written between
+        /// its element's tags unless null.
+        /// </summary>
+        public CodeStatement GetWriteTextStatement()
+        {
+            return new CodeConditionStatement(GetElementNotEqualsNull(false), new CodeExpressionStatement(GetWriteString(GetTextExpression())));
+        }
+
+        /// <summary>
+        /// Reads the text that follows the start tag; an element with no text leaves the value
+        /// unset and the reader on the end tag.
+        /// </summary>
+        public CodeStatement GetReadTextStatement()
+        {
+            return new CodeConditionStatement(
+                new CodeBinaryOperatorExpression(GetReaderProperty("NodeType"), CodeBinaryOperatorType.IdentityInequality, GetXmlNodeTypeProperty("EndElement")),
+                new CodeAssignStatement(GetElementAccessExpressionStatement(), GetValueExpression(GetReaderProperty("Value"))),
+                new CodeExpressionStatement(GetReaderMethod("Read")));
         }
 
         private CodeStatement GetAttributeRequiredStatement()

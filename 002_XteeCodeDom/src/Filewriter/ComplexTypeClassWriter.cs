@@ -228,7 +228,12 @@ namespace Xtee.CodeDom.Filewriter
 
                     if (codeStatement != null)
                     {
-                        if (prop is AttributeInfo)
+                        if (prop is SimpleContentInfo)
+                        {
+                            writeStatements.Add(codeStatement.GetWriteTextStatement());
+                            readStatements.Add(codeStatement.GetReadTextStatement());
+                        }
+                        else if (prop is AttributeInfo)
                         {
                             writeAtributeStatements.AddRange(codeStatement.GetWriteXmlAttributesStatements());
                             readAtributeStatements.AddRange(codeStatement.GetReadXmlAttributesStatements());

@@ -24,9 +24,9 @@ namespace Xtee.CodeDom.MetaInfo
                 if (_isUserDefined != null)
                     return _isUserDefined.Value;
 
-                // Only simple-content types and array wrappers can be user defined. Every other
-                // complex type yields false.
-                if (_xmlSchemaComplexType.ContentModel is XmlSchemaSimpleContent)
+                // Only simple-content types without attributes and array wrappers can be user
+                // defined. Every other complex type yields false.
+                if (_xmlSchemaComplexType.ContentModel is XmlSchemaSimpleContent && !_xmlSchemaComplexType.IsSimpleContentWithAttributes())
                 {
                     return (_isUserDefined = IsComplexTypeUserDefined()) ?? default(bool);
                 }

@@ -235,11 +235,13 @@ namespace Xtee.CodeDom.MetaInfo {
 
             do {
                 EntityClassNameInfo entityNameInfo = EntityClassNameInfo.Create(wrapper, anonymousClassTypeName);
-                if (wrapper.ComplexType.ContentModel is XmlSchemaSimpleContent) {
+                if (wrapper.ComplexType.ContentModel is XmlSchemaSimpleContent && !wrapper.ComplexType.IsSimpleContentWithAttributes()) {
                     info = SimpleTypeClassInfo.Load(wrapper.ComplexType, entityNameInfo.Resolver, entityNameInfo.Name);
                 } else {
                     var particleType = XmlSchemaComplexTypeWrapper.GetParticleType(wrapper.ComplexType, wrapper.Resolver);
                     info = new SchemaObjectClassInfo(entityNameInfo, particleType, wrapper.IsAbstract, wrapper.GetElementPath(), (SchemaObjectClassInfo)info, wrapper.GetItems());
+                    if (wrapper.ComplexType.IsSimpleContentWithAttributes())
+                        ((SchemaObjectClassInfo)info).AddProperty(new SimpleContentInfo((XmlSchemaSimpleType)wrapper.ComplexType.BaseXmlSchemaType, (SchemaObjectClassInfo)info));
                 }
                 wrapper = wrapper.GetExtensionType();
                 info.NestContainer = owner;
