@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Runtime.Remoting.Messaging;
 using System.Web;
 using Xtee.Core.Adapter.Config;
 using log4net;
@@ -27,20 +28,20 @@ namespace Xtee.Core.Adapter
 
         private readonly AbstractService service;
         protected readonly IAdapterConfiguration configuration;
-        private AsyncTaskDelegate processRequestDelegate;
 
         private readonly RequestProcessWatch watch = new RequestProcessWatch();
         #region Implementation of IHttpAsyncHandler
 
         public IAsyncResult BeginProcessRequest(HttpContext context, AsyncCallback cb, object obj)
         {
-            processRequestDelegate = ProcessRequest;
+            // One handler serves concurrent requests: the delegate travels with its IAsyncResult.
+            AsyncTaskDelegate processRequestDelegate = ProcessRequest;
             return processRequestDelegate.BeginInvoke(context, cb, obj);
         }
 
         public void EndProcessRequest(IAsyncResult ar)
         {
-            processRequestDelegate.EndInvoke(ar);
+            ((AsyncTaskDelegate)((AsyncResult)ar).AsyncDelegate).EndInvoke(ar);
         }
 
         #endregion
@@ -55,10 +56,12 @@ namespace Xtee.Core.Adapter
         {
             HttpContext.Current = context;
             using (var httpContextWrapper = new HttpContextWrapper(context, configuration))
-            using (var process = watch.Go(httpContextWrapper.ClientIpAddress))
             {
+                RequestProcessWatch.RunningProcess process = null;
                 try
                 {
+                    // Inside the try: an empty client address is answered with a SOAP fault.
+                    process = watch.Go(httpContextWrapper.ClientIpAddress);
                     this.service.Serve(httpContextWrapper);
                 }
                 catch (Exception e)
@@ -67,7 +70,11 @@ namespace Xtee.Core.Adapter
                 }
                 finally
                 {
-                    OnProcessRequestEnd(process, httpContextWrapper);
+                    if (process != null)
+                    {
+                        OnProcessRequestEnd(process, httpContextWrapper);
+                        process.Dispose();
+                    }
                 }
             }
         }

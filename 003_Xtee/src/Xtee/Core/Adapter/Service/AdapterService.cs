@@ -29,11 +29,13 @@ namespace Xtee.Core.Adapter.Service {
                 SoapEnvelope requestSoapEnvelope = new XteeSerializer().Deserialize<SoapEnvelope>(requestMessage.GetEnvelope(), requestMessage);
                 serviceConfiguration.CommandInterceptor?.Begin(requestSoapEnvelope);
                 object service = serviceConfiguration.Operations.GetRequestProcessorService(requestSoapEnvelope);
-                var responseSoapEnvelope = new SoapEnvelope(requestSoapEnvelope.OperationName + "Response", requestSoapEnvelope.Header);
+                // The response answers in the request's namespaces and echoes its header, a fault too.
+                var responseSoapEnvelope = new SoapEnvelope(requestSoapEnvelope.TargetNamespace, requestSoapEnvelope.OtherNamespaceDeclarations,
+                                                            requestSoapEnvelope.OperationName + "Response", requestSoapEnvelope.Header, null);
+                responseSoapEnvelope.HeaderStream = requestSoapEnvelope.HeaderStream;
                 try
                 {
                     responseSoapEnvelope.Body = InvokeServiceMethod(requestSoapEnvelope, service);
-                    responseSoapEnvelope.HeaderStream = requestSoapEnvelope.HeaderStream;
                 }
                 catch (Exception e)
                 {

@@ -61,7 +61,10 @@ namespace Xtee.Core.Adapter.Service.Config
 
         protected override object GetElementKey(ConfigurationElement element)
         {
-            var key = string.Format("{0}.{1}", ((XteeOperationConfigElement)element).ServiceCode, ((XteeOperationConfigElement)element).Version);
+            // The whole identifier the match uses, so two subsystems with one service code both stay.
+            var operation = (XteeOperationConfigElement)element;
+            var key = string.Format("{0}.{1}.{2}.{3}.{4}.{5}", operation.XRoadInstance, operation.MemberClass, operation.MemberCode,
+                                    operation.SubSystemCode, operation.ServiceCode, operation.Version);
             return key;
         }
         #endregion
