@@ -10,6 +10,17 @@ namespace Xtee.Core.Adapter.Config
         protected static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         protected abstract string GetSectionName();
         
+        /// <summary>
+        /// Under Mono, once System.Web's configuration is in use outside an ASP.NET host (System.Web.Services
+        /// reads it), GetSection looks only there: the application's own file is read then.
+        /// </summary>
+        protected static object GetApplicationSection(string sectionName)
+        {
+            return ConfigurationManager.GetSection(sectionName) ?? ConfigurationManager.OpenMappedExeConfiguration(
+                new ExeConfigurationFileMap { ExeConfigFilename = System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile },
+                ConfigurationUserLevel.None).GetSection(sectionName);
+        }
+
         protected IAdapterConfiguration LoadAdapterConfiguration(string configPath)
         {
             
@@ -20,7 +31,7 @@ namespace Xtee.Core.Adapter.Config
                     object configurationSection;
                     if (string.IsNullOrEmpty(configPath))
                     {
-                        configurationSection = ConfigurationManager.GetSection(GetSectionName());
+                        configurationSection = GetApplicationSection(GetSectionName());
                         if (configurationSection == null)
                             throw new ConfigurationErrorsException("Unable to find configuration section -> " + GetSectionName() + " from  configuration file!");
                     }

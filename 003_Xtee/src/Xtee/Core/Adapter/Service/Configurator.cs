@@ -34,7 +34,7 @@ namespace Xtee.Core.Adapter.Service
 
         public static bool ConfigExists
         {
-            get { return ConfigurationManager.GetSection("adapter.configuration") != null; }
+            get { return GetApplicationSection("adapter.configuration") != null; }
         }
     }
 }
