@@ -223,6 +223,24 @@ namespace Xtee.Core.Adapter {
             return requestMessage;
         }
 
+        /// <summary>
+        /// Reads the request (from the start) for its header and operation only, sets OperationInfo
+        /// from the service the header names, and rewinds the request for the next reader.
+        /// </summary>
+        public Envelope.EmptySoapEnvelope LoadEmptyEnvelope() {
+            IsDisposed();
+            RequestStream.Position = 0;
+            try {
+                using ( var requestMessage = LoadInputMessage() ) {
+                    var envelope = new XteeSerializer().Deserialize<Envelope.EmptySoapEnvelope>( requestMessage.GetEnvelope(), requestMessage );
+                    operationInfo = envelope.Operation;
+                    return envelope;
+                }
+            } finally {
+                RequestStream.Position = 0;
+            }
+        }
+
         public void FlushResponse() {
 
             IsDisposed();

@@ -3,6 +3,7 @@ using Xtee.Core.Exceptions;
 using Xtee.Core.Types;
 using System.Linq;
 using System.Xml;
+using Metadata.Xroad.Eu.Headers;
 
 namespace Xtee.Core.Envelope 
 {
@@ -48,7 +49,23 @@ namespace Xtee.Core.Envelope
 						{
 							this.clazz.Header = new XRoadStandardHeader();
 						}
-						base.GetMetaData(this.clazz.Header).NewSerializer(this.clazz.Header).ReadXml(Reader);
+						if (Reader.NamespaceURI == "http://x-road.eu/xsd/xroad.xsd")
+						{
+							// X-Road 4.0: client, service, userId, id and protocolVersion are read; the
+							// header's other children are skipped.
+							var header = new ListMethodsInputHeader();
+							this.clazz.Header = header;
+							var headerSerializer = new ListMethodsInputHeaderSerializer(header);
+							while (Reader.NodeType == XmlNodeType.Element)
+							{
+								headerSerializer.ReadXml(Reader);
+								if (Reader.NodeType == XmlNodeType.Element) Reader.Skip();
+							}
+						}
+						else
+						{
+							base.GetMetaData(this.clazz.Header).NewSerializer(this.clazz.Header).ReadXml(Reader);
+						}
 						Reader.ReadEndElement();
 					}
 					else 

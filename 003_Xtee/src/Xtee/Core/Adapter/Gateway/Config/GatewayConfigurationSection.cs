@@ -2,6 +2,7 @@ using Xtee.Core.Adapter.Config;
 using System.Configuration;
 using System.Collections.Generic;
 using System;
+using Xroad.Eu.Xsd.Identifiers;
 
 namespace Xtee.Core.Adapter.Gateway.Config
 {
@@ -72,6 +73,28 @@ namespace Xtee.Core.Adapter.Gateway.Config
             CheckAmbiguousSectionsInRedirectSection();
             ResolveDestinationUrisInRedirectSection();
             base.PostDeserialize();
+        }
+
+        /// <summary>
+        /// The routed services (producer.name.version as subsystem, service code and version); with
+        /// forSubSystem, those of that producer or of the producer it is an alternate name of.
+        /// </summary>
+        public override List<XRoadServiceIdentifierType> GetMethodList(string forSubSystem)
+        {
+            var producer = GetProducerName(forSubSystem);
+            var types = new List<XRoadServiceIdentifierType>();
+            foreach (IXteeRedirectConfigElement redirectConfig in Redirections)
+            {
+                if (string.IsNullOrEmpty(redirectConfig.Name)) continue;
+                if (!string.IsNullOrEmpty(producer) && redirectConfig.Producer != producer) continue;
+                types.Add(new XRoadServiceIdentifierType()
+                {
+                    SubsystemCode = redirectConfig.Producer,
+                    ServiceCode = redirectConfig.Name,
+                    ServiceVersion = redirectConfig.Version
+                });
+            }
+            return types;
         }
 
         /// <summary>

@@ -13,5 +13,11 @@ namespace Xtee.Core.Adapter.Service.Config
         string ServiceCode { get; set; }
         string Version { get; set; }
         string Service { get; set; }
+        /// <summary>
+        /// The gateway names a service producer.name.version: for X-Road 4.0 identifiers the
+        /// producer is the subsystem code and the name the service code.
+        /// </summary>
+        string Producer { get; }
+        string Name { get; }
     }
 }

@@ -113,6 +113,16 @@ namespace Xtee.Core.Adapter.Service.Config
                 this["servicehandler"] = value;
             }
         }
+
+        public string Producer
+        {
+            get { return SubSystemCode; }
+        }
+
+        public string Name
+        {
+            get { return ServiceCode; }
+        }
         #endregion
         #region ToString override
         public override string ToString()
