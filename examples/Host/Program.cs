@@ -113,6 +113,7 @@ namespace Xtee.Examples.Host
 
         public override string GetHttpVerbName() { return method; }
         public override string GetRemoteAddress() { return remoteAddress; }
+        public override int GetLocalPort() { string host; return headers.TryGetValue("Host", out host) && host.Contains(":") ? int.Parse(host.Substring(host.LastIndexOf(':') + 1)) : 80; }
         public override string GetKnownRequestHeader(int index)
         {
             string value;
