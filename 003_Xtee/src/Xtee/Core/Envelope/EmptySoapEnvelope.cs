@@ -51,8 +51,8 @@ namespace Xtee.Core.Envelope
 						}
 						if (Reader.NamespaceURI == "http://x-road.eu/xsd/xroad.xsd")
 						{
-							// X-Road 4.0: client, service, userId, id and protocolVersion are read; the
-							// header's other children are skipped.
+							// X-Road 4.0: client, service, userId, id and protocolVersion are read into a
+							// header of those fields (ListMethodsInputHeader's); other children are skipped.
 							var header = new ListMethodsInputHeader();
 							this.clazz.Header = header;
 							var headerSerializer = new ListMethodsInputHeaderSerializer(header);
