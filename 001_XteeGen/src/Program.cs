@@ -27,10 +27,9 @@ namespace Xtee.Gen
             foreach (var item in configurations.Item)
             {
                 Console.WriteLine("Generating " + item.Name + " from " + item.WsdlPath);
-                var count = 0;
                 new WsdlGen(item.ImplOutputFolder, item.ModelOutputFolder, item.WsdlPath, item.Name, new ServiceInfo()) { GenerateClientMethodsNamely = item.GenerateOperationsNamely }
-                    .Generate(total => Console.WriteLine(total + " files to write"), () => Console.Write("\r" + ++count + " written"));
-                Console.WriteLine();
+                    .Generate(total => Console.Write("about " + total + " classes: "), () => Console.Write("."));
+                Console.WriteLine(" done");
             }
             return 0;
         }
