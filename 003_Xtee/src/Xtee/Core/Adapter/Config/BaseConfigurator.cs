@@ -14,7 +14,7 @@ namespace Xtee.Core.Adapter.Config
         /// Under Mono, once System.Web's configuration is in use outside an ASP.NET host (System.Web.Services
         /// reads it), GetSection looks only there: the application's own file is read then.
         /// </summary>
-        protected static object GetApplicationSection(string sectionName)
+        protected internal static object GetApplicationSection(string sectionName)
         {
             return ConfigurationManager.GetSection(sectionName) ?? ConfigurationManager.OpenMappedExeConfiguration(
                 new ExeConfigurationFileMap { ExeConfigFilename = System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile },

@@ -20,13 +20,7 @@ namespace Xtee.Core.Client.Config
             ClientConfigurationSection section;
             lock (syncRoot)
             {
-                section = (ClientConfigurationSection)ConfigurationManager.GetSection(SectionName);
-                // Under Mono, once System.Web's configuration is in use (System.Web.Services reads
-                // it), GetSection looks only there: the application's own file is read then.
-                if (section == null)
-                    section = (ClientConfigurationSection)ConfigurationManager.OpenMappedExeConfiguration(
-                        new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile },
-                        ConfigurationUserLevel.None).GetSection(SectionName);
+                section = (ClientConfigurationSection)Adapter.Config.BaseConfigurator.GetApplicationSection(SectionName);
             }
             if (section == null)
                 throw new ConfigurationErrorsException("Unable to find configuration section -> " + SectionName + " from  configuration file!");

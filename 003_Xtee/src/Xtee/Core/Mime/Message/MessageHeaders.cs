@@ -22,5 +22,11 @@ namespace Xtee.Core.Mime.Message
             text.Append("\r\n");
             return System.Text.Encoding.ASCII.GetBytes(text.ToString());
         }
+
+        public void WriteTo(System.IO.Stream output)
+        {
+            var bytes = ToByteArray();
+            output.Write(bytes, 0, bytes.Length);
+        }
     }
 }

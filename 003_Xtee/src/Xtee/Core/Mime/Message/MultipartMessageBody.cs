@@ -48,10 +48,7 @@ namespace Xtee.Core.Mime.Message
         public void Save(Stream outputStream, bool inlcudeHeaders)
         {
             if (inlcudeHeaders)
-            {
-                var headers = MessageHeaders.ToByteArray();
-                outputStream.Write(headers, 0, headers.Length);
-            }
+                MessageHeaders.WriteTo(outputStream);
             if (Preamble != null)
                 Preamble.Save(outputStream);
             foreach (var part in MimeParts)

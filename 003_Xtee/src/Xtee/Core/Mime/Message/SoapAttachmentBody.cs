@@ -53,10 +53,7 @@ namespace Xtee.Core.Mime.Message
         public void Save(Stream outputStream, bool inlcudeHeaders)
         {
             if (inlcudeHeaders)
-            {
-                var headers = MessageHeaders.ToByteArray();
-                outputStream.Write(headers, 0, headers.Length);
-            }
+                MessageHeaders.WriteTo(outputStream);
             using (var content = Attachment.OpenRead())
             {
                 BodyInfo.Encode(content, outputStream);

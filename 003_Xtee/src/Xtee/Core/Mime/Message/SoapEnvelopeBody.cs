@@ -51,10 +51,7 @@ namespace Xtee.Core.Mime.Message
         public void Save(Stream outputStream, bool inlcudeHeaders)
         {
             if (inlcudeHeaders)
-            {
-                var headers = MessageHeaders.ToByteArray();
-                outputStream.Write(headers, 0, headers.Length);
-            }
+                MessageHeaders.WriteTo(outputStream);
             // ToArray still works once a reader has disposed the stream.
             var content = Envelope.ToArray();
             outputStream.Write(content, 0, content.Length);
