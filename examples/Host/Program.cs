@@ -43,13 +43,15 @@ namespace Xtee.Examples.Host
                         else context.Response.AddHeader(header.Key, header.Value);
                     }
                     context.Response.OutputStream.Write(response.Body, 0, response.Body.Length);
+                    context.Response.Close();
                 }
                 catch (Exception e)
                 {
+                    // A failure ends this request only (the client may be gone): log it and go on listening.
                     Console.Error.WriteLine(e);
-                    context.Response.StatusCode = 500;
+                    try { context.Response.StatusCode = 500; context.Response.Close(); }
+                    catch (Exception) { context.Response.Abort(); }
                 }
-                context.Response.Close();
             }
         }
     }

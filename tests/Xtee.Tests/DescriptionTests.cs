@@ -20,7 +20,7 @@ namespace Xtee.Tests
         }
 
         [Theory]
-        [InlineData("persons-v4.wsdl")]
+        [InlineData("persons.wsdl")]
         [InlineData("persons-v4-http.wsdl")]
         [InlineData("persons-v4-swaref-mime.wsdl")]
         public void LoadsAndCompilesOfflineFromAnotherDirectory(string wsdl)
