@@ -66,18 +66,25 @@ namespace Xtee.CodeDom
 
             code = File.Open(outputFile, FileMode.Truncate);
             sw = new StreamWriter(code, Encoding.UTF8);
-            var provider = new CSharpCodeProvider();
-            codeGenerator = provider.CreateGenerator(sw);
-            var options = new CodeGeneratorOptions();
+            try
+            {
+                var provider = new CSharpCodeProvider();
+                codeGenerator = provider.CreateGenerator(sw);
+                var options = new CodeGeneratorOptions();
 
-            logger.Debug("Generating code to file : " + OutputFile);
-            // The snippet unit contributes only the using text; the first namespace is written
-            // separately, so it must exist or indexing throws.
-            codeGenerator.GenerateCodeFromCompileUnit(CompileUnit, sw, options);
-            codeGenerator.GenerateCodeFromNamespace(CompileUnit.Namespaces[0],
-                                                    sw, options);
-            sw.Close();
-            code.Close();
+                logger.Debug("Generating code to file : " + OutputFile);
+                // The snippet unit contributes only the using text; the first namespace is written
+                // separately, so it must exist or indexing throws.
+                codeGenerator.GenerateCodeFromCompileUnit(CompileUnit, sw, options);
+                codeGenerator.GenerateCodeFromNamespace(CompileUnit.Namespaces[0],
+                                                        sw, options);
+            }
+            finally
+            {
+                // Closed also when generation throws, so the file is not left open.
+                sw.Close();
+                code.Close();
+            }
             logger.Debug("Code generation successful: ");
 
             return new FileInfo(outputFile);

@@ -71,6 +71,8 @@ namespace Xtee.CodeDom
             _generatedForNamespaces = new List<string>();
             _codeCandidates = new List<ClassInfo>();
             CollectCandidates(_description.Port.TargetNamespace.Namespace);
+            // Progress is counted once per candidate of every namespace visited.
+            _progressThreshold(_codeCandidates.Count);
             WriteCode();
         }
 
@@ -83,9 +85,6 @@ namespace Xtee.CodeDom
             var classes = new List<ClassInfo>();
             _generatedForNamespaces.Add(targetNamespace);
             var compiledSchemaSet = CompileSchema(targetNamespace);
-            // The threshold is set again for every namespace visited; the extra 3 matches the
-            // three support classes yielded by GetSupportClasses.
-            _progressThreshold(_description.ObjectCount(targetNamespace) + 3);
 
             // Output folders are deleted per namespace before any file is written, because all
             // writing happens later in WriteCode.
@@ -117,8 +116,9 @@ namespace Xtee.CodeDom
 
             _codeCandidates.AddRange(classes);
             // Recursion happens after this namespace's classes are added, so candidates are
-            // written in depth-first discovery order.
-            otherNamespaces.Each(CollectCandidates);
+            // written in depth-first discovery order; a namespace that an earlier branch already
+            // visited is skipped.
+            otherNamespaces.Where(x => !_generatedForNamespaces.Contains(x)).Each(CollectCandidates);
         }
 
         /// <summary>
@@ -219,8 +219,8 @@ namespace Xtee.CodeDom
 
         private IEnumerable<ClassInfo> GetSupportClasses()
         {
-            // These three yields correspond to the "+ 3" in the progress threshold; the query
-            // class takes the shared namespace declaration list filled during collection.
+            // The query class takes the shared namespace declaration list filled during
+            // collection.
             yield return new SupportClassInfo(new SupportClassNameInfo(_description.Port, _adapterName, "XteeQuery").PrependAdapterNameToName().SupportsClientSide(), new ClientEndPointDeclarationBuilder(_description, generateClientMethodsNamely, _adapterName, _serviceInfo, _otherNamespaceDeclarations));
             yield return new SupportClassInfo(new SupportClassNameInfo(_description.Port, _adapterName, "XteeService").PrependAdapterNameToName(), new ServiceEndPointDeclarationBuilder(_description));
             yield return new SupportClassInfo(new SupportClassNameInfo(_description.Port, _adapterName, "XteeOperationMetainfoList"), new OperationMetainfoListDeclarationBuilder(_description));

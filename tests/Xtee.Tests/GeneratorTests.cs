@@ -69,8 +69,10 @@ namespace Xtee.Tests
             // Two xrd:title of one enumeration value, quotes in values and patterns, decimal and
             // date enumerations, a union with xs:int, items with minOccurs 2, an xs:all type with
             // an attribute, a base type with an attribute in another namespace, an array of MTOM
-            // attachments, an element named class, a header without the service part and
-            // simple-content types with attributes on xs:decimal and on a simple type.
+            // attachments, an element named class, a header without the service part,
+            // simple-content types with attributes on xs:decimal and on a simple type, negative
+            // bounds, a union of inline types only, quotes and backslashes in fixed and default
+            // attribute values and two references with other occurrences to one element.
             var root = GenerateAndCompile("generator-corners.wsdl", "Corners");
             try
             {
@@ -82,6 +84,11 @@ namespace Xtee.Tests
                 var amount = Text(root, "AmountSerializer.cs");
                 Assert.Contains("\"currency\"", amount);
                 Assert.Contains("Writer.WriteString(", amount);
+                Assert.Contains("public virtual string Note", Text(root, "NoteOptional.cs"));
+                // A null wrapper of a string converts to a null string, as a null string converts
+                // to a null wrapper.
+                var color = System.Reflection.Assembly.LoadFrom(Path.Combine(root, "Corners.dll")).GetType("Corners.Xroad.Eu.Producer.Color");
+                Assert.Null(color.GetMethods().Single(x => x.Name == "op_Implicit" && x.ReturnType == typeof(string)).Invoke(null, new object[] { null }));
             }
             finally
             {

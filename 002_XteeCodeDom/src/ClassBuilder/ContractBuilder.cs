@@ -1,5 +1,6 @@
 using System.CodeDom;
 using System.Collections.Generic;
+using Xtee.Core.Utils;
 using log4net;
 
 namespace Xtee.CodeDom.ClassBuilder
@@ -20,8 +21,8 @@ namespace Xtee.CodeDom.ClassBuilder
 		}
 	
 		/// <summary>
-		/// Each property getter returns a field of the same name, so the generated class must also
-		/// declare those fields.
+		/// Each property getter returns a field named after it with its first letter lowered, so the
+		/// generated class must also declare those fields.
 		/// </summary>
 		public static List<CodeMemberProperty> BuildProperties(params string[] propertyNames)
 		{
@@ -34,7 +35,7 @@ namespace Xtee.CodeDom.ClassBuilder
 				prop.Attributes = MemberAttributes.Public;
 
 				prop.GetStatements.Add(new CodeMethodReturnStatement(
-					new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), propname)));
+					new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), propname.LowerFirstCharacter())));
 				properties.Add(prop);
 			}
 			return properties;

@@ -132,8 +132,8 @@ namespace Xtee.CodeDom.ClassBuilder
         {
             // Creates an empty file only if it is absent, and closes the handle at once so the
             // writer can open it. The folders must already exist, or File.Create throws.
-            if (!File.Exists(implOutputFolder + filename + ".cs")) File.Create(implOutputFolder + filename + ".cs").Close();
-            return implOutputFolder + filename + ".cs";
+            if (!File.Exists(implOutputFolder + "\\" + filename + ".cs")) File.Create(implOutputFolder + "\\" + filename + ".cs").Close();
+            return implOutputFolder + "\\" + filename + ".cs";
         }
     }
 }

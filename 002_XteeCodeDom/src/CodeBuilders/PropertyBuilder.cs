@@ -69,15 +69,15 @@ namespace Xtee.CodeDom.CodeBuilders
             var fullTypeName = attributeInfo.FullTypeName;
             var field = GetPrivateField(attributeInfo.Name, type);
 
-            // A fixed value takes precedence over a default value; each is passed as a string
-            // literal to the type's constructor.
+            // A fixed value takes precedence over a default value; each is passed as an escaped
+            // string literal to the type's constructor.
             if (!string.IsNullOrEmpty(attributeInfo.FixedValue))
             {
-                field.InitExpression = new CodeObjectCreateExpression(fullTypeName, new CodeSnippetExpression(string.Format("\"{0}\"", attributeInfo.FixedValue)));
+                field.InitExpression = new CodeObjectCreateExpression(fullTypeName, new CodePrimitiveExpression(attributeInfo.FixedValue));
             }
             else if (!string.IsNullOrEmpty(attributeInfo.DefaultValue))
             {
-                field.InitExpression = new CodeObjectCreateExpression(fullTypeName, new CodeSnippetExpression(string.Format("\"{0}\"", attributeInfo.DefaultValue)));
+                field.InitExpression = new CodeObjectCreateExpression(fullTypeName, new CodePrimitiveExpression(attributeInfo.DefaultValue));
             }
             return field;
         }

@@ -75,7 +75,7 @@ namespace Xtee.CodeDom.Filewriter
             // Passing null as the parent marks this serializer as top level.
             // AddSerializerAttribute then uses the qualified name and namespace of the class
             // itself, not its declaration path.
-            var serializerDeclaration = BuildSerializer(_targetSchemaObjectClass, declaration.Name, null);
+            var serializerDeclaration = BuildSerializer(info, declaration.Name, null);
             BuildClassContent(info, declaration, serializerDeclaration);
             foreach (var x in info.GetAnonymousClasses())
             {

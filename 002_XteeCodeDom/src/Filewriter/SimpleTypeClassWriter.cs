@@ -111,7 +111,7 @@ namespace Xtee.CodeDom.Filewriter
             if(swrapper.IsList())
             {
                   var target = ((SimpleListTypeClassInfo) swrapper).BaseItemType;
-                  return target.NameInfo.GlobalName;
+                  if (target != null) return target.NameInfo.GlobalName;
             }else if(swrapper.IsRestriction())
             {
                 if(swrapper is SimpleRestrictionTypeClassInfo)
@@ -329,9 +329,8 @@ namespace Xtee.CodeDom.Filewriter
 
                 }
 
-                // This checks MemberTypes but then loops over BaseTypes, so inline union members
-                // get constructors only when named member types are present.
-                if (union.MemberTypes != null)
+                // Inline union members (the base types) get a constructor each.
+                if (union.BaseTypes != null)
                 {
 
                     int anonIndex = 0;

@@ -78,16 +78,14 @@ namespace Xtee.CodeDom.Generator
                 if (!Directory.Exists(implOutputFolder + "\\" + namespaze + "\\Serializers"))
                     Directory.CreateDirectory(implOutputFolder + "\\" + namespaze + "\\Serializers");
 
-                // These paths join the folder and namespace with no separator, unlike the two
-                // checks above, so they only line up if the output folder ends with a backslash.
-                if (!Directory.Exists(implOutputFolder + namespaze + "\\Messages"))
-                    Directory.CreateDirectory(implOutputFolder + namespaze + "\\Messages");
+                if (!Directory.Exists(implOutputFolder + "\\" + namespaze + "\\Messages"))
+                    Directory.CreateDirectory(implOutputFolder + "\\" + namespaze + "\\Messages");
 
-                if (!Directory.Exists(implOutputFolder + namespaze + "\\Messages\\Interfaces"))
-                    Directory.CreateDirectory(implOutputFolder + namespaze + "\\Messages\\Interfaces");
+                if (!Directory.Exists(implOutputFolder + "\\" + namespaze + "\\Messages\\Interfaces"))
+                    Directory.CreateDirectory(implOutputFolder + "\\" + namespaze + "\\Messages\\Interfaces");
 
-                if (!Directory.Exists(implOutputFolder + namespaze + "\\Messages\\Serializers"))
-                    Directory.CreateDirectory(implOutputFolder + namespaze + "\\Messages\\Serializers");
+                if (!Directory.Exists(implOutputFolder + "\\" + namespaze + "\\Messages\\Serializers"))
+                    Directory.CreateDirectory(implOutputFolder + "\\" + namespaze + "\\Messages\\Serializers");
 
                 // Each builder writes into its own file, so the three namespaces are added to
                 // three separate compile units.
@@ -119,10 +117,10 @@ namespace Xtee.CodeDom.Generator
         /// </summary>
         private string CreateCsFile(string filename)
         {
-            if (!File.Exists(implOutputFolder + filename + ".cs"))
-                File.Create(implOutputFolder + filename + ".cs").Close();
+            if (!File.Exists(implOutputFolder + "\\" + filename + ".cs"))
+                File.Create(implOutputFolder + "\\" + filename + ".cs").Close();
 
-            return implOutputFolder + filename + ".cs";
+            return implOutputFolder + "\\" + filename + ".cs";
         }
 
         /// <summary>

@@ -87,7 +87,9 @@ namespace Xtee.CodeDom.MetaInfo
         public static ClassPropertyInfo Load(XmlSchemaElement element, SchemaObjectClassInfo owner, bool typeAttributesNotInteresting)
         {
             // A ref element carries no type of its own, so it is swapped for the global element it
-            // points to before anything else reads its type.
+            // points to before anything else reads its type. Its minOccurs belongs to the
+            // reference, so it is kept first.
+            var minOccurs = element.MinOccurs;
             if(!element.RefName.IsEmpty)
             {
                 element = element.RefName.ToSchemaElement(owner.Resolver);
@@ -111,7 +113,7 @@ namespace Xtee.CodeDom.MetaInfo
                 isItemUdf, isAnonymous, isAbstract,
                 fullPropertyTypeName, element,
                 new OccurenceInfo(
-                    element.MinOccurs,
+                    minOccurs,
                     element.IsNillable,
                     arrayItemTypeInfo,
                     ArrayItemTypeInfo.IsSpecialArray(element)),

@@ -320,6 +320,9 @@ namespace Xtee.CodeDom.MetaInfo
                             return _fullName = TryToResolveAnonymousTypeName(arrayElement);
                         }
 
+                        if (arrayElement.SchemaTypeName.HasBuiltInType())
+                            return TypeMappings.GetXsdType(arrayElement.SchemaTypeName.Name, arrayElement.SchemaTypeName.Namespace).FullName;
+
                         return new EntityClassNameInfo(arrayElement.SchemaTypeName, false, Resolver).GlobalName;
 
                     }
@@ -350,7 +353,7 @@ namespace Xtee.CodeDom.MetaInfo
             if (Element.IsComplexType() && Element.ElementSchemaType != null && Element.ElementSchemaType.IsSoapEncArray())
                 throw new NonGeneratableTypeException("SOAP-ENC:ARRAY not supported in document/literal style.");
 
-            bool isSpecialArray = GetIsSpecialArray(Element);
+            bool isSpecialArray = IsSpecialArray;
 
             if (isSpecialArray)
                 return this;
@@ -393,6 +396,11 @@ namespace Xtee.CodeDom.MetaInfo
 
                 element.MinOccurs = minOccurs; // put minOccurs attribute
                 element.MaxOccurs = maxOccurs; // put maxOccurs attribute
+
+                // Other references to the same global element put their own values there, so
+                // this reference keeps its occurrence now.
+                _occurenceInfo = new OccurenceInfo(minOccurs);
+                _isSpecialArray = GetIsSpecialArray(element);
             }
 
             // Runs on the resolved declaration, so a ref is checked against the element it points

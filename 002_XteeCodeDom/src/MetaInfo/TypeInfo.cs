@@ -118,7 +118,8 @@ namespace Xtee.CodeDom.MetaInfo {
         /// <summary>
         /// Names under Xroad.Eu.Xsd.Identifiers are never built in. A type found in Xtee.Core must
         /// have a runtime mapping or this throws, except MultipartFile, which is returned as
-        /// itself. A name found in neither place and not a listed system type gives null.
+        /// itself. A listed nullable name (System.Int32?) gives its underlying type. A name found in
+        /// neither place and not a listed system type gives null.
         /// </summary>
         protected Type EvalBuiltinType(string fullName) {
 
@@ -136,7 +137,7 @@ namespace Xtee.CodeDom.MetaInfo {
                     throw new Exception("Couldnt resolve system type for : " + sys);
             } else {
                 if (IsSystemType(fullName)) {
-                    result = Type.GetType(fullName);
+                    result = Type.GetType(fullName.TrimEnd('?'));
                     if (result == null)
                         throw new Exception("Couldnt resolve system type by : " + fullName);
                 }

@@ -218,7 +218,7 @@ namespace Xtee.CodeDom.Wrapper
                 {
                     if ((this.simpleType.Content) is XmlSchemaSimpleTypeUnion)
                     {
-                        return ((XmlSchemaSimpleTypeUnion)this.simpleType.Content).MemberTypes;
+                        return ((XmlSchemaSimpleTypeUnion)this.simpleType.Content).MemberTypes ?? new XmlQualifiedName[0];
                     }
                     else return new List<XmlQualifiedName>();
                 }

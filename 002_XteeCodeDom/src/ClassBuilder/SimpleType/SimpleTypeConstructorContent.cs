@@ -117,7 +117,7 @@ namespace Xtee.CodeDom.ClassBuilder.SimpleType
                         clsConstructor.Statements.Add(
                             new CodeAssignStatement(
                                 new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), "VaiksemKui"),
-                                new CodeSnippetExpression("(" + wrapper.RuntimeType.FullName + ")" + facet.Value)
+                                new CodeSnippetExpression("(" + wrapper.RuntimeType.FullName + ")(" + facet.Value + ")")
                                 )
                            );
                     }
@@ -126,7 +126,7 @@ namespace Xtee.CodeDom.ClassBuilder.SimpleType
                         clsConstructor.Statements.Add(
                            new CodeAssignStatement(
                                new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), "VaiksemVordneKui"),
-                               new CodeSnippetExpression("(" + wrapper.RuntimeType.FullName + ")" + facet.Value)
+                               new CodeSnippetExpression("(" + wrapper.RuntimeType.FullName + ")(" + facet.Value + ")")
                                )
                           );
                     }
@@ -144,7 +144,7 @@ namespace Xtee.CodeDom.ClassBuilder.SimpleType
                         clsConstructor.Statements.Add(
                            new CodeAssignStatement(
                                new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), "SuuremKui"),
-                               new CodeSnippetExpression( "(" + wrapper.RuntimeType.FullName + ")" + facet.Value)
+                               new CodeSnippetExpression( "(" + wrapper.RuntimeType.FullName + ")(" + facet.Value + ")")
                                )
                           );
                     }
@@ -153,7 +153,7 @@ namespace Xtee.CodeDom.ClassBuilder.SimpleType
                         clsConstructor.Statements.Add(
                           new CodeAssignStatement(
                               new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), "SuuremVordneKui"),
-                              new CodeSnippetExpression("(" + wrapper.RuntimeType.FullName + ")" + facet.Value)
+                              new CodeSnippetExpression("(" + wrapper.RuntimeType.FullName + ")(" + facet.Value + ")")
                               )
                          );
                     }

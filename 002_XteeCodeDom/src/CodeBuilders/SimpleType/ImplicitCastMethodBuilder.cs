@@ -13,6 +13,11 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
         {
             var codeMemberMethod = new CodeMemberMethod();
             codeMemberMethod.Parameters.Add(new CodeParameterDeclarationExpression(wrapper.NameInfo.Name, "value"));
+            // As in the reverse conversion, a null wrapper of a string converts to a null string.
+            if (wrapper.RuntimeType == typeof(string))
+                codeMemberMethod.Statements.Add(new CodeConditionStatement(
+                                                    new CodeSnippetExpression("value==null"),
+                                                    new CodeStatement[] { new CodeMethodReturnStatement(new CodeSnippetExpression("null")) }));
             codeMemberMethod.Statements.Add(new CodeMethodReturnStatement(new CodeSnippetExpression("value.Value")));
             codeMemberMethod.Attributes = System.CodeDom.MemberAttributes.Public | System.CodeDom.MemberAttributes.Static | System.CodeDom.MemberAttributes.Final;
             // CodeDom has no operator member, so the operator keyword is written into the return

@@ -108,7 +108,7 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
                         newValueExpr = new CodeMethodInvokeExpression(null, "Parse",
                                                                       new CodePrimitiveExpression(facet.Value));
                     else
-                        newValueExpr = new CodeCastingExpression(wrapper.RuntimeType.FullName, facet.Value);
+                        newValueExpr = new CodeCastingExpression(wrapper.RuntimeType.FullName, "(" + facet.Value + ")");
                     if (facet is System.Xml.Schema.XmlSchemaPatternFacet)
                     {
                         // Written as an escaped string literal, so backslashes and quotes in the
