@@ -55,5 +55,12 @@ namespace Xtee.Tests
             Assert.Equal(typeof(DateTime), TypeMappings.GetRuntimeType(typeof(XsdDate)));
             Assert.Null(TypeMappings.GetRuntimeType(typeof(string)));
         }
+
+        [Fact]
+        public void SchemaNamespacesBecomeCodeNamespacesAndNoNamespaceAnEmptyOne()
+        {
+            Assert.Equal("Persons.Xroad.Eu.Producer", Xtee.Core.Utils.StringUtils.ToCodeNamespace(new System.Xml.XmlQualifiedName("person", "http://persons.x-road.eu/producer")));
+            Assert.Equal("", Xtee.Core.Utils.StringUtils.ToCodeNamespace(new System.Xml.XmlQualifiedName("person")));
+        }
     }
 }

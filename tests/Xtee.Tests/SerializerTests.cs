@@ -124,6 +124,17 @@ namespace Xtee.Tests
             Assert.Contains("xmlns:meta=\"" + MetaNs + "\"", responseXml);
         }
 
+        [Fact]
+        public void AMemberIdentifierRoundTripsWithoutTheElementsOfOtherKinds()
+        {
+            var member = new XRoadIdentifierType { ObjectType = (XRoadObjectType)"MEMBER", XRoadInstance = "EE", MemberClass = "GOV", MemberCode = "70000001" };
+            var stream = Write(member);
+            Assert.DoesNotContain("serviceCode", Text(stream));
+            var read = new XteeSerializer().Deserialize<XRoadIdentifierType>(stream);
+            Assert.Equal("70000001", read.MemberCode);
+            Assert.Null(read.ServerCode);
+        }
+
         private static string[] HeaderChildren(Stream header)
         {
             var doc = new XmlDocument();

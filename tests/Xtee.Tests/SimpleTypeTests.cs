@@ -29,7 +29,8 @@ namespace Xtee.Tests
         {
             public Code(string value) : base(value)
             {
-                Pattern = "^[A-Z]{2}[0-9]+$";
+                // As a schema writes it: the pattern matches the whole value.
+                Pattern = "[A-Z]{2}[0-9]+";
                 PikkusVaiksemVordneKui = 5;
                 Validate();
             }
@@ -50,6 +51,7 @@ namespace Xtee.Tests
         {
             Assert.Equal("EE12", new Code("EE12").Value);
             Assert.Throws<XteeSimpleTypePatternMismatchException>(() => new Code("ee12"));
+            Assert.Throws<XteeSimpleTypePatternMismatchException>(() => new Code("xEE12"));
             Assert.Throws<XteeSimpleTypeValidationException>(() => new Code("EE1234"));
             Assert.Equal(1, new Amount(1).Value);
             Assert.Throws<XteeSimpleTypeValidationException>(() => new Amount(0));

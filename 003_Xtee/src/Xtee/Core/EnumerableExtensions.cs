@@ -56,7 +56,7 @@ namespace Xtee.Core
             var result = source.FirstOrDefault(predicate);
             // A matching null item, or a matching default value type such as 0, is treated as not
             // found and throws.
-            if (result != null)
+            if (!Equals(result, default(TSource)))
             {
                 return result;
             }

@@ -70,7 +70,7 @@ namespace Xtee.Core
             {
                 int result = TypeQualifiedName.GetHashCode();
                 result = (result * 397) ^ SerializedType.GetHashCode();
-                result = (result * 397) ^ IsPrimary.GetHashCode();
+                result = (result * 397) ^ IsForMessage.GetHashCode();
                 return result;
             }
         }

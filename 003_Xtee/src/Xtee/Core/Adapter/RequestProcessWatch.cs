@@ -100,7 +100,8 @@ namespace Xtee.Core.Adapter {
                         Log.Info( "====== Finished processing, elapsed seconds : " +
                                                 Math.Round( stopWatch.Elapsed.TotalSeconds, 3 ) + " =====" );
 
-                        owner.total = owner.total.Add( stopWatch.Elapsed );
+                        // Requests end on several threads at once; each adds its time alone.
+                        lock ( owner ) owner.total = owner.total.Add( stopWatch.Elapsed );
 
                         stopWatch = null;
                         processIncrement.Dispose();

@@ -21,9 +21,8 @@ namespace Xtee.Core.Types
         /// </summary>
         protected override void Validate()
         {
-            // Regex.IsMatch is unanchored unless the pattern anchors itself, so a match anywhere
-            // in the text passes.
-            if (Pattern != null && !Regex.IsMatch(_value.ToString(), Pattern))
+            // A schema pattern matches the whole value, so it is anchored at both ends.
+            if (Pattern != null && !Regex.IsMatch(_value.ToString(), "^(?:" + Pattern + ")$"))
             {
                 throw new XteeSimpleTypePatternMismatchException(string.Format("Vaartus: [{0}] , ei vasta patternile : \"{1}\"", _value.ToString(), Pattern));
             }

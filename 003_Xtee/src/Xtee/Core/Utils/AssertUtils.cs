@@ -10,13 +10,12 @@ namespace Xtee.Core.Utils
 	public sealed class AssertUtils
 	{
 		/// <summary>
-		/// Unanchored pattern: it matches if any part of the string has the form name.name.version,
-		/// so longer strings with extra text also pass.
+		/// The whole string has the form name.name.version, each part present.
 		/// </summary>
-		public const string SERVICECODE_PATTERN = @"[A-Za-z_]*\.[A-Za-z_0-9]*\.[A-Za-z0-9]*";
+		public const string SERVICECODE_PATTERN = @"^[A-Za-z_]+\.[A-Za-z_0-9]+\.[A-Za-z0-9]+$";
 
 		/// <summary>
-		/// Throws ArgumentException when the code has no part in the form
+		/// Throws ArgumentException when the code is not in the form
 		/// database.servicename.version; a null argument makes Regex.IsMatch throw
 		/// ArgumentNullException.
 		/// </summary>

@@ -14,7 +14,7 @@ namespace Xtee.Core.Utils {
 	    /// <param name="qname">Qualified name of the type</param>
 	    /// <returns>Valid namespace</returns>
 	    public static string ToCodeNamespace(this XmlQualifiedName qname) {
-			if (qname.IsEmpty)
+			if (qname.IsEmpty || qname.Namespace.Length == 0)
 				return String.Empty;
 			return ToCodeNamespace(qname.Namespace);
 	    }

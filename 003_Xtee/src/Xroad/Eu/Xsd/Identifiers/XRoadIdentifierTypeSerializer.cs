@@ -69,20 +69,18 @@ namespace Xroad.Eu.Xsd.Identifiers {
 				Writer.WriteString(new XsdString((String) clazz.SubsystemCode).ToString());
 		        Writer.WriteEndElement();
 				}
-        		// groupCode, securityCategoryCode and serverCode are required here alongside the
-        		// service and member fields. A record with any of them unset cannot be written.
+        		// groupCode, serviceCode, securityCategoryCode and serverCode are optional like
+        		// subsystemCode: each kind of identifier carries only its own ones.
+				if (clazz.GroupCode != null) {
         		Writer.WriteStartElement(Writer.LookupPrefix("http://x-road.eu/xsd/identifiers"), "groupCode", "http://x-road.eu/xsd/identifiers");
-				if (clazz.GroupCode == null) {
-					throw new NillableNotAllowedException("Nullable is not allowed for element : GroupCode");
-				}
 				Writer.WriteString(new XsdString((String) clazz.GroupCode).ToString());
 		        Writer.WriteEndElement();
-        		Writer.WriteStartElement(Writer.LookupPrefix("http://x-road.eu/xsd/identifiers"), "serviceCode", "http://x-road.eu/xsd/identifiers");
-				if (clazz.ServiceCode == null) {
-					throw new NillableNotAllowedException("Nullable is not allowed for element : ServiceCode");
 				}
+				if (clazz.ServiceCode != null) {
+        		Writer.WriteStartElement(Writer.LookupPrefix("http://x-road.eu/xsd/identifiers"), "serviceCode", "http://x-road.eu/xsd/identifiers");
 				Writer.WriteString(new XsdString((String) clazz.ServiceCode).ToString());
 		        Writer.WriteEndElement();
+				}
 				// serviceVersion is optional in the same way as subsystemCode. It is written only
 				// when set, and always after serviceCode.
 				if (clazz.ServiceVersion != null) {
@@ -90,18 +88,16 @@ namespace Xroad.Eu.Xsd.Identifiers {
 				Writer.WriteString(new XsdString((String) clazz.ServiceVersion).ToString());
 		        Writer.WriteEndElement();
 				}
+				if (clazz.SecurityCategoryCode != null) {
         		Writer.WriteStartElement(Writer.LookupPrefix("http://x-road.eu/xsd/identifiers"), "securityCategoryCode", "http://x-road.eu/xsd/identifiers");
-				if (clazz.SecurityCategoryCode == null) {
-					throw new NillableNotAllowedException("Nullable is not allowed for element : SecurityCategoryCode");
-				}
 				Writer.WriteString(new XsdString((String) clazz.SecurityCategoryCode).ToString());
 		        Writer.WriteEndElement();
-        		Writer.WriteStartElement(Writer.LookupPrefix("http://x-road.eu/xsd/identifiers"), "serverCode", "http://x-road.eu/xsd/identifiers");
-				if (clazz.ServerCode == null) {
-					throw new NillableNotAllowedException("Nullable is not allowed for element : ServerCode");
 				}
+				if (clazz.ServerCode != null) {
+        		Writer.WriteStartElement(Writer.LookupPrefix("http://x-road.eu/xsd/identifiers"), "serverCode", "http://x-road.eu/xsd/identifiers");
 				Writer.WriteString(new XsdString((String) clazz.ServerCode).ToString());
 		        Writer.WriteEndElement();
+				}
 			}
 
 
@@ -171,8 +167,6 @@ namespace Xroad.Eu.Xsd.Identifiers {
 						throw new NillableNotAllowedException(">>>groupCode");
 					}
 					clazz.GroupCode = new XsdString(Reader.ReadElementString("groupCode", "http://x-road.eu/xsd/identifiers")).Value;
-				} else {
-					throw new UnExpectedElementException(">>>groupCode", Reader.LocalName);
 				}
 				if (Reader.LocalName == "serviceCode") {
 					if (Reader.IsElementNil())
@@ -180,8 +174,6 @@ namespace Xroad.Eu.Xsd.Identifiers {
 						throw new NillableNotAllowedException(">>>serviceCode");
 					}
 					clazz.ServiceCode = new XsdString(Reader.ReadElementString("serviceCode", "http://x-road.eu/xsd/identifiers")).Value;
-				} else {
-					throw new UnExpectedElementException(">>>serviceCode", Reader.LocalName);
 				}
 				// Absent serviceVersion leaves ServiceVersion unchanged, so a reused record can
 				// carry a stale value from an earlier read.
@@ -198,8 +190,6 @@ namespace Xroad.Eu.Xsd.Identifiers {
 						throw new NillableNotAllowedException(">>>securityCategoryCode");
 					}
 					clazz.SecurityCategoryCode = new XsdString(Reader.ReadElementString("securityCategoryCode", "http://x-road.eu/xsd/identifiers")).Value;
-				} else {
-					throw new UnExpectedElementException(">>>securityCategoryCode", Reader.LocalName);
 				}
 				// serverCode is the last element. Anything that follows it is not checked here.
 				if (Reader.LocalName == "serverCode") {
@@ -208,8 +198,6 @@ namespace Xroad.Eu.Xsd.Identifiers {
 						throw new NillableNotAllowedException(">>>serverCode");
 					}
 					clazz.ServerCode = new XsdString(Reader.ReadElementString("serverCode", "http://x-road.eu/xsd/identifiers")).Value;
-				} else {
-					throw new UnExpectedElementException(">>>serverCode", Reader.LocalName);
 				}
 			}
     }
