@@ -160,8 +160,8 @@ namespace Xtee.Core.Adapter {
             try {
                 var val = context.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
                 if ( !string.IsNullOrEmpty( val ) ) {
-                    var adresses = val.Split( new[] { ',' } );
-                    return adresses[ 0 ];
+                    var addresses = val.Split( new[] { ',' } );
+                    return addresses[ 0 ];
                 }
                 return context.Request.ServerVariables["REMOTE_ADDR"];
             } catch ( Exception ) {

@@ -27,8 +27,8 @@ namespace Xtee.Core.Adapter {
         /// Wrap the result in using: disposing pops the log context and adds the elapsed time to
         /// TotalDuration.
         /// </summary>
-        public RunningProcess Go( string userHostAadress ) {
-            return new RunningProcess( this, userHostAadress );
+        public RunningProcess Go( string userHostAddress ) {
+            return new RunningProcess( this, userHostAddress );
         }
 
         /// <summary>

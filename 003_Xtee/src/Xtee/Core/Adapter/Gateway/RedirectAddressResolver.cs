@@ -45,11 +45,11 @@ namespace Xtee.Core.Adapter.Gateway
         }
 
        
-        public bool IsDestinationLoopBack(IXteeOperationInfo operationInfov, Uri requestUrl)
+        public bool IsDestinationLoopBack(IXteeOperationInfo operationInfo, Uri requestUrl)
         {
             foreach (IXteeRedirectConfigElement element in this.conf)
             {
-                if ((element.Producer == operationInfov.Producer) && (element.Name == operationInfov.Name) && (element.Version == operationInfov.Version))
+                if ((element.Producer == operationInfo.Producer) && (element.Name == operationInfo.Name) && (element.Version == operationInfo.Version))
                 {
                     var destinationHostName = GetHostName(element.DestinationUri.Host);
                     var requestUriHostName = GetHostName(requestUrl.Host);
@@ -67,26 +67,26 @@ namespace Xtee.Core.Adapter.Gateway
             return false;
         }
 
-        public string ResolveAddress(IXteeOperationInfo operationInfov, string ipAddress, Uri requestUri)
+        public string ResolveAddress(IXteeOperationInfo operationInfo, string ipAddress, Uri requestUri)
         {
             RedirectAddressResolver.Validate(ipAddress, requestUri);
 
             lock (cachedRedirectAddressesLock)
             {
-                var key = RedirectAddressResolver.GetCacheKeyName(operationInfov, ipAddress, requestUri);
+                var key = RedirectAddressResolver.GetCacheKeyName(operationInfo, ipAddress, requestUri);
                 if (cachedRedirectAddresses.ContainsKey(key))
                 {
                     return cachedRedirectAddresses[key];
                 }
 
                 //Checks for endless loop
-                bool bIsNotValid = this.IsDestinationLoopBack(operationInfov, requestUri);
+                bool bIsNotValid = this.IsDestinationLoopBack(operationInfo, requestUri);
                 if (bIsNotValid)
                 {
-                    throw new InvalidOperationException("Cannot redirect to itself![" + operationInfov + "] [" + requestUri + "] ");
+                    throw new InvalidOperationException("Cannot redirect to itself![" + operationInfo + "] [" + requestUri + "] ");
                 }
 
-                var destinationAddress = this.GetIPSpecificDestination(operationInfov, ipAddress);
+                var destinationAddress = this.GetIPSpecificDestination(operationInfo, ipAddress);
                 if (destinationAddress != null)
                 {
                     if (Log.IsInfoEnabled)
@@ -103,10 +103,10 @@ namespace Xtee.Core.Adapter.Gateway
                 }
 
                
-                destinationAddress = this.GetDestinationUrlByOperationInfo(operationInfov);
+                destinationAddress = this.GetDestinationUrlByOperationInfo(operationInfo);
                 if (destinationAddress == null)
                 {
-                    destinationAddress = this.GetDestinationByProducer(operationInfov);
+                    destinationAddress = this.GetDestinationByProducer(operationInfo);
                 }
                 if (Log.IsInfoEnabled && (destinationAddress != null) && (destinationAddress.Length > 0))
                 {
@@ -122,9 +122,9 @@ namespace Xtee.Core.Adapter.Gateway
             }
         }
 
-        private static string GetCacheKeyName(IXteeOperationInfo operationInfov, string ipAddress, Uri requestUri)
+        private static string GetCacheKeyName(IXteeOperationInfo operationInfo, string ipAddress, Uri requestUri)
         {
-            return ipAddress + operationInfov + requestUri;
+            return ipAddress + operationInfo + requestUri;
         }
 
 
@@ -140,11 +140,11 @@ namespace Xtee.Core.Adapter.Gateway
             }
         }
 
-        private string GetDestinationByProducer(IXteeOperationInfo operationInfov)
+        private string GetDestinationByProducer(IXteeOperationInfo operationInfo)
         {
             foreach (IXteeRedirectConfigElement element in this.conf)
             {
-                if (((element.Producer == operationInfov.Producer) && string.IsNullOrEmpty(element.Name)) && (string.IsNullOrEmpty(element.Version) && string.IsNullOrEmpty(element.Host)))
+                if (((element.Producer == operationInfo.Producer) && string.IsNullOrEmpty(element.Name)) && (string.IsNullOrEmpty(element.Version) && string.IsNullOrEmpty(element.Host)))
                 {
                     return element.DestinationUrl;
                 }
@@ -152,11 +152,11 @@ namespace Xtee.Core.Adapter.Gateway
             return null;
         }
 
-        private string GetDestinationUrlByOperationInfo(IXteeOperationInfo operationInfov)
+        private string GetDestinationUrlByOperationInfo(IXteeOperationInfo operationInfo)
         {
             foreach (IXteeRedirectConfigElement element in this.conf)
             {
-                if (((element.Producer == operationInfov.Producer) && (element.Name == operationInfov.Name)) && ((element.Version == operationInfov.Version) && string.IsNullOrEmpty(element.Host)))
+                if (((element.Producer == operationInfo.Producer) && (element.Name == operationInfo.Name)) && ((element.Version == operationInfo.Version) && string.IsNullOrEmpty(element.Host)))
                 {
                     return element.DestinationUrl;
                 }
@@ -164,7 +164,7 @@ namespace Xtee.Core.Adapter.Gateway
             return null;
         }
 
-        private string GetIPSpecificDestination(IXteeOperationInfo operationInfov, string ipAddress)
+        private string GetIPSpecificDestination(IXteeOperationInfo operationInfo, string ipAddress)
         {
 
 
@@ -176,9 +176,9 @@ namespace Xtee.Core.Adapter.Gateway
             {
                 if (
                     (element.Host == ipAddress) && 
-                    (element.Producer == operationInfov.Producer) && 
-                    (element.Name == operationInfov.Name) && 
-                    (element.Version == operationInfov.Version))
+                    (element.Producer == operationInfo.Producer) && 
+                    (element.Name == operationInfo.Name) && 
+                    (element.Version == operationInfo.Version))
                 {
                     return element.DestinationUrl;
                 }
@@ -186,7 +186,7 @@ namespace Xtee.Core.Adapter.Gateway
                 var requestHostName = GetHostName(ipAddress);
                 var configHostName = GetHostName(element.Host);
 
-                if ((configHostName == requestHostName) && (element.Producer == operationInfov.Producer) && (element.Name == operationInfov.Name) && (element.Version == operationInfov.Version))
+                if ((configHostName == requestHostName) && (element.Producer == operationInfo.Producer) && (element.Name == operationInfo.Name) && (element.Version == operationInfo.Version))
                 {
                     return element.DestinationUrl;
                 }
