@@ -25,7 +25,7 @@ namespace Xtee.Core.Client
        
         #region Helpers
 
-        protected ISoapHttpResponse Run(ISoapEnvelope requestEnvelope, string storeagePath, bool store, string pathStructureFormat,ISoapHttpRequest request)
+        protected ISoapHttpResponse Run(ISoapEnvelope requestEnvelope, string storagePath, bool store, string pathStructureFormat,ISoapHttpRequest request)
         {
             var serializer = new XteeSerializer { OmitXmlDeclaration = true };
             var bodyStream = new MemoryStream();
@@ -62,11 +62,11 @@ namespace Xtee.Core.Client
                                   ? "unavailable"
                                   : requestEnvelope.Header.GetServiceName();
 
-            return Run(pathStructureFormat, servicecode, isikukood, storeagePath, @store, bodyStream,request);
+            return Run(pathStructureFormat, servicecode, isikukood, storagePath, store, bodyStream,request);
         }
 
 
-        private ISoapHttpResponse Run(string pathStructureFormat, string servicecode, string isikukood, string storeagePath, bool store, Stream payload,ISoapHttpRequest soaprequest)
+        private ISoapHttpResponse Run(string pathStructureFormat, string servicecode, string isikukood, string storagePath, bool store, Stream payload,ISoapHttpRequest soaprequest)
         {
             try
             {
@@ -76,7 +76,7 @@ namespace Xtee.Core.Client
                 if (store)
                 {
                     requestmessagepath =
-                        new MessagePathStructure(storeagePath, true, null, isikukood, servicecode)
+                        new MessagePathStructure(storagePath, true, null, isikukood, servicecode)
                             .SetFormat(pathStructureFormat)
                             .EnsureFolder().FullPath;
                     // CreateNew throws IOException if the file exists, so the path format must
@@ -94,7 +94,7 @@ namespace Xtee.Core.Client
                 if (store)
                 {
                     responsemessagepath =
-                    new MessagePathStructure(storeagePath, false, null, isikukood, servicecode)
+                    new MessagePathStructure(storagePath, false, null, isikukood, servicecode)
                         .SetFormat(pathStructureFormat).EnsureFolder().FullPath;
                     using (requestStream = File.Open(responsemessagepath, FileMode.CreateNew, FileAccess.ReadWrite)) {
                         // save envelope

@@ -10,7 +10,7 @@ namespace Xtee.Core.Client
     public interface ISoapHttpResponse : IDisposable
     {
         ISoapMessage GetResponseSoapMessage();
-        void SaveResponse(Stream outpuStream);
+        void SaveResponse(Stream outputStream);
         /// <summary>
         /// True when the response came from a web exception rather than a normal reply.
         /// </summary>

@@ -41,9 +41,9 @@ namespace Xtee.Core.Client
         /// <summary>
         /// Writes the response headers, then the body.
         /// </summary>
-        public void SaveResponse(Stream outpuStream)
+        public void SaveResponse(Stream outputStream)
         {
-            outpuStream.Write(headersAndBody, 0, headersAndBody.Length);
+            outputStream.Write(headersAndBody, 0, headersAndBody.Length);
         }
 
         public void Dispose()
