@@ -19,7 +19,7 @@ namespace Xtee.Core.Envelope
 
             using(var reader = XteeXmlReader.InternalCreate(readNode))
             {
-                var content = AttempToReadFirstTextContent(reader);
+                var content = AttemptToReadFirstTextContent(reader);
 
                 if(content != null)
                 {
@@ -45,7 +45,7 @@ namespace Xtee.Core.Envelope
         /// content is neither, for example an empty start element or a child that has its own
         /// children.
         /// </summary>
-        private FirstTextContent AttempToReadFirstTextContent(XmlReader reader)
+        private FirstTextContent AttemptToReadFirstTextContent(XmlReader reader)
         {
             // The first Read lands on the outer element, the second on its first child.
             reader.Read();

@@ -10,9 +10,9 @@ namespace Xtee.Core.Mime.Message
     {
         MessageHeaders MessageHeaders { get; set; }
         /// <summary>
-        /// inlcudeHeaders decides whether the part headers are written before the body.
+        /// includeHeaders decides whether the part headers are written before the body.
         /// </summary>
-        void Save(Stream outputStream, bool inlcudeHeaders);
+        void Save(Stream outputStream, bool includeHeaders);
         FileInfo MessageFile { get; }
     }
 }

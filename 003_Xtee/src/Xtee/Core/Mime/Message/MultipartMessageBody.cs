@@ -45,9 +45,9 @@ namespace Xtee.Core.Mime.Message
             Save(output, false);
         }
 
-        public void Save(Stream outputStream, bool inlcudeHeaders)
+        public void Save(Stream outputStream, bool includeHeaders)
         {
-            if (inlcudeHeaders)
+            if (includeHeaders)
                 MessageHeaders.WriteTo(outputStream);
             if (Preamble != null)
                 Preamble.Save(outputStream);

@@ -50,9 +50,9 @@ namespace Xtee.Core.Mime.Message
             Save(output, false);
         }
 
-        public void Save(Stream outputStream, bool inlcudeHeaders)
+        public void Save(Stream outputStream, bool includeHeaders)
         {
-            if (inlcudeHeaders)
+            if (includeHeaders)
                 MessageHeaders.WriteTo(outputStream);
             using (var content = Attachment.OpenRead())
             {

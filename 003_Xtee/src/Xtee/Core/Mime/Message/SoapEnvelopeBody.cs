@@ -48,9 +48,9 @@ namespace Xtee.Core.Mime.Message
             Save(output, false);
         }
 
-        public void Save(Stream outputStream, bool inlcudeHeaders)
+        public void Save(Stream outputStream, bool includeHeaders)
         {
-            if (inlcudeHeaders)
+            if (includeHeaders)
                 MessageHeaders.WriteTo(outputStream);
             // ToArray still works once a reader has disposed the stream.
             var content = Envelope.ToArray();
