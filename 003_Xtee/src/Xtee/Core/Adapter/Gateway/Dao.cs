@@ -154,7 +154,7 @@ namespace Xtee.Core.Adapter.Gateway
             String topQuery = @";WITH Paging AS  ( " + topString + @"
                  from Liiklus_Log where 1=1 " + ands + bottomString;
 
-            List<Log> processInfos = new List<Log>();
+            List<Log> logs = new List<Log>();
 
             using (SqlConnection connection = new SqlConnection(dbConnectionString))
             {
@@ -168,18 +168,18 @@ namespace Xtee.Core.Adapter.Gateway
                     SqlDataReader reader = cmd.ExecuteReader();
                     while (reader.Read())
                     {
-                        Log processInfo = new Log();
+                        Log log = new Log();
                         // Column 0 is JNR, so fields start at ordinal 1 in the order of the select
                         // list.
-                        processInfo.Date = reader.GetDateTime(1);
-                        processInfo.RequestId = reader.GetGuid(2); 
-                        processInfo.Message = reader.IsDBNull(3) ? null : reader.GetString(3);
-                        processInfo.Client = reader.IsDBNull(4) ? null : reader.GetString(4);
-                        processInfo.Level = reader.IsDBNull(5) ? null : reader.GetString(5);
-                        processInfo.Logger = reader.IsDBNull(6) ? null : reader.GetString(6);
-                        processInfo.Exception = reader.IsDBNull(7) ? null : reader.GetString(7);
+                        log.Date = reader.GetDateTime(1);
+                        log.RequestId = reader.GetGuid(2); 
+                        log.Message = reader.IsDBNull(3) ? null : reader.GetString(3);
+                        log.Client = reader.IsDBNull(4) ? null : reader.GetString(4);
+                        log.Level = reader.IsDBNull(5) ? null : reader.GetString(5);
+                        log.Logger = reader.IsDBNull(6) ? null : reader.GetString(6);
+                        log.Exception = reader.IsDBNull(7) ? null : reader.GetString(7);
 
-                        processInfos.Add(processInfo);
+                        logs.Add(log);
                     }
                 }
             }
@@ -195,7 +195,7 @@ namespace Xtee.Core.Adapter.Gateway
                     total = Convert.ToInt32(command.ExecuteScalar());
                 }
             }
-            return processInfos;
+            return logs;
         }
 
         private void AppendAnd(String field, String value, StringBuilder ands, Dictionary<String, String> parameters)
