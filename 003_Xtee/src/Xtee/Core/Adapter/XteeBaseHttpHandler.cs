@@ -32,11 +32,11 @@ namespace Xtee.Core.Adapter
         private readonly RequestProcessWatch watch = new RequestProcessWatch();
         #region Implementation of IHttpAsyncHandler
 
-        public IAsyncResult BeginProcessRequest(HttpContext context, AsyncCallback cb, object obj)
+        public IAsyncResult BeginProcessRequest(HttpContext context, AsyncCallback cb, object extraData)
         {
             // One handler serves concurrent requests: the delegate travels with its IAsyncResult.
             AsyncTaskDelegate processRequestDelegate = ProcessRequest;
-            return processRequestDelegate.BeginInvoke(context, cb, obj);
+            return processRequestDelegate.BeginInvoke(context, cb, extraData);
         }
 
         public void EndProcessRequest(IAsyncResult ar)

@@ -169,9 +169,9 @@ namespace Xtee.Core.Adapter.Config
                 Type t = Type.GetType(CommandInterceptorTypeString);
                 if (t == null) throw new XteeException(string.Format("Couldn't load Type from {0}", CommandInterceptorTypeString));
                 var instance = Activator.CreateInstance(t);
-                var ici = instance as ICommandInterceptor;
-                if (ici == null) throw new XteeException("Provided CommandInterceptor class isn't instance of ICommanderInterceptor");
-                return _commandInterceptor = ici;
+                var interceptor = instance as ICommandInterceptor;
+                if (interceptor == null) throw new XteeException("Provided CommandInterceptor class isn't instance of ICommanderInterceptor");
+                return _commandInterceptor = interceptor;
             }
         }
         #endregion

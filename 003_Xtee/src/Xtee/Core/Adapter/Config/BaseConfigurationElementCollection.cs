@@ -84,14 +84,14 @@ namespace Xtee.Core.Adapter.Config
             }
         }
 
-        public int IndexOf(T url)
+        public int IndexOf(T element)
         {
-            return BaseIndexOf(url);
+            return BaseIndexOf(element);
         }
 
-        public void Add(T url)
+        public void Add(T element)
         {
-            BaseAdd(url);
+            BaseAdd(element);
         }
         protected override void BaseAdd(ConfigurationElement element)
         {

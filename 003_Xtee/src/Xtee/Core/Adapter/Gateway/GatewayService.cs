@@ -38,12 +38,12 @@ namespace Xtee.Core.Adapter.Gateway
         protected override Envelope.Header.IHeader OnServe(HttpContextWrapper wrapper)
         {
             var requestEnvelope = wrapper.LoadEmptyEnvelope();
-            var serviceService = new AdapterService();
+            var adapterService = new AdapterService();
 
             //If listmehods request then serve this method localy AdapterService
             if (requestEnvelope.Body is ListMethodsRequest)
             {
-                 serviceService.Serve(wrapper);
+                 adapterService.Serve(wrapper);
             }
             else
             {

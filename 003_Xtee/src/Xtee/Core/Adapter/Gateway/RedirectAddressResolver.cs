@@ -56,8 +56,8 @@ namespace Xtee.Core.Adapter.Gateway
 
                     if (destinationHostName == requestUriHostName)
                     {
-                        bool bIsValid = (element.DestinationUri.Port == requestUrl.Port) && (element.DestinationUri.AbsolutePath == requestUrl.AbsolutePath);
-                        if (bIsValid)
+                        bool isSameEndpoint = (element.DestinationUri.Port == requestUrl.Port) && (element.DestinationUri.AbsolutePath == requestUrl.AbsolutePath);
+                        if (isSameEndpoint)
                         {
                             return true;
                         }
@@ -80,8 +80,8 @@ namespace Xtee.Core.Adapter.Gateway
                 }
 
                 //Checks for endless loop
-                bool bIsNotValid = this.IsDestinationLoopBack(operationInfo, requestUri);
-                if (bIsNotValid)
+                bool isLoopBack = this.IsDestinationLoopBack(operationInfo, requestUri);
+                if (isLoopBack)
                 {
                     throw new InvalidOperationException("Cannot redirect to itself![" + operationInfo + "] [" + requestUri + "] ");
                 }
