@@ -71,7 +71,7 @@ namespace Xtee.Core.Client
             try
             {
                 soaprequest.SetEnvelope(payload);
-                Stream requestStream;
+                Stream fileStream;
 
                 if (store)
                 {
@@ -81,9 +81,9 @@ namespace Xtee.Core.Client
                             .EnsureFolder().FullPath;
                     // CreateNew throws IOException if the file exists, so the path format must
                     // give unique names. A failure here happens before the request is sent.
-                    using (requestStream = File.Open(requestmessagepath, FileMode.CreateNew,FileAccess.ReadWrite))
+                    using (fileStream = File.Open(requestmessagepath, FileMode.CreateNew,FileAccess.ReadWrite))
                     {
-                        soaprequest.SaveRequest(requestStream); // save envelope
+                        soaprequest.SaveRequest(fileStream); // save envelope
                     }
                 }
                 OnBeforeMakingHttpRequest();
@@ -96,9 +96,9 @@ namespace Xtee.Core.Client
                     responsemessagepath =
                     new MessagePathStructure(storagePath, false, null, isikukood, servicecode)
                         .SetFormat(pathStructureFormat).EnsureFolder().FullPath;
-                    using (requestStream = File.Open(responsemessagepath, FileMode.CreateNew, FileAccess.ReadWrite)) {
+                    using (fileStream = File.Open(responsemessagepath, FileMode.CreateNew, FileAccess.ReadWrite)) {
                         // save envelope
-                        response.SaveResponse(requestStream); 
+                        response.SaveResponse(fileStream); 
                     }
                 }
                 return response;
