@@ -219,8 +219,7 @@ namespace Xtee.Core.Adapter {
             // CombineToStream leaves the position at the end, so rewind before parsing.
             memoryStream.Position = 0;
 
-            var requestMessage = new SoapMessage( memoryStream, config.Storage );
-            return requestMessage;
+            return new SoapMessage( memoryStream, config.Storage );
         }
 
         /// <summary>

@@ -37,9 +37,7 @@ namespace Xtee.Core.Adapter.Config
         {
             get
             {
-                object o = this["xteeTypeAssemblies"];
-                var services = (XteeTypesAssembliesCollection)o;
-                return services;
+                return (XteeTypesAssembliesCollection)this["xteeTypeAssemblies"];
             }
         }
         public Storage Storage

@@ -17,8 +17,7 @@ namespace Xtee.Core.Adapter.Service
             var methods = new List<XRoadServiceIdentifierType>();
             if(Configurator.ConfigExists)
                 methods.AddRange(Configurator.GetConfig().GetMethodList(string.Empty));
-            var response = new ListMethodsResponse {ListMethodsResponse0 = methods};
-            return response;
+            return new ListMethodsResponse {ListMethodsResponse0 = methods};
         }
     }
 }

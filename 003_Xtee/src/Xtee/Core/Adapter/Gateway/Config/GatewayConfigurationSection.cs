@@ -13,8 +13,7 @@ namespace Xtee.Core.Adapter.Gateway.Config
         {
             get
             {
-                ProducersCollection obj = (ProducersCollection)base["producers"];
-                return obj;
+                return (ProducersCollection)base["producers"];
             }
         }
 
@@ -23,8 +22,7 @@ namespace Xtee.Core.Adapter.Gateway.Config
         {
             get
             {
-                RedirectionCollection obj = (RedirectionCollection)base["redirect"];
-                return obj;
+                return (RedirectionCollection)base["redirect"];
             }
         }
 

@@ -11,8 +11,7 @@ namespace Xtee.Core.Adapter.Gateway.Config
         /// </summary>
         protected override ConfigurationElement CreateNewElement(string elementName)
         {
-            AlternateNameConfigElement tmp = new AlternateNameConfigElement(elementName);
-            return new AlternateNameConfigElement(tmp.Value);
+            return new AlternateNameConfigElement(elementName);
         }
 
         /// <summary>

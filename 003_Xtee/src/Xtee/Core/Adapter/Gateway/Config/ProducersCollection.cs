@@ -10,9 +10,7 @@ namespace Xtee.Core.Adapter.Gateway.Config
     {
         protected override ConfigurationElement CreateNewElement(string elementName)
         {
-            // Only the element name is kept; the temporary instance adds nothing else.
-            ProducerConfigElement tmp = new ProducerConfigElement(elementName);
-            return new ProducerConfigElement(tmp.Name);
+            return new ProducerConfigElement(elementName);
         }
 
         protected override object GetElementKey(ConfigurationElement element)

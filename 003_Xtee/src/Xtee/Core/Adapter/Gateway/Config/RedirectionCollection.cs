@@ -13,9 +13,7 @@ namespace Xtee.Core.Adapter.Gateway.Config
         protected override ConfigurationElement CreateNewElement(string elementName)
         {
             // The element name is parsed into its parts, and a fresh element is built from them.
-            XteeRedirectConfigElement tmp = XteeRedirectConfigElement.Parse(elementName);
-
-            return new XteeRedirectConfigElement(tmp.Producer, tmp.Name, tmp.Version, tmp.Host, tmp.DestinationUrl);
+            return XteeRedirectConfigElement.Parse(elementName);
         }
 
         protected override object GetElementKey(ConfigurationElement element)

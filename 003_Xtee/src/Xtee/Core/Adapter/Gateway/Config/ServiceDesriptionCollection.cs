@@ -12,8 +12,7 @@ namespace Xtee.Core.Adapter.Gateway.Config
         protected override ConfigurationElement CreateNewElement(string elementName)
         {
             // Only the element name, used as the location, is carried into the new element.
-            XteeServiceDesriptionConfigElement tmp = new XteeServiceDesriptionConfigElement(elementName);
-            return new XteeServiceDesriptionConfigElement(tmp.Location);
+            return new XteeServiceDesriptionConfigElement(elementName);
         }
 
         protected override object GetElementKey(ConfigurationElement element)

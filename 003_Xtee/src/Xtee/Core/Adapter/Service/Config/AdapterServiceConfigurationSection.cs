@@ -15,9 +15,7 @@ namespace Xtee.Core.Adapter.Service.Config
         {
             get
             {
-                object o = this["services"];
-                var services = (OperationCollection)o;
-                return services;
+                return (OperationCollection)this["services"];
             }
         }
 
@@ -46,8 +44,7 @@ namespace Xtee.Core.Adapter.Service.Config
                 });
                 
             }
-            var result = !string.IsNullOrEmpty(forSubSystem) ? types.Where(x => x.SubsystemCode == forSubSystem).ToList() : types;
-            return result;
+            return !string.IsNullOrEmpty(forSubSystem) ? types.Where(x => x.SubsystemCode == forSubSystem).ToList() : types;
         }
 
         #endregion

@@ -63,9 +63,8 @@ namespace Xtee.Core.Adapter.Service.Config
         {
             // The whole identifier the match uses, so two subsystems with one service code both stay.
             var operation = (XteeOperationConfigElement)element;
-            var key = string.Format("{0}.{1}.{2}.{3}.{4}.{5}", operation.XRoadInstance, operation.MemberClass, operation.MemberCode,
+            return string.Format("{0}.{1}.{2}.{3}.{4}.{5}", operation.XRoadInstance, operation.MemberClass, operation.MemberCode,
                                     operation.SubSystemCode, operation.ServiceCode, operation.Version);
-            return key;
         }
         #endregion
     }    
