@@ -27,8 +27,8 @@ namespace Xtee.Core.Client.Config
 
             ProxyURL = string.IsNullOrEmpty(section.ProxyURL) ? null : new Uri(section.ProxyURL);
             Client = string.IsNullOrEmpty(section.SubsystemCode)
-                ? new XRoadClientIdentifierType((XRoadObjectType)XRoadObjectType.MEMBER, section.XRoadInstance, section.MemberClass, section.MemberCode)
-                : new XRoadClientIdentifierType((XRoadObjectType)XRoadObjectType.SUBSYSTEM, section.XRoadInstance, section.MemberClass, section.MemberCode, section.SubsystemCode);
+                ? new XRoadClientIdentifierType(XRoadObjectType.MEMBER, section.XRoadInstance, section.MemberClass, section.MemberCode)
+                : new XRoadClientIdentifierType(XRoadObjectType.SUBSYSTEM, section.XRoadInstance, section.MemberClass, section.MemberCode, section.SubsystemCode);
             UserId = NullIfEmpty(section.UserId);
             Issue = NullIfEmpty(section.Issue);
             Timeout = section.Timeout;

@@ -38,7 +38,7 @@ namespace Xtee.Core.Adapter.Service.Config
             xteeOperationConfigElement.MemberClass = xRoadServiceIdentifierType.MemberClass;
             xteeOperationConfigElement.MemberCode = xRoadServiceIdentifierType.MemberCode;
             xteeOperationConfigElement.SubSystemCode = xRoadServiceIdentifierType.SubsystemCode;
-            xteeOperationConfigElement.ObjectType = (string) xRoadServiceIdentifierType.ObjectType;
+            xteeOperationConfigElement.ObjectType = xRoadServiceIdentifierType.ObjectType;
             return xteeOperationConfigElement;
         }
 
@@ -127,7 +127,7 @@ namespace Xtee.Core.Adapter.Service.Config
         #region ToString override
         public override string ToString()
         {
-            return ServiceNameProvider.GetName(new XRoadServiceIdentifierType((XRoadObjectType)this.ObjectType, XRoadInstance, MemberClass, MemberCode, SubSystemCode, ServiceCode, Version));
+            return ServiceNameProvider.GetName(new XRoadServiceIdentifierType(this.ObjectType, XRoadInstance, MemberClass, MemberCode, SubSystemCode, ServiceCode, Version));
         }
         #endregion
     }
