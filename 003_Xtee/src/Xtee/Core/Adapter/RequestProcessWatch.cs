@@ -41,8 +41,8 @@ namespace Xtee.Core.Adapter {
             readonly RequestProcessWatch owner;
             Stopwatch stopWatch;
             IDisposable processIncrement;
-            IDisposable client;
-            IDisposable rid;
+            IDisposable clientContext;
+            IDisposable requestIdContext;
             readonly Guid requestId;
             readonly DateTime startTime;
 
@@ -74,10 +74,10 @@ namespace Xtee.Core.Adapter {
                 // The three pushes go to separate log4net per-thread stacks and are popped in
                 // Dispose, so Dispose must run on the same thread.
                 processIncrement = owner.counter.Increment();
-                client = ThreadContext.Stacks[ "Client" ].Push( userHostAddress );
+                clientContext = ThreadContext.Stacks[ "Client" ].Push( userHostAddress );
                 requestId = Guid.NewGuid();
 
-                rid = ThreadContext.Stacks[ "oid" ].Push( RequestId.ToString() );
+                requestIdContext = ThreadContext.Stacks[ "oid" ].Push( RequestId.ToString() );
 
                 Log.Info( "====== Starting to process request from [" + userHostAddress + "] =====" );
             }
@@ -106,10 +106,10 @@ namespace Xtee.Core.Adapter {
                         stopWatch = null;
                         processIncrement.Dispose();
                         processIncrement = null;
-                        client.Dispose();
-                        client = null;
-                        rid.Dispose();
-                        rid = null;
+                        clientContext.Dispose();
+                        clientContext = null;
+                        requestIdContext.Dispose();
+                        requestIdContext = null;
                         // Clears the request context from this thread once processing ends.
                         HttpContext.Current = null;
                     }
