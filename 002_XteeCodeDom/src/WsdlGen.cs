@@ -107,7 +107,7 @@ namespace Xtee.CodeDom
             // Must run before recursing, so a namespace missing from the description's
             // declarations fails before deeper namespaces are visited. The identifiers namespace
             // is declared on the envelope even when its classes are not generated.
-            AddSoapEnvelopOthereNamespaceDeclarations(otherNamespaces, targetNamespace);
+            AddSoapEnvelopeOtherNamespaceDeclarations(otherNamespaces, targetNamespace);
 
             // The identifiers namespace is skipped unless the constructor flag asks for it; its
             // classes come with Xtee.Core.
@@ -125,7 +125,7 @@ namespace Xtee.CodeDom
         /// Each namespace is added at most once; a referenced namespace without a declaration in
         /// the description throws, naming the referring namespace.
         /// </summary>
-        private void AddSoapEnvelopOthereNamespaceDeclarations(List<string> namespaces, string targetNamespace)
+        private void AddSoapEnvelopeOtherNamespaceDeclarations(List<string> namespaces, string targetNamespace)
         {
             foreach (var @namespace in namespaces)
             {

@@ -81,7 +81,7 @@ namespace Xtee.CodeDom.Filewriter
             {
                 BuildAnounymousNestedClass(x, declaration, serializerDeclaration);
             }
-            foreach (var x in info.GetSimpleTypeAnoumousClasses())
+            foreach (var x in info.GetSimpleTypeAnonymousClasses())
             {
                 new SimpleTypeClassWriter().BuildAnounymousNestedClass(x, declaration);
             }
@@ -338,7 +338,7 @@ namespace Xtee.CodeDom.Filewriter
                 // classes are not handled at this level.
                 BuildAnounymousNestedClass(info, cd, sd);
             }
-            foreach (var info in clazz.GetSimpleTypeAnoumousClasses())
+            foreach (var info in clazz.GetSimpleTypeAnonymousClasses())
             {
                 new SimpleTypeClassWriter().BuildAnounymousNestedClass(info, cd);
             }

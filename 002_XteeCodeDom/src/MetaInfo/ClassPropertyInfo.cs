@@ -99,7 +99,7 @@ namespace Xtee.CodeDom.MetaInfo
             Validate(element);
             
             var isItemUdf = IsPropertyUdf(element, owner.Resolver);
-            var isAnonymous = IsPropertuAnonymous(element, owner.Resolver);
+            var isAnonymous = IsPropertyAnonymous(element, owner.Resolver);
 
             var isAbstract = IsAbstract(element);
             var fullPropertyTypeName = GetPropertyFullName(element, owner.Resolver);
@@ -180,7 +180,7 @@ namespace Xtee.CodeDom.MetaInfo
         /// True when the property's type is declared inline and must be generated from this
         /// element. A SOAP array counts only when its item type is also inline.
         /// </summary>
-        public static bool IsPropertuAnonymous(XmlSchemaElement element, ISchemaObjectResolver locator )
+        public static bool IsPropertyAnonymous(XmlSchemaElement element, ISchemaObjectResolver locator )
         {
             if ( element.SchemaTypeName.IsEmpty )
             {

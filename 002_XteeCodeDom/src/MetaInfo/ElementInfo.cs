@@ -43,7 +43,7 @@ namespace Xtee.CodeDom.MetaInfo
                     // anonymous only when the wrapper's item element declares an inline type.
                     if (Element.IsComplexType() && Element.ElementSchemaType != null && Element.ElementSchemaType.IsArray())
                     {
-                        if (Element.SchemaType.IsArray() && IsArrayElementAnonymos((XmlSchemaComplexType)Element.SchemaType, Resolver))
+                        if (Element.SchemaType.IsArray() && IsArrayElementAnonymous((XmlSchemaComplexType)Element.SchemaType, Resolver))
                         {
                             return (_isAnonymous = true) ?? default(bool);
                         }
@@ -54,7 +54,7 @@ namespace Xtee.CodeDom.MetaInfo
                         return (_isAnonymous = true) ?? default(bool);
                     }
                 }
-                else if (Element.ElementSchemaType.IsArray() && IsArrayElementAnonymos((XmlSchemaComplexType)Element.ElementSchemaType, Resolver))
+                else if (Element.ElementSchemaType.IsArray() && IsArrayElementAnonymous((XmlSchemaComplexType)Element.ElementSchemaType, Resolver))
                 {
                     return (_isAnonymous = true) ?? default(bool);
                 }
@@ -420,7 +420,7 @@ namespace Xtee.CodeDom.MetaInfo
 
         }
 
-        private bool IsArrayElementAnonymos(XmlSchemaComplexType complexType, ISchemaObjectResolver resolver)
+        private bool IsArrayElementAnonymous(XmlSchemaComplexType complexType, ISchemaObjectResolver resolver)
         {
             var wrapper = new XmlSchemaArrayItemTypeWrapper(complexType, resolver);
             return wrapper.GetArrayElement().IsAnonymous();

@@ -264,7 +264,7 @@ namespace Xtee.CodeDom.MetaInfo {
 
 
 
-        public List<SimpleTypeClassInfo> GetSimpleTypeAnoumousClasses() {
+        public List<SimpleTypeClassInfo> GetSimpleTypeAnonymousClasses() {
             return anonymousClasses.OfType<SimpleTypeClassInfo>().ToList();
         }
 
