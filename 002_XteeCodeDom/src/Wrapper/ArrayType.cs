@@ -27,21 +27,21 @@ namespace Xtee.CodeDom.Wrapper
 
             // The last colon separates prefix and local name, so a value like "tns:Item[]" gives
             // prefix "tns" and name "Item" once the brackets are trimmed.
-            var rawPrefixOrNamespace = rawArrayAttribute.LastIndexOf(":", StringComparison.Ordinal);
-            var name = rawArrayAttribute.Substring(rawPrefixOrNamespace + 1).TrimEnd('[', ']');
+            var colonIndex = rawArrayAttribute.LastIndexOf(":", StringComparison.Ordinal);
+            var name = rawArrayAttribute.Substring(colonIndex + 1).TrimEnd('[', ']');
 
             var schema = GetSchema(restriction);
 
             // Without a prefix the schema's default namespace, declared with an empty prefix, is
             // looked up.
-            if(rawPrefixOrNamespace == -1)
+            if(colonIndex == -1)
             {
                 var ns = ResolveNamespace(string.Empty, schema);
                 QualifiedName = new XmlQualifiedName(name, ns);
             }
             else
             {
-                var prefix = rawArrayAttribute.Substring(0, rawPrefixOrNamespace);
+                var prefix = rawArrayAttribute.Substring(0, colonIndex);
                 var ns = ResolveNamespace(prefix, schema);
                 QualifiedName = new XmlQualifiedName(name, ns);
             }

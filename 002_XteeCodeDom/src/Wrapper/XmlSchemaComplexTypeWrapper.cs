@@ -239,9 +239,9 @@ namespace Xtee.CodeDom.Wrapper
             return this.complexType.QualifiedName;
         }
 
-        public static bool InheritsFromXsdBuiltInType(XmlQualifiedName qualifedName)
+        public static bool InheritsFromXsdBuiltInType(XmlQualifiedName qualifiedName)
         {
-            return qualifedName.Namespace == XmlSchema.Namespace;
+            return qualifiedName.Namespace == XmlSchema.Namespace;
         }
 
         /// <summary>

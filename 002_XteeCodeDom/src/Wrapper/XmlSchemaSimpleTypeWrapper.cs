@@ -96,22 +96,22 @@ namespace Xtee.CodeDom.Wrapper
         /// </summary>
         public Type GetBuiltInXsdBaseClass()
         {
-            var result = false;
+            var isBuiltIn = false;
             var wrapper = this;
             do
             {
                 var type = wrapper.AsGeneric();
 
-                result = wrapper.InheritsFromXsdBuiltInType();
-                if (result)
+                isBuiltIn = wrapper.InheritsFromXsdBuiltInType();
+                if (isBuiltIn)
                 {
-                    var type1 = TypeMappings.GetXsdType(type.QualifiedName.Name, type.QualifiedName.Namespace);
+                    var xsdType = TypeMappings.GetXsdType(type.QualifiedName.Name, type.QualifiedName.Namespace);
                     // A name marked as built-in with no mapped class does not end the loop; the
                     // walk moves on to its base.
-                    if (type1 != null) return type1;
-                    if (type1 == null)
+                    if (xsdType != null) return xsdType;
+                    if (xsdType == null)
                     {
-                        result = false;
+                        isBuiltIn = false;
                     }
                 }
 
@@ -134,7 +134,7 @@ namespace Xtee.CodeDom.Wrapper
                 {
                     throw new NotImplementedException("Cannot find Xsd [" + type.QualifiedName.Name + "] builtin class");
                 }
-            } while (!result);
+            } while (!isBuiltIn);
             // Reached only if the loop exits, which needs result to stay true, and every such path
             // returns first.
             throw new NotImplementedException("Cannot find Xsd builtin class");
@@ -153,13 +153,13 @@ namespace Xtee.CodeDom.Wrapper
 
         public XmlSchemaType BaseType { get { return GetRestrictionProperty(x => x.BaseType, y => y.BaseType); } }
 
-        private T GetRestrictionProperty<T>(Func<XmlSchemaSimpleTypeRestriction, T> a, Func<XmlSchemaSimpleContentRestriction, T> b)
+        private T GetRestrictionProperty<T>(Func<XmlSchemaSimpleTypeRestriction, T> fromTypeRestriction, Func<XmlSchemaSimpleContentRestriction, T> fromContentRestriction)
         {
             if (simpleType != null)
             {
                 if (simpleType.Content is XmlSchemaSimpleTypeRestriction)
                 {
-                    return a((XmlSchemaSimpleTypeRestriction)simpleType.Content);
+                    return fromTypeRestriction((XmlSchemaSimpleTypeRestriction)simpleType.Content);
                 }
                 else return default(T);
             }
@@ -167,10 +167,10 @@ namespace Xtee.CodeDom.Wrapper
             {
                 // Assumes a wrapped complex type has simple content; other content models fail on
                 // this cast.
-                var shemaSimpleContent = (XmlSchemaSimpleContent)complexType.ContentModel;
-                if (shemaSimpleContent.Content is XmlSchemaSimpleContentRestriction)
+                var simpleContent = (XmlSchemaSimpleContent)complexType.ContentModel;
+                if (simpleContent.Content is XmlSchemaSimpleContentRestriction)
                 {
-                    return b((XmlSchemaSimpleContentRestriction)shemaSimpleContent.Content);
+                    return fromContentRestriction((XmlSchemaSimpleContentRestriction)simpleContent.Content);
                 }
                 else return default(T);
             }
@@ -178,13 +178,13 @@ namespace Xtee.CodeDom.Wrapper
             throw new NotImplementedException();
         }
 
-        private T GetTypeListProperty<T>(Func<XmlSchemaSimpleTypeList, T> a, Func<XmlSchemaSimpleTypeList, T> b)
+        private T GetTypeListProperty<T>(Func<XmlSchemaSimpleTypeList, T> fromSimpleType, Func<XmlSchemaSimpleTypeList, T> fromComplexType)
         {
             if (simpleType != null)
             {
                 if ((this.simpleType.Content) is XmlSchemaSimpleTypeList)
                 {
-                    return a((XmlSchemaSimpleTypeList)this.simpleType.Content);
+                    return fromSimpleType((XmlSchemaSimpleTypeList)this.simpleType.Content);
                 }
                 else return default(T);
             }
