@@ -250,7 +250,6 @@ namespace Xtee.CodeDom.Wrapper
         /// </summary>
         public XmlSchemaParticle GetParticle()
         {
-            XmlSchemaParticle particle = null;
             if (this.ComplexType.Particle != null)
             {
                 return this.ComplexType.Particle;
@@ -266,7 +265,7 @@ namespace Xtee.CodeDom.Wrapper
                 return ((XmlSchemaComplexContentRestriction)this.ComplexType.ContentModel.Content).Particle;
             }
 
-            return particle;
+            return null;
         }
 
         /// <summary>
@@ -281,13 +280,10 @@ namespace Xtee.CodeDom.Wrapper
                 switch (particle.GetType().Name)
                 {
                     case "XmlSchemaSequence":
-                        var sequence = (XmlSchemaSequence)particle;
                         return ParticleType.Sequence;
                     case "XmlSchemaAll":
-                        var all = (XmlSchemaAll)particle;
                         return ParticleType.All;
                     case "XmlSchemaChoice":
-                        var choice = (XmlSchemaChoice)particle;
                         return ParticleType.Choice;
                 }
             }
