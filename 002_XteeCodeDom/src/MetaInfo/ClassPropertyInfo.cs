@@ -109,7 +109,7 @@ namespace Xtee.CodeDom.MetaInfo
             // will use, so the property type and the generated class agree.
             AddAnonymousClasses(element, owner, fullPropertyTypeName, typeAttributesNotInteresting);
 
-            var classProperty = new ClassPropertyInfo(
+            return new ClassPropertyInfo(
                 isItemUdf, isAnonymous, isAbstract,
                 fullPropertyTypeName, element,
                 new OccurenceInfo(
@@ -118,7 +118,6 @@ namespace Xtee.CodeDom.MetaInfo
                     arrayItemTypeInfo,
                     ArrayItemTypeInfo.IsSpecialArray(element)),
                 owner);
-            return classProperty;
         }
 
         private static void AddAnonymousClasses(XmlSchemaElement element, SchemaObjectClassInfo owner, string propFullTypeName, bool typeAttributesNotInteresting)

@@ -353,9 +353,7 @@ namespace Xtee.CodeDom.MetaInfo
             if (Element.IsComplexType() && Element.ElementSchemaType != null && Element.ElementSchemaType.IsSoapEncArray())
                 throw new NonGeneratableTypeException("SOAP-ENC:ARRAY not supported in document/literal style.");
 
-            bool isSpecialArray = IsSpecialArray;
-
-            if (isSpecialArray)
+            if (IsSpecialArray)
                 return this;
 
             if (Element.IsAnonymous())

@@ -109,7 +109,7 @@ namespace Xtee.CodeDom.MetaInfo
                 foreach (var item in wrapper.BaseTypes)
                 {
                     var schemaObject = (XmlSchemaSimpleType)item;
-                    baseTypes.Add(Load((XmlSchemaSimpleType)schemaObject, resolver, ""));
+                    baseTypes.Add(Load(schemaObject, resolver, ""));
                 }
                 return new SimpleUnionTypeClassInfo(info, xsdBaseClass, baze, memberTypes, baseTypes, anonymousClassName)
                            {

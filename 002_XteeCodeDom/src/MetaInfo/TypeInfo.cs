@@ -39,7 +39,7 @@ namespace Xtee.CodeDom.MetaInfo {
         public bool IsRuntimeType {
             get {
                 return (bool)(_isRuntimeType ?? (_isRuntimeType =
-                    (bool?)(IsSystemType(FullName) ||
+                    (IsSystemType(FullName) ||
                             (Type.GetType(FullName + ", Xtee.Core") != null &&
                              TypeMappings.GetRuntimeType(Type.GetType(FullName + ", Xtee.Core")) != null))));
             }
