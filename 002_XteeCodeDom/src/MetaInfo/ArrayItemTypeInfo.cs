@@ -13,7 +13,7 @@ namespace Xtee.CodeDom.MetaInfo
 		/// Defaults to empty so ElementPath is never null on its own; a null path passed to a
 		/// constructor still overrides it.
 		/// </summary>
-		private readonly string pa = string.Empty;
+		private readonly string elementPath = string.Empty;
 
 		public ArrayItemTypeInfo(XmlQualifiedName elementSchemaType, XmlQualifiedName qname,
 			ComplexTypeInfo typeInfo, string path)
@@ -21,7 +21,7 @@ namespace Xtee.CodeDom.MetaInfo
 			ElementSchemaType = elementSchemaType;
 			QualifiedName = qname;
 			TypeInfo = typeInfo;
-			pa = path;
+			elementPath = path;
 		}
 
 		public ArrayItemTypeInfo(XmlQualifiedName elementSchemaType, XmlQualifiedName qname, ComplexTypeInfo typeInfo,
@@ -32,7 +32,7 @@ namespace Xtee.CodeDom.MetaInfo
 			ElementSchemaType = elementSchemaType;
 			QualifiedName = qname;
 			TypeInfo = typeInfo;
-			pa = path;
+			elementPath = path;
 		}
 
 		public ArrayItemTypeInfo ItemTypeInfo { get; private set; }
@@ -45,7 +45,7 @@ namespace Xtee.CodeDom.MetaInfo
 
 		public string ElementPath
 		{
-			get { return pa; }
+			get { return elementPath; }
 		}
 	}
 }

@@ -225,12 +225,12 @@ namespace Xtee.CodeDom.MetaInfo
 
                 if ( element.IsComplexType() )
                 {
-                    var el = (XmlSchemaComplexType) element.SchemaType;
+                    var complexType = (XmlSchemaComplexType) element.SchemaType;
                     
-                    if ( el.ContentModel is XmlSchemaSimpleContent )
+                    if ( complexType.ContentModel is XmlSchemaSimpleContent )
                     {
                         // {http://schemas.xmlsoap.org/soap/encoding/}Array
-                        return IsPropertyUdf(el, locator);
+                        return IsPropertyUdf(complexType, locator);
                     }
                 }
             }
@@ -399,11 +399,11 @@ namespace Xtee.CodeDom.MetaInfo
                 // as an anonymous SOAP array.
                 if (element.Parent.Parent is XmlSchemaComplexContentRestriction)
                 {
-                    var r = element.Parent.Parent as XmlSchemaComplexContentRestriction;
+                    var restriction = element.Parent.Parent as XmlSchemaComplexContentRestriction;
                     // The namespace is compared after trimming a trailing '/', so both the SOAP
                     // encoding URI with and without a final slash are recognised.
-                    if (r.BaseTypeName.Namespace.TrimEnd('/') == "http://schemas.xmlsoap.org/soap/encoding"
-                        && r.BaseTypeName.Name == "Array")
+                    if (restriction.BaseTypeName.Namespace.TrimEnd('/') == "http://schemas.xmlsoap.org/soap/encoding"
+                        && restriction.BaseTypeName.Name == "Array")
                     {
                         // anonymous soap array
                         return true;
@@ -426,15 +426,15 @@ namespace Xtee.CodeDom.MetaInfo
                 {
                     if (el.Parent.Parent.Parent.Parent.Parent is XmlSchemaElement)
                     {
-                        var pareParent = el.Parent.Parent.Parent.Parent.Parent as XmlSchemaElement;
-                        if (String.IsNullOrEmpty(pareParent.Name))
+                        var ancestorElement = el.Parent.Parent.Parent.Parent.Parent as XmlSchemaElement;
+                        if (String.IsNullOrEmpty(ancestorElement.Name))
                         {
                             return el.Name.Pascalize() + "Type";
                         }
                         // An anonymous SOAP array item takes its type name from the enclosing
                         // named element, so the items of element "foo" become "FooType". When that
                         // ancestor has no name, the item's own name is used instead.
-                        return pareParent.Name.Pascalize() + "Type";
+                        return ancestorElement.Name.Pascalize() + "Type";
                     }
                 }
             }

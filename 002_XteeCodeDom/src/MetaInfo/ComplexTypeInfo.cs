@@ -60,8 +60,8 @@ namespace Xtee.CodeDom.MetaInfo
 
             if (_xmlSchemaComplexType.ContentModel?.Content is XmlSchemaSimpleContentRestriction)
             {
-                var xmlSchemaSimpleContentExtension = (XmlSchemaSimpleContentRestriction)_xmlSchemaComplexType.ContentModel.Content;
-                return xmlSchemaSimpleContentExtension.BaseTypeName.HasBuiltInType();
+                var xmlSchemaSimpleContentRestriction = (XmlSchemaSimpleContentRestriction)_xmlSchemaComplexType.ContentModel.Content;
+                return xmlSchemaSimpleContentRestriction.BaseTypeName.HasBuiltInType();
             }
 
             // Array wrappers are judged by their item element.

@@ -465,12 +465,12 @@ namespace Xtee.CodeDom.MetaInfo
             // Only inline item types produce nested classes. Named item types add nothing here.
             if (arrayWrapper.GetArrayElement().IsAnonymous())
             {
-                XmlSchemaType xst = arrayWrapper.GetArrayElement().SchemaType;
+                XmlSchemaType itemSchemaType = arrayWrapper.GetArrayElement().SchemaType;
 
-                if (xst is XmlSchemaComplexType)
-                    owner.AddAnonymousClass(SchemaObjectClassInfo.Load((XmlSchemaComplexType)xst, owner, owner.Resolver, propFullTypeName));
-                if (xst is XmlSchemaSimpleType)
-                    owner.AddAnonymousClass(SimpleTypeClassInfo.Load(xst, owner.Resolver, propFullTypeName));
+                if (itemSchemaType is XmlSchemaComplexType)
+                    owner.AddAnonymousClass(SchemaObjectClassInfo.Load((XmlSchemaComplexType)itemSchemaType, owner, owner.Resolver, propFullTypeName));
+                if (itemSchemaType is XmlSchemaSimpleType)
+                    owner.AddAnonymousClass(SimpleTypeClassInfo.Load(itemSchemaType, owner.Resolver, propFullTypeName));
             }
         }
 

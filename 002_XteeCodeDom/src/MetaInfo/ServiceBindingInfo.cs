@@ -17,7 +17,7 @@ namespace Xtee.CodeDom.MetaInfo
         private readonly bool namely;
         private static readonly ILog log = LogManager.GetLogger(typeof(ServiceBindingInfo));
 
-        public ServiceBindingInfo(string producer, XmlQualifiedName binding, ServiceDescription servDesr, bool namely) : base(producer, binding, servDesr)
+        public ServiceBindingInfo(string producer, XmlQualifiedName binding, ServiceDescription serviceDescription, bool namely) : base(producer, binding, serviceDescription)
         {
             this.namely = namely;
             log.Info("Reading binding information of " + binding);
@@ -26,14 +26,14 @@ namespace Xtee.CodeDom.MetaInfo
         public ServiceCodeGenerator GetServiceGenerator(string implOutputFolder, XteeServiceDescriptionReader reader, bool compileImplToAssembly, bool useXteeStandardHeaderInsteadOfWsdlDescription)
         {
             // The full binding list is passed to the generator, not just the entry that matched.
-            List<ServiceBindingInformation> bindingeds = reader.GetServiceBindingInfo();
+            List<ServiceBindingInformation> bindings = reader.GetServiceBindingInfo();
             foreach (ServiceBindingInformation service in reader.GetServiceBindingInfo())
             {
                 // The match is on the local binding name only, so bindings that differ only by
                 // namespace are not told apart.
                 if (service.BindingName == binding.Name)
                 {
-                    return new ServiceCodeGenerator(producer, bindingeds, service.PortType, _serv, implOutputFolder, namely, compileImplToAssembly, useXteeStandardHeaderInsteadOfWsdlDescription);
+                    return new ServiceCodeGenerator(producer, bindings, service.PortType, _serv, implOutputFolder, namely, compileImplToAssembly, useXteeStandardHeaderInsteadOfWsdlDescription);
 
                 }
 

@@ -16,14 +16,14 @@ namespace Xtee.CodeDom.MetaInfo
             // Anonymous base types are renumbered, replacing the name each got in its own
             // constructor. Two anonymous bases of String and Int32 become "StringType0" and
             // "Int32Type1". The counter skips named bases.
-            var manonymousCount = 0;
+            var anonymousCount = 0;
             for (int i = 0; i <= baseTypes.Count - 1; i++)
             {
                 var baseType = baseTypes[i];
                 if (baseType.IsAnonymous)
                 {
-                    baseType.NameInfo.SetName(baseType.RuntimeType.Name + "Type" + manonymousCount);
-                    manonymousCount++;
+                    baseType.NameInfo.SetName(baseType.RuntimeType.Name + "Type" + anonymousCount);
+                    anonymousCount++;
                 }
             }
         }

@@ -128,13 +128,13 @@ namespace Xtee.CodeDom.MetaInfo {
                 fullName = fullName.Remove(0, 8);
             if (fullName.StartsWith("Xroad.Eu.Xsd.Identifiers"))
                 return null;
-            var sys = Type.GetType(fullName + ", Xtee.Core");
-            if (sys != null) {
-                if (sys == typeof(MultipartFile))
-                    return sys;
-                result = TypeMappings.GetRuntimeType(sys);
+            var coreType = Type.GetType(fullName + ", Xtee.Core");
+            if (coreType != null) {
+                if (coreType == typeof(MultipartFile))
+                    return coreType;
+                result = TypeMappings.GetRuntimeType(coreType);
                 if (result == null)
-                    throw new Exception("Couldnt resolve system type for : " + sys);
+                    throw new Exception("Couldnt resolve system type for : " + coreType);
             } else {
                 if (IsSystemType(fullName)) {
                     result = Type.GetType(fullName.TrimEnd('?'));
