@@ -16,11 +16,11 @@ namespace Xtee.CodeDom
         /// </summary>
         public static string ConvertToString(CompilerErrorCollection errors)
         {
-            StringBuilder b = new StringBuilder();
+            StringBuilder builder = new StringBuilder();
 
             foreach (CompilerError error in errors)
             {
-                b.Append(string.Format("{0}, {1} ,{2},{3}, {4}. \r\n",
+                builder.Append(string.Format("{0}, {1} ,{2},{3}, {4}. \r\n",
                         error.Column,
                         error.ErrorNumber,
                         error.ErrorText,
@@ -28,7 +28,7 @@ namespace Xtee.CodeDom
                         error.Line)
                         );
             }
-            return b.ToString();
+            return builder.ToString();
         }
 
         public CodeBuilderCompileException(String error) : base(error)

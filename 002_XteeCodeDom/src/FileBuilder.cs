@@ -37,16 +37,16 @@ namespace Xtee.CodeDom
         {         
             Form = form;
             OutputFile = classInfo.FileResolver.Resolve(classInfo, rootPath,Form);
-            var b = new StringBuilder();
+            var builder = new StringBuilder();
             if (usings!=null)
             {
                 foreach (string name in usings)
                 {
                     // The names are joined with no separator, so each entry must carry its own
                     // full using line and line break.
-                    b.Append(name);
+                    builder.Append(name);
                 }
-                cscu = new CodeSnippetCompileUnit(b.ToString());
+                cscu = new CodeSnippetCompileUnit(builder.ToString());
             }
         }
 
@@ -69,14 +69,14 @@ namespace Xtee.CodeDom
                      {
                          CSharpCodeProvider provider = new CSharpCodeProvider();
                          ICodeGenerator generator = provider.CreateGenerator(writer);
-                         CodeGeneratorOptions co = new CodeGeneratorOptions();
+                         CodeGeneratorOptions options = new CodeGeneratorOptions();
                          _logger.Debug("Generating code to file : " + OutputFile);
                          // The snippet unit writes only the header text; the types come from the
                          // first namespace, written next.
-                         generator.GenerateCodeFromCompileUnit(this.CompileUnit, writer, co);
+                         generator.GenerateCodeFromCompileUnit(this.CompileUnit, writer, options);
                          // Only Namespaces[0] is written, and an empty Namespaces collection
                          // throws here.
-                         generator.GenerateCodeFromNamespace(this.CompileUnit.Namespaces[0], writer, co);
+                         generator.GenerateCodeFromNamespace(this.CompileUnit.Namespaces[0], writer, options);
                      }
                  }
                  return true;

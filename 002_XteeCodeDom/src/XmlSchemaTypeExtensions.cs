@@ -133,26 +133,26 @@ namespace Xtee.CodeDom
             if (annot == null)
                 return new Dictionary<string, string>();
             var annotationData = new Dictionary<string, string>();
-            foreach (XmlSchemaObject xi in annot.Items)
+            foreach (XmlSchemaObject item in annot.Items)
             {
-                if (xi is XmlSchemaAppInfo)
+                if (item is XmlSchemaAppInfo)
                 {
-                    for (int z = 0; z <= ((XmlSchemaAppInfo) xi).Markup.Length - 1; z++)
+                    for (int i = 0; i <= ((XmlSchemaAppInfo) item).Markup.Length - 1; i++)
                     {
-                        XmlNode aa = ((XmlSchemaAppInfo) xi).Markup[z];
-                        if (!annotationData.ContainsKey(aa.Name)) annotationData.Add(aa.Name, aa.InnerText);
+                        XmlNode node = ((XmlSchemaAppInfo) item).Markup[i];
+                        if (!annotationData.ContainsKey(node.Name)) annotationData.Add(node.Name, node.InnerText);
                     }                    
                     return annotationData;
                 }
             }
-            foreach (XmlSchemaObject xi in annot.Items)
+            foreach (XmlSchemaObject item in annot.Items)
             {
-                if (xi is XmlSchemaDocumentation)
+                if (item is XmlSchemaDocumentation)
                 {
-                    for (int z = 0; z <= ((XmlSchemaDocumentation) xi).Markup.Length - 1; z++)
+                    for (int i = 0; i <= ((XmlSchemaDocumentation) item).Markup.Length - 1; i++)
                     {
-                        XmlNode aa = ((XmlSchemaDocumentation) xi).Markup[z];
-                        if (!annotationData.ContainsKey(aa.Name)) annotationData.Add(aa.Name, aa.InnerText);
+                        XmlNode node = ((XmlSchemaDocumentation) item).Markup[i];
+                        if (!annotationData.ContainsKey(node.Name)) annotationData.Add(node.Name, node.InnerText);
                     }                    
                     return annotationData;
                 }
