@@ -84,8 +84,7 @@ namespace Xtee.CodeDom
             // Errors also holds warnings, so a warning alone makes this throw.
             if (results.Errors.Count > 0)
             {
-                CompilerErrorCollection errors = results.Errors;
-                throw new CodeBuilderCompileException(CodeBuilderCompileException.ConvertToString(errors));
+                throw new CodeBuilderCompileException(CodeBuilderCompileException.ConvertToString(results.Errors));
             }
             return true;
         }

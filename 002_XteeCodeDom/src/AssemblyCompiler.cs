@@ -65,8 +65,7 @@ namespace Xtee.CodeDom
             // returned.
             if (compilerResults.Errors.Count > 0)
             {
-                CompilerErrorCollection errorCollection = compilerResults.Errors;
-                throw new CodeBuilderCompileException(CodeBuilderCompileException.ConvertToString(errorCollection));
+                throw new CodeBuilderCompileException(CodeBuilderCompileException.ConvertToString(compilerResults.Errors));
             }
 
             return new FileInfo(assemblyPath);

@@ -53,8 +53,7 @@ namespace Xtee.CodeDom
             {
                 buffer.Append(match.Value);
             }
-            name = buffer.ToString();
-            return name;
+            return buffer.ToString();
         }
 
         private static string AddFirstLetterCharIfStartsWithNumber(string name)

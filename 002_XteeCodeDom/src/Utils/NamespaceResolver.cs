@@ -23,7 +23,6 @@ namespace Xtee.CodeDom.Utils
 
         public static string GetBy(string prefix)
         {
-            string text;
             if (isInitialized)
             {
                 // Returns the first entry whose prefix matches, in insertion order; before any
@@ -34,8 +33,7 @@ namespace Xtee.CodeDom.Utils
                     {
                         continue;
                     }
-                    text = current.Namespace;
-                    return text;
+                    return current.Namespace;
                 }
             }
             throw new Exception("Unable to corresponding namespace for prefix : " + prefix);

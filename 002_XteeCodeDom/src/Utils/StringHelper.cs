@@ -57,8 +57,7 @@ namespace Xtee.CodeDom.Utils
                 sb.Append(m.Value);
             }
 
-            name = sb.ToString();
-            return name;
+            return sb.ToString();
         }
 
         private static String AddFirstLetterCharIfStartsWithNumber(string name)
