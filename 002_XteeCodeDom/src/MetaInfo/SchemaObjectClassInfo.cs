@@ -229,7 +229,7 @@ namespace Xtee.CodeDom.MetaInfo {
         public static ClassInfo Load(XmlSchemaComplexTypeWrapper wrapper, SchemaObjectClassInfo owner, string anonymousClassTypeName = "") {
             // Array types get no class of their own; they are generated as ordinary arrays.
             if (wrapper.IsArray)
-                throw new NonGeneratableTypeException("This type will be handled as usual array and won't need a dedicated class.");
+                throw new NonGeneratableTypeException(NonGeneratableTypeException.HANDLEDASARRAY);
 
             ClassInfo info = null;
 
