@@ -37,10 +37,10 @@ namespace Xtee.CodeDom
             }
             return builder.ToString();
         }
-        public static string ConvertToString(this ICollection<CodeMemberMethod> statements)
+        public static string ConvertToString(this ICollection<CodeMemberMethod> methods)
         {
             var result = string.Empty;
-            foreach (var statement in statements) result += statement.ConvertToString() + "\r\n";
+            foreach (var method in methods) result += method.ConvertToString() + "\r\n";
             return result;
         }
 
@@ -48,22 +48,22 @@ namespace Xtee.CodeDom
         /// Renders a whole member, including its signature and body, not only the statements inside
         /// it.
         /// </summary>
-        public static string ConvertToString(this CodeMemberMethod statement)
+        public static string ConvertToString(this CodeMemberMethod method)
         {
             var provider = new CSharpCodeProvider();
             var builder = new StringBuilder();
             using (var writer = new StringWriter(builder))
             {
-                provider.GenerateCodeFromMember(statement, writer, new CodeGeneratorOptions());
+                provider.GenerateCodeFromMember(method, writer, new CodeGeneratorOptions());
                 writer.Flush();
             }
             return builder.ToString();
         }
 
-        public static string ConvertToString(this ICollection<CodeExpression> statements)
+        public static string ConvertToString(this ICollection<CodeExpression> expressions)
         {
             var result = string.Empty;
-            foreach (var statement in statements) result += statement.ConvertToString() + "\r\n";
+            foreach (var expression in expressions) result += expression.ConvertToString() + "\r\n";
             return result;
         }
 
@@ -71,13 +71,13 @@ namespace Xtee.CodeDom
         /// Expressions are rendered inline, with no statement terminator or line break of their
         /// own.
         /// </summary>
-        public static string ConvertToString(this CodeExpression statement)
+        public static string ConvertToString(this CodeExpression expression)
         {
             var provider = new CSharpCodeProvider();
             var builder = new StringBuilder();
             using (var writer = new StringWriter(builder))
             {
-                provider.GenerateCodeFromExpression(statement, writer, new CodeGeneratorOptions());
+                provider.GenerateCodeFromExpression(expression, writer, new CodeGeneratorOptions());
                 writer.Flush();
             }
             return builder.ToString();
