@@ -23,7 +23,7 @@ namespace Xtee.Core
         /// Writes the array type attribute, so elementCount must equal the number of items written.
         /// </summary>
         void WriteArrayTypeAttribute(string elementTypeName, string elementNamespace, int elementCount);
-        void WriteStartElement(string p, string p_2, string p_3);
+        void WriteStartElement(string prefix, string localName, string ns);
         void WriteEnvelopeStart();
         void WriteCDATA(string text);
         void WriteDocumentStart();
