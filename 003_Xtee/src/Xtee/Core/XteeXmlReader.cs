@@ -23,7 +23,7 @@ namespace Xtee.Core
 
         private readonly IFaultDetailSerializer _faultDetailSerializer = new FirstTextContentOrUnprocessedtDetailSerializer();
 
-        private ISoapMessage mess;
+        private ISoapMessage inputMessage;
 
         /// <summary>
         /// The settings' fault detail serializer, else the default one.
@@ -53,11 +53,11 @@ namespace Xtee.Core
 
         public static IXteeXmlReader Create(Stream stream, XteeXmlReaderSettings readerSettings, ISoapMessage inputMessage)
         {
-            XteeXmlReader xr = new XteeXmlReader();
-            xr.readerSettings = readerSettings ?? new XteeXmlReaderSettings(false);
-            xr.reader = InternalCreate(stream);
-            xr.InputMessage = inputMessage;
-            return xr;
+            XteeXmlReader xteeReader = new XteeXmlReader();
+            xteeReader.readerSettings = readerSettings ?? new XteeXmlReaderSettings(false);
+            xteeReader.reader = InternalCreate(stream);
+            xteeReader.InputMessage = inputMessage;
+            return xteeReader;
         }
 
         internal static XmlReader InternalCreate (Stream stream)
@@ -179,17 +179,17 @@ namespace Xtee.Core
             if (LocalName == "Body" && NamespaceURI == "http://schemas.xmlsoap.org/soap/envelope/")
             {
                 // Step in first: a Fault is Body's child, not Body itself.
-                bool v = Read();
+                bool read = Read();
                 CheckTechFault();
-                return v;
+                return read;
             }
             else if (reader.ReadToDescendant("Body", "http://schemas.xmlsoap.org/soap/envelope/")) 
             {
                 // Read first so the fault check sees Body's first child, where a Fault element
                 // would be.
-                bool v = Read();
+                bool read = Read();
                 CheckTechFault();
-                return v;
+                return read;
             }
             return false;
         }
@@ -238,13 +238,13 @@ namespace Xtee.Core
         private void ReadNonTechnicalFault(bool ignoreNonTechnicalFault) 
         {
             //kehas
-            NonTechnicalFault flt = NonTechnicalFault.ReadNonTechnicalError(reader);//tsekib kas fault node on olemas
+            NonTechnicalFault fault = NonTechnicalFault.ReadNonTechnicalError(reader);//tsekib kas fault node on olemas
             // The fault is still read, which moves the reader, even when it is then ignored.
             if (!ignoreNonTechnicalFault)
             {
-                if (flt.HasFault)
+                if (fault.HasFault)
                 {
-                    throw new XteeSoapNonTechnicalFault(flt);
+                    throw new XteeSoapNonTechnicalFault(fault);
                 }
             }
         }
@@ -294,10 +294,10 @@ namespace Xtee.Core
 
         public bool IsElementNil()
         {
-            string am = reader.GetAttribute("nil", "http://www.w3.org/2001/XMLSchema-instance");
+            string nil = reader.GetAttribute("nil", "http://www.w3.org/2001/XMLSchema-instance");
             // Only the literals "1" and "true" count as nil. Any other value, or a missing
             // attribute, gives false.
-            if (am != null && (am == "1" || am == "true"))
+            if (nil != null && (nil == "1" || nil == "true"))
             {
                 return true;
             }
@@ -343,9 +343,9 @@ namespace Xtee.Core
         {
             get
             {
-               return mess;
+               return inputMessage;
             }
-            set { this.mess = value; }
+            set { this.inputMessage = value; }
         }
 
         /// <summary>
@@ -356,30 +356,30 @@ namespace Xtee.Core
         {
             // The caller owns the returned stream, which is rewound to the start. The reader is
             // left past the copied node.
-            MemoryStream ms = new MemoryStream();
+            MemoryStream stream = new MemoryStream();
             //Indented output keeps the copied xml readable
-            XmlWriterSettings set = XteeXmlWriter.CreateDefaultSettings();
-            set.Indent = true;
-            using (XmlWriter xw = XmlWriter.Create(ms, set))
+            XmlWriterSettings settings = XteeXmlWriter.CreateDefaultSettings();
+            settings.Indent = true;
+            using (XmlWriter writer = XmlWriter.Create(stream, settings))
             {
                 // With false, default attributes from a schema are not written, only those present
                 // in the input.
-                xw.WriteNode(this.reader, false);
-                xw.Flush();
+                writer.WriteNode(this.reader, false);
+                writer.Flush();
             }
-            ms.Seek(0, SeekOrigin.Begin);
-            return ms;
+            stream.Seek(0, SeekOrigin.Begin);
+            return stream;
         }
         
     }
 
     public class XteeXmlReaderSettings 
     {
-        private bool ignorenontech;
+        private bool ignoreNonTechnicalFault;
 
         public XteeXmlReaderSettings(bool ignoreNonTechnicalFault) 
         {
-            ignorenontech = ignoreNonTechnicalFault;
+            this.ignoreNonTechnicalFault = ignoreNonTechnicalFault;
         }
 
         public XteeXmlReaderSettings(bool ignoreNonTechnicalFault, IFaultDetailSerializer faultDetailSerializer)
@@ -388,7 +388,7 @@ namespace Xtee.Core
             FaultDetailSerializer = faultDetailSerializer;
         }
 
-        public bool IgnoreNonTechnicalFault { get { return ignorenontech; } set { ignorenontech = value; } }
+        public bool IgnoreNonTechnicalFault { get { return ignoreNonTechnicalFault; } set { ignoreNonTechnicalFault = value; } }
 
         /// <summary>
         /// Reads (and writes) the detail of a SOAP Fault; null means the default
