@@ -73,7 +73,7 @@ namespace Xtee.Core
             // read without an early XmlException.
             settings.ConformanceLevel = ConformanceLevel.Fragment;
             settings.CheckCharacters = false;
-            return XmlReader.Create((TextReader)new XmlSanitizingStream(stream),settings);
+            return XmlReader.Create(new XmlSanitizingStream(stream),settings);
         }
         #region Methods
 
@@ -139,7 +139,7 @@ namespace Xtee.Core
 
         public void Dispose()
         {
-            ((IDisposable)reader).Dispose();
+            reader.Dispose();
         }
 
         public string GetTypeAttribute()

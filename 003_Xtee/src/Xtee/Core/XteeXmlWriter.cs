@@ -102,7 +102,7 @@ namespace Xtee.Core
 
         public void Dispose()
         {
-            ((IDisposable)writer).Dispose();
+            writer.Dispose();
         }
 
         /// <summary>
