@@ -88,16 +88,16 @@ namespace Xtee.Core
     {
       // Resource names are the namespace of Schema.XsdByte followed by the file name, e.g.
       // "soap.xsd" becomes "<that namespace>.soap.xsd".
-      var str = _assembly.GetManifestResourceStream(string.Format("{1}.{0}", name, typeof(Schema.XsdByte).Namespace));
-      using (str)
-      using (var reader = XmlReader.Create(str))
+      var stream = _assembly.GetManifestResourceStream(string.Format("{1}.{0}", name, typeof(Schema.XsdByte).Namespace));
+      using (stream)
+      using (var reader = XmlReader.Create(stream))
       {
-        XmlSchema objSchema = XmlSchema.Read(reader, WsdlSchemaSet_ValidationEventHandler);
+        XmlSchema schema = XmlSchema.Read(reader, WsdlSchemaSet_ValidationEventHandler);
         // Only one schema per target namespace is added; a second one for the same namespace would
         // clash on duplicate global declarations.
-        if (!schemaSet.Contains(objSchema.TargetNamespace))
+        if (!schemaSet.Contains(schema.TargetNamespace))
         {
-          schemaSet.Add(objSchema);
+          schemaSet.Add(schema);
         }
       }
     }
