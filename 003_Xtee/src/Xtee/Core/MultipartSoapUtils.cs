@@ -62,15 +62,15 @@ namespace Xtee.Core
                 }
                 else if (string.Equals(key, "Connection", StringComparison.OrdinalIgnoreCase))
                 {
-                    string configuration = headers[key];
-                    if(!string.IsNullOrEmpty(configuration))
+                    string connection = headers[key];
+                    if(!string.IsNullOrEmpty(connection))
                     {
                         // Only "keep-alive" and "close" change KeepAlive, in any case and spacing;
                         // any other value leaves it as it was.
-                        configuration = configuration.Trim().ToLower();
-                        if(configuration == "keep-alive")
+                        connection = connection.Trim().ToLower();
+                        if(connection == "keep-alive")
                           ((HttpWebRequest)target).KeepAlive = true;
-                        else if(configuration == "close")
+                        else if(connection == "close")
                           ((HttpWebRequest)target).KeepAlive = false;
                     }
                 }
