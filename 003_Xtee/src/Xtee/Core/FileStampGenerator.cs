@@ -64,15 +64,15 @@ namespace Xtee.Core
 
         public static string GenerateRequestFileStamp(string storagePath, bool createFolderIfNotExists, string userHostAddress = null, string isikukood = null)
         {
-            return GenerateResponseFileStamp(storagePath, createFolderIfNotExists, true, userHostAddress, isikukood);
+            return GenerateFileStamp(storagePath, createFolderIfNotExists, true, userHostAddress, isikukood);
         }
 
         public static string GenerateResponseFileStamp(string storagePath, bool createFolderIfNotExists, string userHostAddress = null, string isikukood = null)
         {
-            return GenerateResponseFileStamp(storagePath, createFolderIfNotExists, false, userHostAddress, isikukood);
+            return GenerateFileStamp(storagePath, createFolderIfNotExists, false, userHostAddress, isikukood);
         }
 
-        private static string GenerateResponseFileStamp(string storagePath, bool createFolderIfNotExists, bool forRequest, string userHostAddress = null, string isikukood = null)
+        private static string GenerateFileStamp(string storagePath, bool createFolderIfNotExists, bool forRequest, string userHostAddress = null, string isikukood = null)
         {
             // The @host part is left out only when the address is null; an empty address still
             // adds a bare @.
