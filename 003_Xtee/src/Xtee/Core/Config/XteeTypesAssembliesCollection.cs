@@ -23,8 +23,8 @@ namespace Xtee.Core.Config {
         public XteeTypesAssembliesCollection() {
             // Every new collection starts with one element naming the calling assembly, so Count
             // is at least 1 before configuration is loaded.
-            XteeTypeAssemblyConfigElement url = (XteeTypeAssemblyConfigElement)CreateNewElement();
-            Add(url);
+            XteeTypeAssemblyConfigElement element = (XteeTypeAssemblyConfigElement)CreateNewElement();
+            Add(element);
         }
 
         /// <summary>
@@ -91,12 +91,12 @@ namespace Xtee.Core.Config {
             }
         }
 
-        public int IndexOf(XteeTypeAssemblyConfigElement url) {
-            return BaseIndexOf(url);
+        public int IndexOf(XteeTypeAssemblyConfigElement element) {
+            return BaseIndexOf(element);
         }
 
-        public void Add(XteeTypeAssemblyConfigElement url) {
-            BaseAdd(url);
+        public void Add(XteeTypeAssemblyConfigElement element) {
+            BaseAdd(element);
         }
 
         /// <summary>
