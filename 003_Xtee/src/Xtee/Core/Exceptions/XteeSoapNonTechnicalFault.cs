@@ -14,9 +14,9 @@ namespace Xtee.Core.Exceptions
 		/// <summary>
 		/// A null fault throws when its text is read for the message.
 		/// </summary>
-		public XteeSoapNonTechnicalFault(NonTechnicalFault message) : base(message.ToString())
+		public XteeSoapNonTechnicalFault(NonTechnicalFault fault) : base(fault.ToString())
         {
-            fault = message;
+            this.fault = fault;
         }
 
         public NonTechnicalFault Fault       

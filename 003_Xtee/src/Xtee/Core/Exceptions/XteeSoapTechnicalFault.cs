@@ -13,9 +13,9 @@ namespace Xtee.Core.Exceptions
         /// <summary>
         /// A null fault throws when its text is read for the message.
         /// </summary>
-        public XteeSoapTechnicalFault(Fault message) : base(message.ToString())
+        public XteeSoapTechnicalFault(Fault fault) : base(fault.ToString())
         {
-            this.Fault = message;
+            this.Fault = fault;
         }
 
         public Fault Fault       
