@@ -38,10 +38,10 @@ namespace Xtee.Core.Utils {
             codeNamespace = ToUpperCaseAfterSymbol(codeNamespace, "/", false);
             codeNamespace = ToUpperCaseAfterSymbol(codeNamespace, ".", false);
 
-		    string fr = codeNamespace.Substring(0, 1).ToUpper();
+		    string firstLetter = codeNamespace.Substring(0, 1).ToUpper();
 
             codeNamespace = codeNamespace.Remove(0, 1);
-            codeNamespace = codeNamespace.Insert(0, fr);
+            codeNamespace = codeNamespace.Insert(0, firstLetter);
             // Slashes become dots, so path segments turn into namespace parts; a trailing slash
             // leaves a trailing dot, trimmed next.
             codeNamespace = codeNamespace.Replace("/", ".").Replace(":", "").Replace(";", "").Replace("-", "");
@@ -104,9 +104,9 @@ namespace Xtee.Core.Utils {
 			}
 			else
 			{
-				char[] fr = text.ToCharArray();
-				fr[0] = char.ToLower(fr[0]);
-				return new System.String(fr);
+				char[] characters = text.ToCharArray();
+				characters[0] = char.ToLower(characters[0]);
+				return new System.String(characters);
 			}
 		}
 
