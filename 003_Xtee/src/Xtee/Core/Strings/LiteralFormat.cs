@@ -15,8 +15,7 @@ namespace Xtee.Core.Strings
         public string Eval(object o)
         {
             // "[[x]]" becomes "[x]", so a literal bracket is not mistaken for an expression.
-            string ret = LiteralText.Replace("[[", "[").Replace("]]", "]");
-            return ret;
+            return LiteralText.Replace("[[", "[").Replace("]]", "]");
         }
     }
 }
