@@ -100,8 +100,8 @@ namespace Xtee.Core.Services.Description
         {
             using (XmlReader reader = XmlReader.Create(location.FullPath))
             {
-                ServiceDescription sd = ServiceDescription.Read(reader, true);
-                return Create(sd, location, justOperations);
+                ServiceDescription serviceDescription = ServiceDescription.Read(reader, true);
+                return Create(serviceDescription, location, justOperations);
             }
         }
 

@@ -54,9 +54,9 @@ namespace Xtee.Core.Services.Description
 		/// <summary>
 		/// The isOutput flag is accepted but does not affect the result.
 		/// </summary>
-		public static Message Create(System.Web.Services.Description.Message message, Operation operaton, ISchemaObjectResolver resolver, bool isOutput)
+		public static Message Create(System.Web.Services.Description.Message message, Operation operation, ISchemaObjectResolver resolver, bool isOutput)
 		{
-			var ourMessage = new Message(message.Name, operaton, resolver);
+			var ourMessage = new Message(message.Name, operation, resolver);
 
 			// Parts are projected lazily, so each enumeration of Parts creates new MessagePart
 			// instances.
