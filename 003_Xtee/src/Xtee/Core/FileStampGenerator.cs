@@ -21,12 +21,12 @@ namespace Xtee.Core
 
         private static bool IsIpV6(string ipAddress)
         {
-            IPAddress iPAddress;
-            if (!IPAddress.TryParse(ipAddress, out iPAddress))
+            IPAddress address;
+            if (!IPAddress.TryParse(ipAddress, out address))
             {
                 return false;
             }
-            return iPAddress.AddressFamily == AddressFamily.InterNetworkV6;
+            return address.AddressFamily == AddressFamily.InterNetworkV6;
         }
 
         private static string GetHostAsAllowedFileName(string host)

@@ -97,8 +97,8 @@ namespace Xtee.Core {
             return this;
         }
 
-        private string Inject(TokenFormatter x) {
-            return x.Inject(this);
+        private string Inject(TokenFormatter formatter) {
+            return formatter.Inject(this);
         }
     }
 }
