@@ -51,7 +51,7 @@ namespace Xtee.Core.Types
 
                     var hasPrefix = type.Contains(":");
                     if (hasPrefix)
-                        xmlType = GetType(type);
+                        xmlType = GetLocalName(type);
 
                     // The cache is checked before the prefix is resolved, so a hit never needs the
                     // reader's namespace scope.
@@ -83,16 +83,16 @@ namespace Xtee.Core.Types
             return metaData;
         }
 
-        private SerializationMetadata AddToReadCache<T>(XmlQualifiedName qn)
+        private SerializationMetadata AddToReadCache<T>(XmlQualifiedName qualifiedName)
         {
             // Throws before the registry lookup when the name or namespace is null or empty, so
             // nothing is cached for such a name.
-            Validate(qn);
+            Validate(qualifiedName);
 
-            var metaData = SerializationMetaRegistry.GetMetaData(qn);
+            var metaData = SerializationMetaRegistry.GetMetaData(qualifiedName);
             // The key uses only the local name and T's namespace, dropping the XML namespace; two
             // XML namespaces with the same local name share one entry.
-            typeMappingsReadCache.Add(GetReadKey<T>(qn.Name), metaData);
+            typeMappingsReadCache.Add(GetReadKey<T>(qualifiedName.Name), metaData);
             return metaData;
         }
 
@@ -110,7 +110,7 @@ namespace Xtee.Core.Types
         /// <summary>
         /// Strips a prefix if present: "tns:Foo" gives "Foo", "Foo" stays "Foo".
         /// </summary>
-        private string GetType(string typeAttr)
+        private string GetLocalName(string typeAttr)
         {
             var xmlName = typeAttr;
             if (typeAttr.Contains(":"))

@@ -12,7 +12,7 @@ namespace Xtee.Core.Types
         protected SimpleType(T value)
             : base(value)
         {
-            this.valtype = value.GetType();
+            this.valueType = value.GetType();
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace Xtee.Core.Types
         }
 
 
-        private Type valtype;
+        private Type valueType;
 
         /// <summary>
         /// Reports a type code only for string, decimal and int values; every other value type maps
@@ -110,7 +110,7 @@ namespace Xtee.Core.Types
         /// </summary>
         public TypeCode GetTypeCode()
         {
-            switch (this.valtype.Name) { case "String": return TypeCode.String; case "Decimal": return TypeCode.Decimal; case "Int32": return TypeCode.Int32; default: return TypeCode.Object; }
+            switch (this.valueType.Name) { case "String": return TypeCode.String; case "Decimal": return TypeCode.Decimal; case "Int32": return TypeCode.Int32; default: return TypeCode.Object; }
         }
 
         public bool ToBoolean(IFormatProvider provider)
