@@ -20,11 +20,11 @@ namespace Xtee.Core
 
         private string wsdlPath; 
         
-        private ServiceDescription servDesr;
+        private ServiceDescription serviceDescription;
 
         public ServiceDescription ServiceDescription
         {
-            get { return servDesr; }
+            get { return serviceDescription; }
         }
         public XteeServiceDescriptionReader(string path)
         {
@@ -62,8 +62,8 @@ namespace Xtee.Core
                         reader = XmlReader.Create(wsdlPath);
                     else if (File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, wsdlPath)))
                     {
-                        FileInfo finfo = new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, wsdlPath));
-                        reader = XmlReader.Create(finfo.FullName);
+                        FileInfo file = new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, wsdlPath));
+                        reader = XmlReader.Create(file.FullName);
                     }
                 }
 
@@ -76,7 +76,7 @@ namespace Xtee.Core
                 {
                     // Passing true validates the document against the service description schema
                     // while reading.
-                    servDesr = ServiceDescription.Read(reader, true);
+                    serviceDescription = ServiceDescription.Read(reader, true);
                 }
             }
             catch (Exception e)
@@ -120,13 +120,13 @@ namespace Xtee.Core
 
         /// <summary>
         /// Gives one entry per operation of every binding. ReadServiceDesription must have run
-        /// first, because servDesr is not loaded here.
+        /// first, because serviceDescription is not loaded here.
         /// </summary>
         public List<ServiceBindingInformation> GetServiceBindingInfo()
         {
             List<ServiceBindingInformation> methodlist = new List<ServiceBindingInformation>();
 
-            foreach (Binding bind in servDesr.Bindings)
+            foreach (Binding bind in serviceDescription.Bindings)
             {
                 foreach (OperationBinding op in bind.Operations)
                 {
@@ -136,8 +136,8 @@ namespace Xtee.Core
                     // binding. A binding with no port gets an empty producer rather than an error.
                     string producer = GetProducer(bind.Name);
 
-                    ServiceBindingInformation ci = new ServiceBindingInformation(bind.Name, bind.Type, version, producer, op.Name);
-                    methodlist.Add(ci);
+                    ServiceBindingInformation bindingInfo = new ServiceBindingInformation(bind.Name, bind.Type, version, producer, op.Name);
+                    methodlist.Add(bindingInfo);
                 }
             }
             return methodlist;
@@ -145,7 +145,7 @@ namespace Xtee.Core
 
         private string GetProducer(string bindingName)
         {
-            foreach (Service service in servDesr.Services)
+            foreach (Service service in serviceDescription.Services)
             {
                 foreach (Port port in service.Ports)
                 {
@@ -187,7 +187,7 @@ namespace Xtee.Core
         /// </summary>
         public virtual void CompileSchema(XmlSchemaSet schemaSet, string targetNamespace, ISchemaObjectLocater objectLocater)
         {
-            if (servDesr == null)
+            if (serviceDescription == null)
             {
                 ReadServiceDesription();
             }
@@ -195,7 +195,7 @@ namespace Xtee.Core
             log.Info("Compiling schemas : [" + wsdlPath + "]");
 
             SchemaSetCompiler compiler = new SchemaSetCompiler(schemaSet);
-            compiler.Add(servDesr.Types.Schemas.ToList().Where(x => x.TargetNamespace == targetNamespace));
+            compiler.Add(serviceDescription.Types.Schemas.ToList().Where(x => x.TargetNamespace == targetNamespace));
             compiler.Compile();
 
             // Validation runs after compilation so validators can look up compiled schema objects
@@ -205,7 +205,7 @@ namespace Xtee.Core
 
         private void ValidateServices(ISchemaObjectLocater objectLocater)
         {
-            foreach (Service service in servDesr.Services)
+            foreach (Service service in serviceDescription.Services)
             {
                 foreach (ServicePortInfo port in GetServicePortInfos(service))
                 {
@@ -256,9 +256,9 @@ namespace Xtee.Core
         public List<ServiceBindingInformation> GetMethodList()
         {
             List<ServiceBindingInformation> methodlist = new List<ServiceBindingInformation>();
-            foreach (ServiceBindingInformation ci in GetServiceBindingInfo())
+            foreach (ServiceBindingInformation bindingInfo in GetServiceBindingInfo())
             {
-               methodlist.Add(ci);
+               methodlist.Add(bindingInfo);
             }
             return methodlist;
         }
