@@ -54,17 +54,17 @@ namespace Xtee.Core
         public static XmlQualifiedName GetOutputMessageSchemaType(Operation operation)
         {
             // If an operation lists several outputs, the last one is returned.
-            XmlQualifiedName outputschemanested = null;
+            XmlQualifiedName outputMessage = null;
             foreach (OperationMessage inp in operation.Messages)
             {
                 if (inp is OperationOutput)
                 {
-                    outputschemanested = ((OperationOutput)inp).Message;
+                    outputMessage = ((OperationOutput)inp).Message;
                 }
             }
-            if(outputschemanested==null)
+            if(outputMessage==null)
                 throw new Exception("Xtee output message not specified for operation ["+operation.Name+"] ");
-            return outputschemanested;
+            return outputMessage;
         }
 
 
@@ -76,17 +76,17 @@ namespace Xtee.Core
         public static XmlQualifiedName GetInputMessageSchemaType(Operation operation)
         {
             // As with outputs, the last input listed is returned.
-            XmlQualifiedName inputschemanested = null;
+            XmlQualifiedName inputMessage = null;
             foreach (OperationMessage inp in operation.Messages)
             {
                 if (inp is OperationInput)
                 {
-                    inputschemanested = ((OperationInput)inp).Message;
+                    inputMessage = ((OperationInput)inp).Message;
                 }
             }
-            if(inputschemanested==null)
+            if(inputMessage==null)
                 throw new Exception("Xtee input message not specified for operation [" + operation.Name + "] ");
-            return inputschemanested;
+            return inputMessage;
         }
         
         
