@@ -24,10 +24,10 @@ namespace Xtee.Core
 
         #region Public Constructors
 
-        public ServiceValidator(List<BaseServiceBindingInformation> bindings,XmlQualifiedName _portType, ServiceDescription servDesc, ISchemaObjectLocater locater)
+        public ServiceValidator(List<BaseServiceBindingInformation> bindings,XmlQualifiedName portType, ServiceDescription servDesc, ISchemaObjectLocater locater)
         {
             this.bindings = bindings;
-            this._portType = _portType;
+            _portType = portType;
             _servDesc = servDesc;
             _locater = locater;
         }
@@ -132,14 +132,14 @@ namespace Xtee.Core
                             throw new Exception("Cannot find message description for : " + outputschema + ".");
 
 
-                        BaseServiceBindingInformation servinfo = null;
+                        BaseServiceBindingInformation bindingInfo = null;
                         // Any entry with the same operation name passes, whichever binding or port
                         // type it came from.
                         foreach (BaseServiceBindingInformation record in xteeserviceCodes)
                             if (record.OperationName == op.Name)
-                                servinfo = record;
+                                bindingInfo = record;
 
-                        if (servinfo == null)
+                        if (bindingInfo == null)
                             throw new Exception("Service binding for operation [" + op.Name + "] not specified! ");
                     }
                 }
