@@ -68,12 +68,12 @@ namespace Xtee.Core.Services.Description
 
 	public class MessagePart
 	{
-		public static MessagePart Create(System.Web.Services.Description.MessagePart body, Message owner)
+		public static MessagePart Create(System.Web.Services.Description.MessagePart part, Message owner)
 		{
 			// A null description part yields a null entry rather than an exception.
-			if (body == null) return null;
+			if (part == null) return null;
 
-			return new MessagePart { Type = body.Type, Element = body.Element, Name = body.Name, Message = owner };
+			return new MessagePart { Type = part.Type, Element = part.Element, Name = part.Name, Message = owner };
 		}
 
 		public XmlQualifiedName Element { get; private set; }
