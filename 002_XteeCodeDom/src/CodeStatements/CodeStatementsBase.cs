@@ -91,11 +91,11 @@ namespace Xtee.CodeDom.CodeStatements
         {
             return GetElementName(IsArray);
         }
-        public string GetElementName(bool forArry)
+        public string GetElementName(bool forArrayItem)
         {
             // When there is no array item info, the property's own element name is used even when
-            // forArry is true.
-            if (forArry && ElementPropertyInfo?.ArrayItemElementInfo != null)
+            // forArrayItem is true.
+            if (forArrayItem && ElementPropertyInfo?.ArrayItemElementInfo != null)
                 return ElementPropertyInfo.ArrayItemElementInfo.QualifiedName.Name;
             return PropertyInfo.QualifiedName.Name;
         }
@@ -135,9 +135,9 @@ namespace Xtee.CodeDom.CodeStatements
             }
             string elementName = GetElementName(forArrayItem);
 
-            List<CodeStatement> resultt = new List<CodeStatement>();
-            resultt.AddRange(GetElementReadConditionBlock(elementName, propertyName, assignStatements, IsNillable(), particleType, MinOccurs, description + elementName, forArrayItem));
-            return resultt;
+            List<CodeStatement> result = new List<CodeStatement>();
+            result.AddRange(GetElementReadConditionBlock(elementName, propertyName, assignStatements, IsNillable(), particleType, MinOccurs, description + elementName, forArrayItem));
+            return result;
         }
         /// <summary>
         /// Emits the read block for one element. If the element is not nillable, the generated code
@@ -146,14 +146,14 @@ namespace Xtee.CodeDom.CodeStatements
         /// nil array item appends null so the item count is kept, and then the reader skips the
         /// element.
         /// </summary>
-        private static IEnumerable<CodeStatement> GetElementReadConditionBlock(string elementName, string propertyName, List<CodeStatement> assigneStatement, bool isNillable, ParticleType particleType, decimal occurs, string description, bool forArrayItem)
+        private static IEnumerable<CodeStatement> GetElementReadConditionBlock(string elementName, string propertyName, List<CodeStatement> assignStatements, bool isNillable, ParticleType particleType, decimal occurs, string description, bool forArrayItem)
         {
             List<CodeStatement> result = new List<CodeStatement>();
 
             if (!isNillable)
             {
                 result.Add(new CodeConditionStatement(GetReaderMethod("IsElementNil"), GetNillableNotAllowedStatement(description)));
-                result.AddRange(assigneStatement);
+                result.AddRange(assignStatements);
             }
             else
             {
@@ -161,7 +161,7 @@ namespace Xtee.CodeDom.CodeStatements
                 if (forArrayItem)
                     falseStatement.Add(GetAddNullToArray(propertyName));
                 falseStatement.Add(new CodeExpressionStatement(GetReaderMethod("Skip")));
-                result.Add(new CodeConditionStatement(GetIsElementNil(), assigneStatement.ToArray(), falseStatement.ToArray()));
+                result.Add(new CodeConditionStatement(GetIsElementNil(), assignStatements.ToArray(), falseStatement.ToArray()));
             }
             // For non-All groups, an optional element (occurs 0) returns without a name check
             // here. For a non-array sequence or choice member, GetReadStatements wraps the block
@@ -175,7 +175,7 @@ namespace Xtee.CodeDom.CodeStatements
 
                 List<CodeStatement> retList = new List<CodeStatement>(new CodeStatement[] {
                     new CodeConditionStatement(GetReaderLocalNameEquals(elementName),result.ToArray()
-                    ,new CodeStatement[] { GetUnexpectedElemntException(description) }
+                    ,new CodeStatement[] { GetUnexpectedElementException(description) }
                     )});
                 return retList;
             }
@@ -198,7 +198,7 @@ namespace Xtee.CodeDom.CodeStatements
         {
             return new CodeBinaryOperatorExpression(GetReaderProperty("LocalName"), CodeBinaryOperatorType.IdentityEquality, new CodePrimitiveExpression(elementName));
         }
-        private static CodeThrowExceptionStatement GetUnexpectedElemntException(string description)
+        private static CodeThrowExceptionStatement GetUnexpectedElementException(string description)
         {
             return new CodeThrowExceptionStatement(new CodeObjectCreateExpression("global::" + typeof(UnExpectedElementException).FullName, new CodeExpression[]{
                 new CodePrimitiveExpression(description),
@@ -342,7 +342,7 @@ namespace Xtee.CodeDom.CodeStatements
             if (particleType == ParticleType.All)
             {
                 CodeConditionStatement elemCond = null;
-                CodeConditionStatement elemCond2 = null;
+                CodeConditionStatement lastElemCond = null;
                 foreach (string elemName in elements)
                 {
                     // elemCond is null only before the first iteration, so the START label and the
@@ -352,13 +352,13 @@ namespace Xtee.CodeDom.CodeStatements
                         new CodeBinaryOperatorExpression(
                                             new CodeSnippetExpression("Reader.LocalName"), CodeBinaryOperatorType.IdentityEquality,
                                             new CodePrimitiveExpression(elemName)), new CodeStatement[] { });
-                    string elemName1 = elemName.Replace(".", "");
-                    elemCond.TrueStatements.Add(new CodeGotoStatement(elemName1));
+                    string elemLabel = elemName.Replace(".", "");
+                    elemCond.TrueStatements.Add(new CodeGotoStatement(elemLabel));
                     if (isFirstElement)
                     {
                         startStatements.Add(new CodeLabeledStatement("START"));
                         startStatements.Add(elemCond);
-                        elemCond2 = elemCond;
+                        lastElemCond = elemCond;
                         // With a single element, the first condition is also the last one, so its
                         // else branch returns.
                         if (elements.Count == 1)
@@ -370,11 +370,11 @@ namespace Xtee.CodeDom.CodeStatements
                     {
                         // Each later condition is nested in the previous one's else branch, which
                         // keeps the chain a single if/else-if sequence.
-                        elemCond2.FalseStatements.Add(elemCond);
-                        elemCond2 = elemCond;
+                        lastElemCond.FalseStatements.Add(elemCond);
+                        lastElemCond = elemCond;
                         // The return is attached to the condition whose stripped name equals the
                         // stripped name of the last element in the list.
-                        if (elemName1 == elements[elements.Count - 1].Replace(".", ""))
+                        if (elemLabel == elements[elements.Count - 1].Replace(".", ""))
                         {
                             elemCond.FalseStatements.Add(new CodeMethodReturnStatement());
                         }
