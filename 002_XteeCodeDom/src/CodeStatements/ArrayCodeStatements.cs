@@ -205,11 +205,10 @@ namespace Xtee.CodeDom.CodeStatements
             // already present.
             var typeName = new PropertyBuilder().GetProperyTypeName(PropertyInfo); 
 
-            var assignStat = new CodeAssignStatement(
+            return new CodeAssignStatement(
                        new CodeSnippetExpression("clazz." + PropertyInfo.Name),
                        new CodeObjectCreateExpression(typeName)
                        ); 
-            return assignStat;
         }
 
         /// <summary>

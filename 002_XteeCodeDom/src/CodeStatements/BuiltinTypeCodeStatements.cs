@@ -25,10 +25,8 @@ namespace Xtee.CodeDom.CodeStatements
         /// </summary>
         private CodeExpressionStatement GetWriteAttachmentStatement(string methodName, List<CodeExpression> methodParams)
         {
-            var t = new CodeMethodInvokeExpression(
-                new CodeSnippetExpression("global::" + typeof(MultipartSoapUtils).FullName), methodName, methodParams.ToArray());
-
-            return new CodeExpressionStatement(t);
+            return new CodeExpressionStatement(new CodeMethodInvokeExpression(
+                new CodeSnippetExpression("global::" + typeof(MultipartSoapUtils).FullName), methodName, methodParams.ToArray()));
         }
 
 

@@ -218,14 +218,12 @@ namespace Xtee.CodeDom.CodeStatements
         /// </summary>
         private static CodeBinaryOperatorExpression GetIsElementNil()
         {
-            CodeBinaryOperatorExpression expression = new CodeBinaryOperatorExpression(GetReaderMethod("IsElementNil"), CodeBinaryOperatorType.IdentityEquality, new CodePrimitiveExpression(false));
-            return expression;
+            return new CodeBinaryOperatorExpression(GetReaderMethod("IsElementNil"), CodeBinaryOperatorType.IdentityEquality, new CodePrimitiveExpression(false));
         }
         private static CodeStatement GetNillableNotAllowedStatement(string description)
         {
-            CodeStatement result = new CodeThrowExceptionStatement(new CodeObjectCreateExpression("global::" + typeof(NillableNotAllowedException).FullName, new CodeExpression[]{
+            return new CodeThrowExceptionStatement(new CodeObjectCreateExpression("global::" + typeof(NillableNotAllowedException).FullName, new CodeExpression[]{
                         new CodePrimitiveExpression(description)}));
-            return result;
         }
         public CodeMethodInvokeExpression CallEntityConstructor()
         {
@@ -240,14 +238,12 @@ namespace Xtee.CodeDom.CodeStatements
         {
             XmlQualifiedName typeName = GetElementQualifedName(IsArray);
             CodeMethodInvokeExpression meta = new CodeMethodInvokeExpression(new CodeThisReferenceExpression(), "GetMetaData<" + GetFullTypeName() + ">", new CodeExpression[] { new CodeSnippetExpression("Reader"), new CodePrimitiveExpression(typeName.Name), new CodePrimitiveExpression(typeName.Namespace) });
-            CodeVariableDeclarationStatement var = new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.Name, meta);
-            return var;
+            return new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.Name, meta);
         }
         public CodeStatement GetTypeMapItemWriterAssignementStatement()
         {
             CodeMethodInvokeExpression meta = new CodeMethodInvokeExpression(new CodeThisReferenceExpression(), "GetMetaData", new CodeExpression[] { GetElementAccessExpressionStatement() });
-            CodeVariableDeclarationStatement var = new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.Name, meta);
-            return var;
+            return new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.Name, meta);
         }
         /// <summary>
         /// The condition is Reader.IsEmptyElement == false with an empty true branch, so callers
@@ -255,8 +251,7 @@ namespace Xtee.CodeDom.CodeStatements
         /// </summary>
         public CodeConditionStatement GetReaderEmptyElementCheckExpression()
         {
-            CodeConditionStatement ifStatement = new CodeConditionStatement(new CodeBinaryOperatorExpression(GetReaderProperty("IsEmptyElement"), CodeBinaryOperatorType.IdentityEquality, new CodePrimitiveExpression(false)), new CodeStatement[] { }, new[] { new CodeExpressionStatement(GetReaderMethod("Skip")) });
-            return ifStatement;
+            return new CodeConditionStatement(new CodeBinaryOperatorExpression(GetReaderProperty("IsEmptyElement"), CodeBinaryOperatorType.IdentityEquality, new CodePrimitiveExpression(false)), new CodeStatement[] { }, new[] { new CodeExpressionStatement(GetReaderMethod("Skip")) });
         }
         /// <summary>
         /// A non-null value runs trueStatements. A null value either throws
@@ -265,10 +260,9 @@ namespace Xtee.CodeDom.CodeStatements
         protected virtual CodeConditionStatement GetNillabilityCondition(CodeStatement[] trueStatements)
         {
             string fieldName = PropertyInfo.Name;
-            CodeConditionStatement nillableCond = new CodeConditionStatement(GetElementNotEqualsNull(IsArray), trueStatements,
+            return new CodeConditionStatement(GetElementNotEqualsNull(IsArray), trueStatements,
                 new CodeStatement[] {
                     GetWriteThrowIfNillableNotAllowed(IsNillable(),fieldName) });
-            return nillableCond;
         }
 
         /// <summary>
@@ -549,23 +543,20 @@ namespace Xtee.CodeDom.CodeStatements
         }
         public static CodeMethodInvokeExpression GetReaderMethod(string name)
         {
-            CodeMethodInvokeExpression mehtod =
+            return
                 new CodeMethodInvokeExpression(new CodeMethodReferenceExpression(new CodeVariableReferenceExpression("Reader"), name)
                     );
-            return mehtod;
         }
 
         protected static CodePropertyReferenceExpression GetReaderProperty(string propertyName)
         {
-            CodePropertyReferenceExpression mehtod =
+            return
                 new CodePropertyReferenceExpression(new CodeVariableReferenceExpression("Reader"), propertyName);
-            return mehtod;
         }
         protected static CodePropertyReferenceExpression GetXmlNodeTypeProperty(string propertyName)
         {
-            CodePropertyReferenceExpression mehtod =
+            return
                 new CodePropertyReferenceExpression(new CodeVariableReferenceExpression("System.Xml.XmlNodeType"), propertyName);
-            return mehtod;
         }
 
         protected virtual CodeExpressionStatement GetWriteEndElement()

@@ -88,32 +88,26 @@ namespace Xtee.CodeDom.CodeStatements
 
             if (!PropertyInfo.IsAnonymous)
             {
-                CodeStatement st = null;
-
                 if (!IsArray)
                 {
-                    st = GetWriteTypeAttribute(PropertyInfo.SchemaTypeName.Namespace, PropertyInfo.SchemaTypeName.Name);
-                    return st;
+                    return GetWriteTypeAttribute(PropertyInfo.SchemaTypeName.Namespace, PropertyInfo.SchemaTypeName.Name);
 
                 }
                 else
                 {
-                    st = GetWriteTypeAttribute(ElementPropertyInfo.ArrayItemElementInfo.SchemaTypeName.Namespace, ElementPropertyInfo.ArrayItemElementInfo.SchemaTypeName.Name);
-                    return st;
+                    return GetWriteTypeAttribute(ElementPropertyInfo.ArrayItemElementInfo.SchemaTypeName.Namespace, ElementPropertyInfo.ArrayItemElementInfo.SchemaTypeName.Name);
                 }
             }
             else if (!IsArray)
             {
-                CodeStatement st =
+                return
                     GetWriteTypeAttribute(PropertyInfo.QualifiedName.Namespace, PropertyInfo.GetElementPath() + GetElementName());
-                return st;
             }
             else
             {
-                CodeExpressionStatement st = GetWriteTypeAttribute(ElementPropertyInfo.ArrayItemElementInfo.QualifiedName.Namespace,
+                return GetWriteTypeAttribute(ElementPropertyInfo.ArrayItemElementInfo.QualifiedName.Namespace,
                                                                    ElementPropertyInfo.ArrayItemElementInfo.ElementPath +
                                                                    GetElementName());
-                return st;
 
             }
         }
@@ -174,8 +168,7 @@ namespace Xtee.CodeDom.CodeStatements
             }
             else
             {
-                CodeConditionStatement nillableCondition = GetNillabilityCondition(GetValueWriteStatements());
-                codeStatements.Add(nillableCondition);
+                codeStatements.Add(GetNillabilityCondition(GetValueWriteStatements()));
             }
 
 
