@@ -455,14 +455,14 @@ namespace Xtee.CodeDom.CodeStatements
         {
             CodeSnippetExpression access = GetElementAccessExpressionStatement();
             return PropertyInfo.TypeInfo.IsBuiltIn()
-                ? (CodeExpression)GetCreateTypeInvocationToString(PropertyInfo.TypeInfo.RuntimeType, GetFullTypeName(), access)
+                ? GetCreateTypeInvocationToString(PropertyInfo.TypeInfo.RuntimeType, GetFullTypeName(), access)
                 : new CodeMethodInvokeExpression(access, "ToString");
         }
 
         private CodeExpression GetValueExpression(CodeExpression text)
         {
             return PropertyInfo.TypeInfo.IsBuiltIn()
-                ? (CodeExpression)new CodePropertyReferenceExpression(new CodeObjectCreateExpression(GetFullTypeName(), text), "Value")
+                ? new CodePropertyReferenceExpression(new CodeObjectCreateExpression(GetFullTypeName(), text), "Value")
                 : new CodeObjectCreateExpression(GetFullTypeName(), text);
         }
 
