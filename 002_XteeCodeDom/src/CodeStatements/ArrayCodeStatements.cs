@@ -224,7 +224,7 @@ namespace Xtee.CodeDom.CodeStatements
 
 
             //Create a loop to repeatatedly read the element while type of node is start element
-            var comparionsExpression = new CodeBinaryOperatorExpression(
+            var comparisonExpression = new CodeBinaryOperatorExpression(
                 new CodeBinaryOperatorExpression(GetReaderProperty("NodeType"), CodeBinaryOperatorType.IdentityInequality
                 , GetXmlNodeTypeProperty("EndElement"))
                 , CodeBinaryOperatorType.BooleanAnd,
@@ -233,7 +233,7 @@ namespace Xtee.CodeDom.CodeStatements
 
             var loop = new CodeIterationStatement();
             loop.InitStatement = new CodeExpressionStatement(new CodeSnippetExpression(""));
-            loop.TestExpression = comparionsExpression;
+            loop.TestExpression = comparisonExpression;
             loop.IncrementStatement = new CodeExpressionStatement(new CodeSnippetExpression(""));
             loop.Statements.AddRange(loopStatements.ToArray());
 
@@ -284,7 +284,7 @@ namespace Xtee.CodeDom.CodeStatements
                  , CodeBinaryOperatorType.BooleanAnd, loopCondition);
 
 
-            var arryloopStatement = new CodeIterationStatement(new CodeVariableDeclarationStatement(typeof(int), "x",
+            var arrayLoopStatement = new CodeIterationStatement(new CodeVariableDeclarationStatement(typeof(int), "x",
                                                                            new CodePrimitiveExpression(0))
                                                                , forExpression, new CodeAssignStatement
                                                                   (new CodeVariableReferenceExpression("x"),
@@ -295,15 +295,15 @@ namespace Xtee.CodeDom.CodeStatements
             // no partial output is produced.
             if (minoccurs > 0)
             {
-                var arrayMinCheckExpression = new CodeBinaryOperatorExpression(new CodeVariableReferenceExpression("clazz." + PropertyInfo.Name), CodeBinaryOperatorType.IdentityEquality, new CodePrimitiveExpression(null));
-                var arrayMinCheckExpression1 = new CodeBinaryOperatorExpression(new CodePropertyReferenceExpression
+                var arrayNullExpression = new CodeBinaryOperatorExpression(new CodeVariableReferenceExpression("clazz." + PropertyInfo.Name), CodeBinaryOperatorType.IdentityEquality, new CodePrimitiveExpression(null));
+                var arrayCountExpression = new CodeBinaryOperatorExpression(new CodePropertyReferenceExpression
                                                                                      (new CodeVariableReferenceExpression
                                                                                           ("clazz." + PropertyInfo.Name), "Count"), CodeBinaryOperatorType.LessThan, new CodePrimitiveExpression(minoccurs));
                 
-                var arrayApplexp = new CodeBinaryOperatorExpression(arrayMinCheckExpression, CodeBinaryOperatorType.BooleanOr, arrayMinCheckExpression1);
+                var arrayMinCheckExpression = new CodeBinaryOperatorExpression(arrayNullExpression, CodeBinaryOperatorType.BooleanOr, arrayCountExpression);
 
                 var minoccurExceptionCondition = new CodeConditionStatement
-                    (arrayApplexp, new CodeThrowExceptionStatement(new CodeObjectCreateExpression("global::" + typeof(MinOccurrenceException)
+                    (arrayMinCheckExpression, new CodeThrowExceptionStatement(new CodeObjectCreateExpression("global::" + typeof(MinOccurrenceException)
                                         , new CodePrimitiveExpression(minoccurs), new CodePrimitiveExpression(GetElementName(true))
                                               )));
 
@@ -312,7 +312,7 @@ namespace Xtee.CodeDom.CodeStatements
             }
 
 
-            arrayTypeStatements.Add(arryloopStatement);
+            arrayTypeStatements.Add(arrayLoopStatement);
             return arrayTypeStatements;
 
         }
