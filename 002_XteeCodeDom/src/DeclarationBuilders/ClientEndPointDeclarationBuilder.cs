@@ -64,7 +64,7 @@ namespace Xtee.CodeDom.DeclarationBuilders
         {
             get
             {
-                var contractTypeReference = typeof (string);
+                var protocolVersionType = typeof (string);
                 var serviceTypeReference = typeof(XsdIdentifiers.XRoadServiceIdentifierType);
 
                 var commandMember = new PropertyMember("XteeCommand", typeof (IXteeCommand));
@@ -88,7 +88,7 @@ namespace Xtee.CodeDom.DeclarationBuilders
 
                 // The protocol version is a fixed string initializer, not read from the
                 // description.
-                yield return new PropertyMember("ProtocolVersion", contractTypeReference).WithFieldInitialization("4.0");
+                yield return new PropertyMember("ProtocolVersion", protocolVersionType).WithFieldInitialization("4.0");
 
                 // The same commandMember instance is passed to the constructor builder below so
                 // the constructor assigns the field this property declares.
@@ -96,7 +96,7 @@ namespace Xtee.CodeDom.DeclarationBuilders
 
                 // Operations for which the method builder returns null are dropped rather than
                 // emitted.
-                foreach (var operation in _description.Port.Operations.Select(AdapterMethodBuilder).WhereNotNull())
+                foreach (var operation in _description.Port.Operations.Select(BuildAdapterMethod).WhereNotNull())
                     yield return operation;
 
                 yield return BuildDefaultConstructor();
@@ -128,15 +128,15 @@ namespace Xtee.CodeDom.DeclarationBuilders
             ctor.Attributes = MemberAttributes.Public;
             ctor.Parameters.Add(new CodeParameterDeclarationExpression(typeof(IXteeCommand), "command"));
 
-            var assingStatement = new CodeAssignStatement(new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), commandMember.FieldName), new CodeSnippetExpression("command"));
-            ctor.Statements.Add(assingStatement);
+            var assignStatement = new CodeAssignStatement(new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), commandMember.FieldName), new CodeSnippetExpression("command"));
+            ctor.Statements.Add(assignStatement);
 
             return ctor;
         }
 
-        private CodeTypeMember AdapterMethodBuilder(Operation x)
+        private CodeTypeMember BuildAdapterMethod(Operation operation)
         {
-            return new AdapterMethodBuilder(x, _namely, _otherNamespaceDeclarations).Build();
+            return new AdapterMethodBuilder(operation, _namely, _otherNamespaceDeclarations).Build();
         }
     }
 }

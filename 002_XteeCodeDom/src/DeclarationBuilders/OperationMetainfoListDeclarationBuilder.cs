@@ -66,17 +66,17 @@ namespace Xtee.CodeDom.DeclarationBuilders
         /// </summary>
         public override CodeObject BuildCodeObject(string operationName, Xtee.CodeDom.MetaInfo.SchemaObjectClassInfo input, Xtee.CodeDom.MetaInfo.SchemaObjectClassInfo inputHeader, Xtee.CodeDom.MetaInfo.SchemaObjectClassInfo output, Xtee.CodeDom.MetaInfo.SchemaObjectClassInfo outputHeader)
         {
-            var obj = new CodeObjectCreateExpression(typeof(OperationInfo)
+            var operationInfo = new CodeObjectCreateExpression(typeof(OperationInfo)
                 , new CodeSnippetQuotedExpression(operationName)
-                , GeTypeOf(input.NameInfo.GlobalName)
-                , GeTypeOf(output.NameInfo.GlobalName)
-                , GeTypeOf(inputHeader.NameInfo.GlobalName)
-                , GeTypeOf(outputHeader.NameInfo.GlobalName));
+                , GetTypeOf(input.NameInfo.GlobalName)
+                , GetTypeOf(output.NameInfo.GlobalName)
+                , GetTypeOf(inputHeader.NameInfo.GlobalName)
+                , GetTypeOf(outputHeader.NameInfo.GlobalName));
 
-            return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeThisReferenceExpression(), "Add", obj));
+            return new CodeExpressionStatement(new CodeMethodInvokeExpression(new CodeThisReferenceExpression(), "Add", operationInfo));
         }
 
-        private CodeSnippetExpression GeTypeOf(string type)
+        private CodeSnippetExpression GetTypeOf(string type)
         {
             return new CodeSnippetExpression(string.Format("typeof({0})", type));
         }
