@@ -92,15 +92,15 @@ namespace Xtee.CodeDom.CodeBuilders
 
             // Only the first output property decides the return type; with no output properties
             // the method stays void and no return statement is emitted.
-            var returnType = _outputClass.Properties.FirstOrDefault();
+            var returnProperty = _outputClass.Properties.FirstOrDefault();
 
-            if (returnType != null)
+            if (returnProperty != null)
             {
-                var cast = new CodeCastExpression(returnType.Owner.NameInfo.GlobalName, expr);
+                var cast = new CodeCastExpression(returnProperty.Owner.NameInfo.GlobalName, expr);
 
                 _method.Statements.Add(new CodeMethodReturnStatement(cast));
 
-                _method.ReturnType = new CodeTypeReference(returnType.Owner.NameInfo.GlobalName);
+                _method.ReturnType = new CodeTypeReference(returnProperty.Owner.NameInfo.GlobalName);
             }
         }
 
@@ -175,7 +175,7 @@ namespace Xtee.CodeDom.CodeBuilders
 
         private IEnumerable<CodeStatement> GetHeaderAssignStatements()
         {
-            var configRef = new CodeVariableReferenceExpression("_xteeCommand");
+            var commandRef = new CodeVariableReferenceExpression("_xteeCommand");
 
             var headerName = GetHeaderName();
 
@@ -183,7 +183,7 @@ namespace Xtee.CodeDom.CodeBuilders
             // declares, so every header type must have these properties.
             yield return new CodeAssignStatement(
                 new CodePropertyReferenceExpression(new CodeVariableReferenceExpression(headerName), "Client"),
-                new CodePropertyReferenceExpression(new CodePropertyReferenceExpression(configRef, "Configuration"),
+                new CodePropertyReferenceExpression(new CodePropertyReferenceExpression(commandRef, "Configuration"),
                                                     "Client"));
 
             // Each call gets a new nonce as its message id.
@@ -227,14 +227,14 @@ namespace Xtee.CodeDom.CodeBuilders
                 yield return
                     new CodeAssignStatement(
                         new CodePropertyReferenceExpression(new CodeVariableReferenceExpression(headerName), "UserId"),
-                        new CodePropertyReferenceExpression(new CodePropertyReferenceExpression(configRef, "Configuration"), "UserId"));
+                        new CodePropertyReferenceExpression(new CodePropertyReferenceExpression(commandRef, "Configuration"), "UserId"));
             
             var issue = headerElements.FirstOrDefault(i => i.Name == "Issue" && i.IsXroadSpecific);
             if (issue != null)
                 yield return
                     new CodeAssignStatement(
                         new CodePropertyReferenceExpression(new CodeVariableReferenceExpression(headerName), "Issue"),
-                        new CodePropertyReferenceExpression(new CodePropertyReferenceExpression(configRef, "Configuration"), "Issue"));
+                        new CodePropertyReferenceExpression(new CodePropertyReferenceExpression(commandRef, "Configuration"), "Issue"));
 
             // Assigns from the parameters added in AddParameters, matched by NameCamelCase.
             foreach (var pi in headerElements.Where(i => !i.IsXroadSpecific))

@@ -63,7 +63,7 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
         /// </summary>
         public List<CodeConstructor> BuildCopyConstructorOfExtensions(SchemaObjectClassInfo clazz)
         {
-            var contructors = new List<CodeConstructor>();
+            var constructors = new List<CodeConstructor>();
             var extension = clazz.Extension;
             if (extension != null)
             {
@@ -79,11 +79,11 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
                     var p = new CodeParameterDeclarationExpression(extension.NameInfo.GlobalName, "@" + localVariableName);
                     cons.Parameters.Add(p);
                     cons.BaseConstructorArgs.Add(new CodeSnippetExpression("@" + localVariableName));
-                    contructors.Add(cons);
+                    constructors.Add(cons);
                     extension = extension.Extension;
                 } while (extension != null);
             }
-            return contructors;
+            return constructors;
         }
 
         /// <summary>
@@ -152,9 +152,9 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
             foreach (var info in clazz.Properties)
             {
                 if (excludeNonRequired && !info.IsRequired) continue;
-                var tn = builder.GetProperyTypeName(info, true);
+                var typeName = builder.GetProperyTypeName(info, true);
                 var localVariableName = StringUtils.LowerFirstCharacter(info.Name);
-                var p = new CodeParameterDeclarationExpression(tn, "@" + localVariableName);
+                var p = new CodeParameterDeclarationExpression(typeName, "@" + localVariableName);
                 constructor.Parameters.Add(p);
                 var assign = new CodeAssignStatement(new CodeFieldReferenceExpression(new CodeThisReferenceExpression(),
                                                                                       builder.GetPrivateFieldName(info)),
@@ -169,9 +169,9 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
                     foreach (var info in extension.Properties)
                     {
                         if (excludeNonRequired && !info.IsRequired) continue;
-                        var tn = builder.GetProperyTypeName(info, true);
+                        var typeName = builder.GetProperyTypeName(info, true);
                         var localVariableName = StringUtils.LowerFirstCharacter(info.Name);
-                        var p = new CodeParameterDeclarationExpression(tn, "@" + localVariableName);
+                        var p = new CodeParameterDeclarationExpression(typeName, "@" + localVariableName);
                         constructor.Parameters.Add(p);
                         // Ancestor values are only forwarded to the base constructor, because
                         // those fields belong to the base class.

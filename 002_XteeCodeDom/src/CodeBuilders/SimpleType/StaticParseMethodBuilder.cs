@@ -46,20 +46,20 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
                 {
                     if (constructor.Parameters.Count > 0)
                     {
-                        var opposingType =
+                        var parameterType =
                             constructor.Parameters[0].Type.BaseType;
                         // String constructors are skipped because a string needs no parsing step.
-                        if (opposingType == typeof(string).FullName)
+                        if (parameterType == typeof(string).FullName)
                         {
                             continue;
                         }
-                        var resultVariableName = GetNiceLocalVariableName(opposingType);
+                        var resultVariableName = GetNiceLocalVariableName(parameterType);
                         codeMemberMethod.Statements.Add(new CodeAssignStatement(
-                            new CodeSnippetExpression(opposingType + " " + resultVariableName),
+                            new CodeSnippetExpression(parameterType + " " + resultVariableName),
                             new CodeSnippetExpression("null")));
 
                         var ifStatement = new CodeConditionStatement(
-                            new CodeSnippetExpression(opposingType + ".TryParse(value,out " + resultVariableName + ")"),
+                            new CodeSnippetExpression(parameterType + ".TryParse(value,out " + resultVariableName + ")"),
                             new CodeMethodReturnStatement(new CodeObjectCreateExpression(wrapper.NameInfo.Name,
                                                                                          new CodeSnippetExpression(
                                                                                              resultVariableName))));
