@@ -103,7 +103,7 @@ namespace Xtee.CodeDom.Filewriter
 
         private CodeTypeDeclaration BuildSerializerDeclaration(SchemaObjectClassInfo schemaObjectClassInfo, string parentClassName, CodeTypeDeclaration parentClass)
         {
-            var cg = new SerializerCodeBuilder();
+            var serializerCodeBuilder = new SerializerCodeBuilder();
             var serializerCodeType = new CodeTypeDeclaration();
             serializerCodeType.Name = schemaObjectClassInfo.NameInfo.Name + "Serializer";
 
@@ -128,13 +128,13 @@ namespace Xtee.CodeDom.Filewriter
                 // Passing true builds the constructor for a derived serializer. It is paired with
                 // an overriding property, because the base serializer already declares the class
                 // field.
-                serializerCodeType.Members.Add(cg.GetSerializerConstructor(classToSerializeName, true));
-                serializerCodeType.Members.Add(cg.GetSerializedClassOverrideProperty(classToSerializeName));
+                serializerCodeType.Members.Add(serializerCodeBuilder.GetSerializerConstructor(classToSerializeName, true));
+                serializerCodeType.Members.Add(serializerCodeBuilder.GetSerializedClassOverrideProperty(classToSerializeName));
             }
             else
             {
-                serializerCodeType.Members.Add(cg.GetSerializerConstructor(classToSerializeName));
-                serializerCodeType.Members.Add(cg.GetSerializedClassField(classToSerializeName));
+                serializerCodeType.Members.Add(serializerCodeBuilder.GetSerializerConstructor(classToSerializeName));
+                serializerCodeType.Members.Add(serializerCodeBuilder.GetSerializedClassField(classToSerializeName));
                 // Only root serializers derive directly from AbstractXteeSerializable. The
                 // global:: prefix keeps generated namespaces from shadowing it.
                 serializerCodeType.BaseTypes.Add("global::" + typeof (AbstractXteeSerializable).FullName);
@@ -204,9 +204,9 @@ namespace Xtee.CodeDom.Filewriter
 
         private void BuildClassContent(SchemaObjectClassInfo clazz, CodeTypeDeclaration classDeclaration, CodeTypeDeclaration serializerDeclaration)
         {
-            var writeAtributeStatements = new List<CodeStatement>();
+            var writeAttributeStatements = new List<CodeStatement>();
             var writeStatements = new List<CodeStatement>();
-            var readAtributeStatements = new List<CodeStatement>();
+            var readAttributeStatements = new List<CodeStatement>();
             var readStatements = new List<CodeStatement>();
             var propNames = new List<string>();
             foreach (var prop in clazz.Properties)
@@ -235,8 +235,8 @@ namespace Xtee.CodeDom.Filewriter
                         }
                         else if (prop is AttributeInfo)
                         {
-                            writeAtributeStatements.AddRange(codeStatement.GetWriteXmlAttributesStatements());
-                            readAtributeStatements.AddRange(codeStatement.GetReadXmlAttributesStatements());
+                            writeAttributeStatements.AddRange(codeStatement.GetWriteXmlAttributesStatements());
+                            readAttributeStatements.AddRange(codeStatement.GetReadXmlAttributesStatements());
                         }
                         else if (prop is ElementInfo)
                         {
@@ -282,9 +282,9 @@ namespace Xtee.CodeDom.Filewriter
 
             if (serializerDeclaration != null)
             {
-                serializerDeclaration.Members.Add(CodeStatementsBase.GetWriteXmlAttributesMethodBody(writeAtributeStatements));
+                serializerDeclaration.Members.Add(CodeStatementsBase.GetWriteXmlAttributesMethodBody(writeAttributeStatements));
                 serializerDeclaration.Members.Add(CodeStatementsBase.GetXmlWriteMethodBody(writeStatements));
-                serializerDeclaration.Members.Add(CodeStatementsBase.GetReadXmlAttributesBody(readAtributeStatements));
+                serializerDeclaration.Members.Add(CodeStatementsBase.GetReadXmlAttributesBody(readAttributeStatements));
                 // The read method also receives propNames, the element names in the order of
                 // clazz.Properties.
                 serializerDeclaration.Members.Add(CodeStatementsBase.GetXmlReadMethodBody(readStatements, clazz.ParticleType, propNames));

@@ -25,7 +25,7 @@ namespace Xtee.CodeDom.Filewriter
 
         readonly ICodeBuilder codeBuilder;
         readonly SimpleTypeClassInfo targetClass;
-        readonly ConstructorBuilder contructorBuilder = new ConstructorBuilder();
+        readonly ConstructorBuilder constructorBuilder = new ConstructorBuilder();
         
         /// <summary>
         /// Leaves the builder and namespace null, so Write on an instance made this way fails in
@@ -324,7 +324,7 @@ namespace Xtee.CodeDom.Filewriter
                 if (union.MemberTypes != null)
                 {
                     for (int i = 0; i <= union.MemberTypes.Count - 1; i++)
-                        constructors.Add(contructorBuilder.GetParameterizedConstructor(union.MemberTypes[i].RuntimeType.FullName,
+                        constructors.Add(constructorBuilder.GetParameterizedConstructor(union.MemberTypes[i].RuntimeType.FullName,
                                                             union.MemberTypes[i].NameInfo.GlobalName));
 
                 }
@@ -344,24 +344,24 @@ namespace Xtee.CodeDom.Filewriter
 
                         // Inline members are referenced by their short name, since their classes
                         // are nested in this union class.
-                        constructors.Add(contructorBuilder.GetParameterizedConstructor(bt.RuntimeType.FullName,
+                        constructors.Add(constructorBuilder.GetParameterizedConstructor(bt.RuntimeType.FullName,
                                                                      bt.NameInfo.Name));
                     }
                 }
 
-                constructors.Add(contructorBuilder.GetEmtpyConstructor(typeof(string).FullName));
-                constructors.Add(contructorBuilder.GetParseConstructor(root));
+                constructors.Add(constructorBuilder.GetEmtpyConstructor(typeof(string).FullName));
+                constructors.Add(constructorBuilder.GetParseConstructor(root));
 
             } else if(swrapper.IsList())
             {
                 var list = (SimpleListTypeClassInfo)swrapper;
                 if(list.BaseItemType != null)
                 {
-                    constructors.Add(contructorBuilder.GetStringContructor());
-                    constructors.Add(contructorBuilder.GetEmtpyConstructor(
+                    constructors.Add(constructorBuilder.GetStringContructor());
+                    constructors.Add(constructorBuilder.GetEmtpyConstructor(
                     "System.Collections.Generic.List<" + list.BaseItemType.NameInfo.GlobalName + ">"));
 
-                    constructors.Add(contructorBuilder.GetParameterizedConstructor(null, "System.Collections.Generic.IList<"
+                    constructors.Add(constructorBuilder.GetParameterizedConstructor(null, "System.Collections.Generic.IList<"
                         + list.BaseItemType.NameInfo.GlobalName + ">"));
                 }
                
@@ -371,11 +371,11 @@ namespace Xtee.CodeDom.Filewriter
                 // A string runtime type is skipped here because the string constructor added next
                 // already has that signature.
                 if(swrapper.RuntimeType.FullName != "System.String")
-                    constructors.Add(contructorBuilder.GetParameterizedConstructor(null, swrapper.RuntimeType.FullName));
+                    constructors.Add(constructorBuilder.GetParameterizedConstructor(null, swrapper.RuntimeType.FullName));
 
 
-                constructors.Add(contructorBuilder.GetStringContructor());
-                constructors.Add(contructorBuilder.GetEmtpyConstructor(swrapper.RuntimeType.FullName));
+                constructors.Add(constructorBuilder.GetStringContructor());
+                constructors.Add(constructorBuilder.GetEmtpyConstructor(swrapper.RuntimeType.FullName));
             }else if(swrapper.IsRestriction())
             {
                 var restriction = (SimpleRestrictionTypeClassInfo) swrapper;
@@ -388,11 +388,11 @@ namespace Xtee.CodeDom.Filewriter
                         var target = (SimpleListTypeClassInfo)restriction.BaseType;
                         if (target.BaseItemType != null)
                         {
-                            constructors.Add(contructorBuilder.GetStringContructor());
-                            constructors.Add(contructorBuilder.GetEmtpyConstructor(
+                            constructors.Add(constructorBuilder.GetStringContructor());
+                            constructors.Add(constructorBuilder.GetEmtpyConstructor(
                             "System.Collections.Generic.List<" + target.BaseItemType.NameInfo.GlobalName + ">"));
 
-                            constructors.Add(contructorBuilder.GetParameterizedConstructor(null, "System.Collections.Generic.IList<"
+                            constructors.Add(constructorBuilder.GetParameterizedConstructor(null, "System.Collections.Generic.IList<"
                                 + target.BaseItemType.NameInfo.GlobalName + ">"));
                         }
                     }
