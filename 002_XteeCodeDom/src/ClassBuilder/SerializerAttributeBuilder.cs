@@ -12,13 +12,11 @@ namespace Xtee.CodeDom.ClassBuilder
         /// </summary>
         public CodeAttributeDeclaration GetXmlTypeAttribute(string name, string namespaze)
         {
-            CodeAttributeDeclaration attribute = new CodeAttributeDeclaration(
+            return new CodeAttributeDeclaration(
                 new CodeTypeReference("global::" + typeof(XmlTypeAttribute).FullName),
                 new CodeAttributeArgument("TypeName", new CodePrimitiveExpression(name)),
                 new CodeAttributeArgument("Namespace", new CodePrimitiveExpression(namespaze))
                 );
-
-            return attribute;
         }
     }
 }

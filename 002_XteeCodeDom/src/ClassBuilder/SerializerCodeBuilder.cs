@@ -58,7 +58,7 @@ namespace Xtee.CodeDom.ClassBuilder
         /// </summary>
         public CodeMemberProperty GetSerializedClassOverrideProperty(string className)
         {
-            CodeMemberProperty objectProperty = new CodeMemberProperty()
+            return new CodeMemberProperty()
             {
                 Name = "clazz",
                 Attributes = MemberAttributes.Family | MemberAttributes.New | MemberAttributes.Final,
@@ -69,7 +69,6 @@ namespace Xtee.CodeDom.ClassBuilder
                                   new CodeFieldReferenceExpression(new CodeBaseReferenceExpression(), "clazz"))) },
                 Type = new CodeTypeReference(className)
             };
-            return objectProperty;
         }
     }
 }

@@ -52,7 +52,6 @@ namespace Xtee.CodeDom.Filewriter
 
         private CodeTypeDeclaration BuildClassContent(SimpleTypeClassInfo clazz, CodeTypeDeclaration classDeclaration)
         {
-            int anonymousIndex = 0;
             var constructors = new List<CodeConstructor>();
             // Constructors are collected from the whole restriction chain but generated under the
             // root's name, so inherited bases contribute their constructor shapes.
@@ -134,9 +133,7 @@ namespace Xtee.CodeDom.Filewriter
                     {
                         // Recurses down a chain of named restrictions until it reaches a list or
                         // runs out of bases.
-                        string ret = GetListElementType(restriction.BaseTypeName);
-
-                        return ret;
+                        return GetListElementType(restriction.BaseTypeName);
                     }
                 }
             }
@@ -333,14 +330,9 @@ namespace Xtee.CodeDom.Filewriter
                 if (union.BaseTypes != null)
                 {
 
-                    int anonIndex = 0;
                     for (int i = 0; i <= union.BaseTypes.Count - 1; i++)
                     {
                         SimpleTypeClassInfo bt = union.BaseTypes[i];
-                        if (bt.NameInfo.IsAnonymous)
-                        {
-                            anonIndex++;
-                        }
 
                         // Inline members are referenced by their short name, since their classes
                         // are nested in this union class.

@@ -15,8 +15,7 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
     {
         public CodeConstructor BuildEmptyConstructor()
         {
-            var EnumConstructor = new CodeConstructor { Attributes = System.CodeDom.MemberAttributes.Public };
-            return EnumConstructor;
+            return new CodeConstructor { Attributes = System.CodeDom.MemberAttributes.Public };
         }
         /// <summary>
         /// Total property count of the class plus every class in its Extension chain. Example: 2
