@@ -234,13 +234,13 @@ namespace Xtee.CodeDom.CodeStatements
         /// refer to this variable by the same name, so this declaration must come first in the
         /// generated method.
         /// </summary>
-        public CodeStatement GetTypeMapItemReaderAssignementStatement()
+        public CodeStatement GetTypeMapItemReaderAssignmentStatement()
         {
-            XmlQualifiedName typeName = GetElementQualifedName(IsArray);
+            XmlQualifiedName typeName = GetElementQualifiedName(IsArray);
             CodeMethodInvokeExpression meta = new CodeMethodInvokeExpression(new CodeThisReferenceExpression(), "GetMetaData<" + GetFullTypeName() + ">", new CodeExpression[] { new CodeSnippetExpression("Reader"), new CodePrimitiveExpression(typeName.Name), new CodePrimitiveExpression(typeName.Namespace) });
             return new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.Name, meta);
         }
-        public CodeStatement GetTypeMapItemWriterAssignementStatement()
+        public CodeStatement GetTypeMapItemWriterAssignmentStatement()
         {
             CodeMethodInvokeExpression meta = new CodeMethodInvokeExpression(new CodeThisReferenceExpression(), "GetMetaData", new CodeExpression[] { GetElementAccessExpressionStatement() });
             return new CodeVariableDeclarationStatement("global::Xtee.Core.SerializationMetadata", "meta" + PropertyInfo.Name, meta);
@@ -270,7 +270,7 @@ namespace Xtee.CodeDom.CodeStatements
         /// an anonymous type the element path joined to the element name (the nested serializer's
         /// XmlType Name, its DeclarationPath) in the namespace of the outermost containing class.
         /// </summary>
-        public XmlQualifiedName GetElementQualifedName(bool forArrayItem)
+        public XmlQualifiedName GetElementQualifiedName(bool forArrayItem)
         {
             InfoBase info = forArrayItem ? ElementPropertyInfo.ArrayItemElementInfo : PropertyInfo;
             if (!info.IsAnonymous)

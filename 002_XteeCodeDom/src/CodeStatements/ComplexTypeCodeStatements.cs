@@ -39,7 +39,7 @@ namespace Xtee.CodeDom.CodeStatements
         {
             List<CodeStatement> codeStatements = new List<CodeStatement>();
 
-            codeStatements.Add(GetTypeMapItemWriterAssignementStatement());
+            codeStatements.Add(GetTypeMapItemWriterAssignmentStatement());
             codeStatements.Add(GetShouldWriteTypeAttributeStatement());
 
             string serializerVariableName = "";
@@ -201,7 +201,7 @@ namespace Xtee.CodeDom.CodeStatements
                   new CodeSnippetExpression("item")));
             }
 
-            codeStatements.Add(GetTypeMapItemReaderAssignementStatement());
+            codeStatements.Add(GetTypeMapItemReaderAssignmentStatement());
 
             if (IsArray)
                 codeStatements.Add(new CodeVariableDeclarationStatement(GetFullTypeName(), "item", CallEntityConstructor()));

@@ -180,8 +180,8 @@ namespace Xtee.CodeDom.Generator
         {
             List<CodeStatement> statements = new List<CodeStatement>();
             statements.Add(GetWriteTypeAttribute("http://schemas.xmlsoap.org/soap/encoding/", "Array"));
-            statements.Add(GetWriteArrayTypeAttribute(this.GetElementQualifedName(true).Name,
-                 this.GetElementQualifedName(true).Namespace,
+            statements.Add(GetWriteArrayTypeAttribute(this.GetElementQualifiedName(true).Name,
+                 this.GetElementQualifiedName(true).Namespace,
                  new CodeSnippetExpression("clazz." + PropertyInfo.PropertyName + ".Count")));
             return statements;
         }

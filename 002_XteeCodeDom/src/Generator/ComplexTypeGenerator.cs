@@ -22,7 +22,7 @@ namespace Xtee.CodeDom.Generator
         /// </summary>
         public override CodeStatement[] GetValueWriteStatements()
         {
-            return new List<CodeStatement>() { GetTypeMapItemWriterAssignementStatement(), GetWriteTypeAttributeStatement(true),
+            return new List<CodeStatement>() { GetTypeMapItemWriterAssignmentStatement(), GetWriteTypeAttributeStatement(true),
                 new CodeExpressionStatement(GetGetSerializerWrite(GetElementAccessExpressionStatement(), this.PropertyInfo))}.ToArray() ;
         }
 
@@ -88,7 +88,7 @@ namespace Xtee.CodeDom.Generator
 
             // The type map reader is set up first, so that CallEntityConstructor and the nested
             // read can rely on it.
-            conditionals.Add(GetTypeMapItemReaderAssignementStatement());
+            conditionals.Add(GetTypeMapItemReaderAssignmentStatement());
             if (IsArray)
                 conditionals.Add(new CodeVariableDeclarationStatement(GetFullTypeName(), "item", CallEntityConstructor()));
 
