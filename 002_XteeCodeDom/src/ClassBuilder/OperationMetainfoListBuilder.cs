@@ -65,7 +65,7 @@ namespace Xtee.CodeDom.ClassBuilder
 
         private CodeAssignStatement BuildNameSpaceAssign()
         {
-            var field = new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), new PropertyBuilder().GetPrivatefieldName("Namespace"));
+            var field = new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), new PropertyBuilder().GetPrivateFieldName("Namespace"));
             // The namespace is written as a quoted literal into the generated source, so the
             // generated class always carries the value given at build time.
             return new CodeAssignStatement(field, new CodeSnippetQuotedExpression(namespaze));

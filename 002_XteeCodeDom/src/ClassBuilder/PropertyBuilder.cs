@@ -11,7 +11,7 @@ namespace Xtee.CodeDom.ClassBuilder
     {
         public CodeMemberProperty GetProperty(ClassPropertyInfo clazzPropInfo)
         {
-            return GetProperty(clazzPropInfo.PropertyName, GetProperyTypeName(clazzPropInfo));
+            return GetProperty(clazzPropInfo.PropertyName, GetPropertyTypeName(clazzPropInfo));
         }
 
         /// <summary>
@@ -28,12 +28,12 @@ namespace Xtee.CodeDom.ClassBuilder
 						new CodeMethodReturnStatement(
                             new CodeFieldReferenceExpression(
 								new CodeThisReferenceExpression(),
-								 GetPrivatefieldName( propertyName))) },
+								 GetPrivateFieldName( propertyName))) },
                 SetStatements = { 
 						new CodeAssignStatement(
                         new CodeFieldReferenceExpression(
 								new CodeThisReferenceExpression(), 
-								GetPrivatefieldName( propertyName)),
+								GetPrivateFieldName( propertyName)),
 						new CodePropertySetValueReferenceExpression()) }
             };
             return prop;
@@ -41,7 +41,7 @@ namespace Xtee.CodeDom.ClassBuilder
 
         public CodeMemberField GetPrivateField(ClassPropertyInfo clazzPropInfo)
         {
-            return GetPrivateField(clazzPropInfo.PropertyName, GetProperyTypeName(clazzPropInfo), clazzPropInfo.TypeInfo.Occurence.IsArray);
+            return GetPrivateField(clazzPropInfo.PropertyName, GetPropertyTypeName(clazzPropInfo), clazzPropInfo.TypeInfo.Occurence.IsArray);
         }
 
         public CodeMemberField GetPrivateField(string propertyName, string propertyType)
@@ -56,7 +56,7 @@ namespace Xtee.CodeDom.ClassBuilder
         CodeMemberField GetPrivateField(string propertyName, string propertyType,bool isArray)
         {
             CodeMemberField arrayField = new CodeMemberField();
-            arrayField.Name = GetPrivatefieldName(propertyName);
+            arrayField.Name = GetPrivateFieldName(propertyName);
             arrayField.Attributes = MemberAttributes.Private;
             arrayField.Type = new CodeTypeReference(propertyType);
 
@@ -69,10 +69,10 @@ namespace Xtee.CodeDom.ClassBuilder
         }
 
         /// <summary>
-        /// A system equivalent name, when set, wins over the schema type name. The instanciatable
+        /// A system equivalent name, when set, wins over the schema type name. The instantiable
         /// flag is not read.
         /// </summary>
-        public string GetProperyTypeName(ClassPropertyInfo clazzPropInfo, bool instanciatable)
+        public string GetPropertyTypeName(ClassPropertyInfo clazzPropInfo, bool instantiable)
         {
             if (clazzPropInfo.TypeInfo.SystemEquivalentFullTypeName != null)
                     return clazzPropInfo.TypeInfo.SystemEquivalentFullTypeName;
@@ -80,23 +80,23 @@ namespace Xtee.CodeDom.ClassBuilder
             return clazzPropInfo.TypeInfo.FullTypeName;
         }
 
-        public string GetProperyTypeName(ClassPropertyInfo clazzPropInfo)
+        public string GetPropertyTypeName(ClassPropertyInfo clazzPropInfo)
         {
-            return GetProperyTypeName(clazzPropInfo, true);
+            return GetPropertyTypeName(clazzPropInfo, true);
         }
 
         /// <summary>
         /// For example, "Name" becomes "__name". The name must match the field created in
         /// GetPrivateField.
         /// </summary>
-        public string GetPrivatefieldName(string propertyName)
+        public string GetPrivateFieldName(string propertyName)
         {
             return "__" + StringUtils.LowerFirstCharacter(propertyName);
         }
 
         internal string GetPrivateFieldName(ClassPropertyInfo info)
         {
-            return GetPrivatefieldName(info.PropertyName);
+            return GetPrivateFieldName(info.PropertyName);
         }
     }
 }

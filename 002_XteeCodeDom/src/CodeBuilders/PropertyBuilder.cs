@@ -13,7 +13,7 @@ namespace Xtee.CodeDom.CodeBuilders
     {
         public CodeMemberProperty GetProperty(InfoBase clazzPropInfo)
         {
-            return GetProperty(clazzPropInfo.Name, GetProperyTypeName(clazzPropInfo));
+            return GetProperty(clazzPropInfo.Name, GetPropertyTypeName(clazzPropInfo));
         }
 
         public CodeMemberProperty GetProperty(string propertyName, string propertyType)
@@ -24,9 +24,9 @@ namespace Xtee.CodeDom.CodeBuilders
             clazzProperty.Attributes = MemberAttributes.Public;
             clazzProperty.GetStatements.Add(
                 new CodeMethodReturnStatement(
-                    new CodeFieldReferenceExpression(new CodeThisReferenceExpression(),GetPrivatefieldName(propertyName))));
+                    new CodeFieldReferenceExpression(new CodeThisReferenceExpression(),GetPrivateFieldName(propertyName))));
             clazzProperty.SetStatements.Add(new CodeAssignStatement(
-                new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), GetPrivatefieldName(propertyName)),
+                new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), GetPrivateFieldName(propertyName)),
                 new CodePropertySetValueReferenceExpression()));
             return clazzProperty;
         }
@@ -40,7 +40,7 @@ namespace Xtee.CodeDom.CodeBuilders
                 return GetAttributePrivateField((AttributeInfo) clazzPropInfo);
             }
         
-            return GetPrivateField(clazzPropInfo.Name, GetProperyTypeName(clazzPropInfo), clazzPropInfo.IsArray);
+            return GetPrivateField(clazzPropInfo.Name, GetPropertyTypeName(clazzPropInfo), clazzPropInfo.IsArray);
         }
 
         public CodeMemberField GetPrivateField(string propertyName, string propertyType)
@@ -51,7 +51,7 @@ namespace Xtee.CodeDom.CodeBuilders
         private CodeMemberField GetPrivateField(string propertyName, string propertyType, bool isArray)
         {
             var clazzPropertyBackingField = new CodeMemberField();
-            clazzPropertyBackingField.Name = GetPrivatefieldName(propertyName);
+            clazzPropertyBackingField.Name = GetPrivateFieldName(propertyName);
             clazzPropertyBackingField.Attributes = MemberAttributes.Private;
             clazzPropertyBackingField.Type = new CodeTypeReference(propertyType);
             if (isArray)
@@ -65,7 +65,7 @@ namespace Xtee.CodeDom.CodeBuilders
 
         private CodeMemberField GetAttributePrivateField(AttributeInfo attributeInfo)
         {
-            var type = GetProperyTypeName(attributeInfo);
+            var type = GetPropertyTypeName(attributeInfo);
             var fullTypeName = attributeInfo.FullTypeName;
             var field = GetPrivateField(attributeInfo.Name, type);
 
@@ -86,7 +86,7 @@ namespace Xtee.CodeDom.CodeBuilders
         /// The flag is not read. Arrays use their array type name, and a system equivalent type is
         /// preferred over the generated one.
         /// </summary>
-        public string GetProperyTypeName(InfoBase clazzPropInfo, bool instanciatable)
+        public string GetPropertyTypeName(InfoBase clazzPropInfo, bool instantiable)
         {
             if (clazzPropInfo.IsArray) return ((ElementInfo)clazzPropInfo).ArrayFullTypeName;
             
@@ -95,22 +95,22 @@ namespace Xtee.CodeDom.CodeBuilders
             return clazzPropInfo.FullTypeName;
         }
 
-        public string GetProperyTypeName(InfoBase clazzPropInfo)
+        public string GetPropertyTypeName(InfoBase clazzPropInfo)
         {
-            return GetProperyTypeName(clazzPropInfo, true);
+            return GetPropertyTypeName(clazzPropInfo, true);
         }
 
         /// <summary>
         /// For example, "Name" gives "__name".
         /// </summary>
-        public string GetPrivatefieldName(string propertyName)
+        public string GetPrivateFieldName(string propertyName)
         {
             return "__" + StringUtils.LowerFirstCharacter(propertyName);
         }
 
         internal string GetPrivateFieldName(InfoBase info)
         {
-            return GetPrivatefieldName(info.Name);
+            return GetPrivateFieldName(info.Name);
         }
     }
 }

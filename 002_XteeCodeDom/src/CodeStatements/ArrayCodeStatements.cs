@@ -203,7 +203,7 @@ namespace Xtee.CodeDom.CodeStatements
         {
             // Always replaces the property with a fresh list, so reading discards any items
             // already present.
-            var typeName = new PropertyBuilder().GetProperyTypeName(PropertyInfo); 
+            var typeName = new PropertyBuilder().GetPropertyTypeName(PropertyInfo); 
 
             return new CodeAssignStatement(
                        new CodeSnippetExpression("clazz." + PropertyInfo.Name),

@@ -165,7 +165,7 @@ namespace Xtee.CodeDom.Generator
         /// </summary>
         public CodeStatement GetArrayInitialization()
         {
-            string type = new PropertyBuilder().GetProperyTypeName(PropertyInfo);
+            string type = new PropertyBuilder().GetPropertyTypeName(PropertyInfo);
             CodeAssignStatement arrayInit = new CodeAssignStatement(
                 new CodeSnippetExpression("clazz." + PropertyInfo.PropertyName),
                 new CodeObjectCreateExpression(type));

@@ -183,7 +183,7 @@ namespace Xtee.CodeDom.ClassBuilder.SimpleType
                 if (excludeNonRequired && i.TypeInfo.Occurence.IsNullable)
                     continue;
 
-                string type = propBuilder.GetProperyTypeName(i, true);
+                string type = propBuilder.GetPropertyTypeName(i, true);
                 string paramName = i.PropertyName.LowerFirstCharacter();
                 CodeParameterDeclarationExpression paramExpression =
                     new CodeParameterDeclarationExpression(type, "@" + paramName);
@@ -212,7 +212,7 @@ namespace Xtee.CodeDom.ClassBuilder.SimpleType
                         if (excludeNonRequired && i.TypeInfo.Occurence.IsNullable)
                             continue;
 
-                        string baseType = propBuilder.GetProperyTypeName(i, true);
+                        string baseType = propBuilder.GetPropertyTypeName(i, true);
 
                         string baseParamName = i.PropertyName.LowerFirstCharacter();
 

@@ -151,7 +151,7 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
             foreach (var info in clazz.Properties)
             {
                 if (excludeNonRequired && !info.IsRequired) continue;
-                var typeName = builder.GetProperyTypeName(info, true);
+                var typeName = builder.GetPropertyTypeName(info, true);
                 var localVariableName = StringUtils.LowerFirstCharacter(info.Name);
                 var p = new CodeParameterDeclarationExpression(typeName, "@" + localVariableName);
                 constructor.Parameters.Add(p);
@@ -168,7 +168,7 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
                     foreach (var info in extension.Properties)
                     {
                         if (excludeNonRequired && !info.IsRequired) continue;
-                        var typeName = builder.GetProperyTypeName(info, true);
+                        var typeName = builder.GetPropertyTypeName(info, true);
                         var localVariableName = StringUtils.LowerFirstCharacter(info.Name);
                         var p = new CodeParameterDeclarationExpression(typeName, "@" + localVariableName);
                         constructor.Parameters.Add(p);
