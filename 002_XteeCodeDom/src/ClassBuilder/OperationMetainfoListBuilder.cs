@@ -79,8 +79,8 @@ namespace Xtee.CodeDom.ClassBuilder
             // typeof(Resp))).
             var expression = new CodeObjectCreateExpression(type,
                                                             new CodeSnippetQuotedExpression(operationName), 
-                                                            GeTypeOf(inputMessageClassName), 
-                                                            GeTypeOf(outputMessageClassName));
+                                                            GetTypeOf(inputMessageClassName), 
+                                                            GetTypeOf(outputMessageClassName));
 
             var thisExp = new CodeThisReferenceExpression();
             var statement = new CodeExpressionStatement(new CodeMethodInvokeExpression(thisExp, "Add", expression));
@@ -88,7 +88,7 @@ namespace Xtee.CodeDom.ClassBuilder
             return statement;
         }
 
-        private CodeSnippetExpression GeTypeOf(string type)
+        private CodeSnippetExpression GetTypeOf(string type)
         {
             // The type name is pasted as raw source text, so it must be a valid C# type name or
             // the generated code will not compile.

@@ -79,11 +79,11 @@ namespace Xtee.CodeDom.Filewriter
             BuildClassContent(info, declaration, serializerDeclaration);
             foreach (var x in info.GetAnonymousClasses())
             {
-                BuildAnounymousNestedClass(x, declaration, serializerDeclaration);
+                BuildAnonymousNestedClass(x, declaration, serializerDeclaration);
             }
             foreach (var x in info.GetSimpleTypeAnonymousClasses())
             {
-                new SimpleTypeClassWriter().BuildAnounymousNestedClass(x, declaration);
+                new SimpleTypeClassWriter().BuildAnonymousNestedClass(x, declaration);
             }
             // Globally unique anonymous classes go through BuildClass again, so they become
             // top-level classes with their own serializers instead of nested members.
@@ -319,7 +319,7 @@ namespace Xtee.CodeDom.Filewriter
             return method;
         }
 
-        public CodeTypeDeclaration BuildAnounymousNestedClass(SchemaObjectClassInfo clazz, CodeTypeDeclaration declaration, CodeTypeDeclaration parentSerializerDeclaration)
+        public CodeTypeDeclaration BuildAnonymousNestedClass(SchemaObjectClassInfo clazz, CodeTypeDeclaration declaration, CodeTypeDeclaration parentSerializerDeclaration)
         {
             var cd = BuildClassDeclaration(clazz);
             // The nested serializer receives the parent serializer declaration, so its XmlType
@@ -336,11 +336,11 @@ namespace Xtee.CodeDom.Filewriter
             {
                 // Recursion handles anonymous types at any depth. Globally unique anonymous
                 // classes are not handled at this level.
-                BuildAnounymousNestedClass(info, cd, sd);
+                BuildAnonymousNestedClass(info, cd, sd);
             }
             foreach (var info in clazz.GetSimpleTypeAnonymousClasses())
             {
-                new SimpleTypeClassWriter().BuildAnounymousNestedClass(info, cd);
+                new SimpleTypeClassWriter().BuildAnonymousNestedClass(info, cd);
             }
 
             return cd;

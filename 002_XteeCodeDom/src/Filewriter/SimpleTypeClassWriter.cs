@@ -84,7 +84,7 @@ namespace Xtee.CodeDom.Filewriter
             // Anonymous types are nested inside this class, so their generated names are qualified
             // by the parent class name.
             foreach (var anon in GetAnonymousDefinitions(clazz))
-                BuildAnounymousNestedClass(anon, classDeclaration);
+                BuildAnonymousNestedClass(anon, classDeclaration);
 
             if (clazz.Datatype != null && clazz.Datatype.Variety == XmlSchemaDatatypeVariety.List)
             {
@@ -141,7 +141,7 @@ namespace Xtee.CodeDom.Filewriter
             return string.Empty;
         }
 
-        public CodeTypeDeclaration BuildAnounymousNestedClass(SimpleTypeClassInfo target, CodeTypeDeclaration parent)
+        public CodeTypeDeclaration BuildAnonymousNestedClass(SimpleTypeClassInfo target, CodeTypeDeclaration parent)
         {
             CodeTypeDeclaration _class = BuildClassDeclaration(target);
 
@@ -341,7 +341,7 @@ namespace Xtee.CodeDom.Filewriter
                     }
                 }
 
-                constructors.Add(constructorBuilder.GetEmtpyConstructor(typeof(string).FullName));
+                constructors.Add(constructorBuilder.GetEmptyConstructor(typeof(string).FullName));
                 constructors.Add(constructorBuilder.GetParseConstructor(root));
 
             } else if(swrapper.IsList())
@@ -349,8 +349,8 @@ namespace Xtee.CodeDom.Filewriter
                 var list = (SimpleListTypeClassInfo)swrapper;
                 if(list.BaseItemType != null)
                 {
-                    constructors.Add(constructorBuilder.GetStringContructor());
-                    constructors.Add(constructorBuilder.GetEmtpyConstructor(
+                    constructors.Add(constructorBuilder.GetStringConstructor());
+                    constructors.Add(constructorBuilder.GetEmptyConstructor(
                     "System.Collections.Generic.List<" + list.BaseItemType.NameInfo.GlobalName + ">"));
 
                     constructors.Add(constructorBuilder.GetParameterizedConstructor(null, "System.Collections.Generic.IList<"
@@ -366,8 +366,8 @@ namespace Xtee.CodeDom.Filewriter
                     constructors.Add(constructorBuilder.GetParameterizedConstructor(null, swrapper.RuntimeType.FullName));
 
 
-                constructors.Add(constructorBuilder.GetStringContructor());
-                constructors.Add(constructorBuilder.GetEmtpyConstructor(swrapper.RuntimeType.FullName));
+                constructors.Add(constructorBuilder.GetStringConstructor());
+                constructors.Add(constructorBuilder.GetEmptyConstructor(swrapper.RuntimeType.FullName));
             }else if(swrapper.IsRestriction())
             {
                 var restriction = (SimpleRestrictionTypeClassInfo) swrapper;
@@ -380,8 +380,8 @@ namespace Xtee.CodeDom.Filewriter
                         var target = (SimpleListTypeClassInfo)restriction.BaseType;
                         if (target.BaseItemType != null)
                         {
-                            constructors.Add(constructorBuilder.GetStringContructor());
-                            constructors.Add(constructorBuilder.GetEmtpyConstructor(
+                            constructors.Add(constructorBuilder.GetStringConstructor());
+                            constructors.Add(constructorBuilder.GetEmptyConstructor(
                             "System.Collections.Generic.List<" + target.BaseItemType.NameInfo.GlobalName + ">"));
 
                             constructors.Add(constructorBuilder.GetParameterizedConstructor(null, "System.Collections.Generic.IList<"

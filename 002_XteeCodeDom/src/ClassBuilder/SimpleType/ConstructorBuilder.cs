@@ -10,7 +10,7 @@ namespace Xtee.CodeDom.ClassBuilder.SimpleType
     /// </summary>
     public class ConstructorBuilder
     {
-        public CodeConstructor GetStringContructor()
+        public CodeConstructor GetStringConstructor()
         {
             return new CodeConstructor
                        {
@@ -43,7 +43,7 @@ namespace Xtee.CodeDom.ClassBuilder.SimpleType
         /// The base gets a non-null default: an empty string, an empty array, or a new instance.
         /// For example "System.Int32[]" becomes "new System.Int32[0]".
         /// </summary>
-        public CodeConstructor GetEmtpyConstructor(string baseNewType)
+        public CodeConstructor GetEmptyConstructor(string baseNewType)
         {
             CodeConstructor result = new CodeConstructor();
             result.Attributes = MemberAttributes.Public;

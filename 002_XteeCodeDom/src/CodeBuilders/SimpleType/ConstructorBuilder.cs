@@ -9,7 +9,7 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
         /// <summary>
         /// The argument is passed to the base constructor as is, with no parsing.
         /// </summary>
-        public CodeConstructor GetStringContructor()
+        public CodeConstructor GetStringConstructor()
         {
             var constructor = new CodeConstructor();
             constructor.Attributes = MemberAttributes.Public;
@@ -33,7 +33,7 @@ namespace Xtee.CodeDom.CodeBuilders.SimpleType
             return constructor;
         }
 
-        public CodeConstructor GetEmtpyConstructor(string baseNewType)
+        public CodeConstructor GetEmptyConstructor(string baseNewType)
         {
             var constructor = new CodeConstructor();
             constructor.Attributes = MemberAttributes.Public;
