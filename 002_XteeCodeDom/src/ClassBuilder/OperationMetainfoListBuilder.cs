@@ -30,7 +30,7 @@ namespace Xtee.CodeDom.ClassBuilder
         {
             // The generated type derives from List and also implements IXteeOperationMetainfoList,
             // so its interface members must be met by the Namespace property or by List.
-            var @class = new CodeTypeDeclaration("XteeOperationMetainfoList")
+            return new CodeTypeDeclaration("XteeOperationMetainfoList")
                              {
                                  BaseTypes =
                                      {
@@ -44,7 +44,6 @@ namespace Xtee.CodeDom.ClassBuilder
                                          BuildConstructor()
                                      }
                              };
-            return @class;
         }
 
         private CodeConstructor BuildConstructor()
@@ -83,9 +82,7 @@ namespace Xtee.CodeDom.ClassBuilder
                                                             GetTypeOf(outputMessageClassName));
 
             var thisExp = new CodeThisReferenceExpression();
-            var statement = new CodeExpressionStatement(new CodeMethodInvokeExpression(thisExp, "Add", expression));
-
-            return statement;
+            return new CodeExpressionStatement(new CodeMethodInvokeExpression(thisExp, "Add", expression));
         }
 
         private CodeSnippetExpression GetTypeOf(string type)

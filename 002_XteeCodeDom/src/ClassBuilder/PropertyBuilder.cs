@@ -19,7 +19,7 @@ namespace Xtee.CodeDom.ClassBuilder
         /// </summary>
         public CodeMemberProperty GetProperty(string propertyName, string propertyType)
         {
-            CodeMemberProperty prop = new CodeMemberProperty()
+            return new CodeMemberProperty()
             {
                 Name = propertyName,
                 Type = new CodeTypeReference(propertyType),
@@ -36,7 +36,6 @@ namespace Xtee.CodeDom.ClassBuilder
 								GetPrivateFieldName( propertyName)),
 						new CodePropertySetValueReferenceExpression()) }
             };
-            return prop;
         }
 
         public CodeMemberField GetPrivateField(ClassPropertyInfo clazzPropInfo)

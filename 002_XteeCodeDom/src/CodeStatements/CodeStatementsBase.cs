@@ -173,11 +173,10 @@ namespace Xtee.CodeDom.CodeStatements
                 if (occurs == 0)
                     return result;
 
-                List<CodeStatement> retList = new List<CodeStatement>(new CodeStatement[] {
+                return new List<CodeStatement>(new CodeStatement[] {
                     new CodeConditionStatement(GetReaderLocalNameEquals(elementName),result.ToArray()
                     ,new CodeStatement[] { GetUnexpectedElementException(description) }
                     )});
-                return retList;
             }
             else
             {

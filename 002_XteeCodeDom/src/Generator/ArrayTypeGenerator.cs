@@ -166,10 +166,9 @@ namespace Xtee.CodeDom.Generator
         public CodeStatement GetArrayInitialization()
         {
             string type = new PropertyBuilder().GetPropertyTypeName(PropertyInfo);
-            CodeAssignStatement arrayInit = new CodeAssignStatement(
+            return new CodeAssignStatement(
                 new CodeSnippetExpression("clazz." + PropertyInfo.PropertyName),
                 new CodeObjectCreateExpression(type));
-            return arrayInit;
         }
 
         /// <summary>
