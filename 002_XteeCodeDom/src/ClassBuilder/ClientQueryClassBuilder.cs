@@ -23,12 +23,12 @@ namespace Xtee.CodeDom.ClassBuilder
         private static readonly ILog log =  LogManager.GetLogger( typeof(ClientQueryClassBuilder));
 
         private readonly bool namely;
-        private readonly ServiceDescription serviceDesr;
+        private readonly ServiceDescription serviceDescription;
 
-        public ClientQueryClassBuilder(ServiceDescription serviceDesr, bool namely)
+        public ClientQueryClassBuilder(ServiceDescription serviceDescription, bool namely)
         {
             this.namely = namely;
-            this.serviceDesr = serviceDesr;
+            this.serviceDescription = serviceDescription;
 
         }
 
@@ -58,7 +58,7 @@ namespace Xtee.CodeDom.ClassBuilder
 
             // Only the port type whose local name matches portType gets methods. If none matches,
             // the class has no operation methods but still gets its properties and constructors.
-            foreach (PortType port in serviceDesr.PortTypes)
+            foreach (PortType port in serviceDescription.PortTypes)
             {
                 if (portType.Name == port.Name)
                 {
@@ -69,8 +69,8 @@ namespace Xtee.CodeDom.ClassBuilder
                         XmlQualifiedName outp = MessageBuilder.GetOutputMessageSchemaType(operation);
                         
                         
-                        Message inputmessage = MessageBuilder.GetMessage(inp, serviceDesr);
-                        Message outputmessage = MessageBuilder.GetMessage(outp,serviceDesr);
+                        Message inputmessage = MessageBuilder.GetMessage(inp, serviceDescription);
+                        Message outputmessage = MessageBuilder.GetMessage(outp,serviceDescription);
 
                         // A missing input or output message description stops the whole build
                         // instead of skipping the operation.

@@ -46,9 +46,9 @@ namespace Xtee.CodeDom.ClassBuilder
 			CodeTypeDeclaration Handler = new CodeTypeDeclaration();
 			Handler.Name = operationName + "ServiceHandler";
 			Handler.IsInterface = true;
-			var b = "global::Xtee.Core.Adapter.IXteeServiceHandler<" + inputMessageClassName + "," + outputMessageClassName + ">";
+			var handlerBaseType = "global::Xtee.Core.Adapter.IXteeServiceHandler<" + inputMessageClassName + "," + outputMessageClassName + ">";
 
-			Handler.BaseTypes.Add(b);
+			Handler.BaseTypes.Add(handlerBaseType);
 
 			return Handler;
 		}

@@ -92,10 +92,10 @@ namespace Xtee.CodeDom.ClassBuilder
 		/// Emits "return ((OutputInterface)responseEnvelope.Body).Keha;", which only compiles when
 		/// BuildExecute has declared responseEnvelope.
 		/// </summary>
-		private void BuildMethodReturn(CodeMemberMethod method, ClassNameInfo ouputMessageClass)
+		private void BuildMethodReturn(CodeMemberMethod method, ClassNameInfo outputMessageClass)
 		{
 			CodePropertyReferenceExpression responseEnvelopeBody = new CodePropertyReferenceExpression(new CodeVariableReferenceExpression("responseEnvelope"), "Body");
-			CodeCastExpression responseEnvelopeBodyCast = new CodeCastExpression(ouputMessageClass.Interface, responseEnvelopeBody);
+			CodeCastExpression responseEnvelopeBodyCast = new CodeCastExpression(outputMessageClass.Interface, responseEnvelopeBody);
 			CodePropertyReferenceExpression inputHeaderMessage = new CodePropertyReferenceExpression(responseEnvelopeBodyCast, "Keha");
 			method.Statements.Add(new CodeMethodReturnStatement(inputHeaderMessage));
 		}

@@ -30,7 +30,7 @@ namespace Xtee.CodeDom.Generator
         private readonly string producer;
         private readonly CodeNamespace serviceContractQueryNamespace;
         private readonly CodeNamespace metainfoListNamespace;
-        private readonly ServiceDescription servicedesr;
+        private readonly ServiceDescription serviceDescription;
         private readonly bool useXteeStandardHeaderInsteadOfDescriptionFromWsdl;
         private readonly List<ServiceBindingInformation> xteeserviceCodes;
 
@@ -56,7 +56,7 @@ namespace Xtee.CodeDom.Generator
             this.implOutputFolder = implOutputFolder;
             this.producer = producer;
             this.xteeserviceCodes = xteeserviceCodes;
-            this.servicedesr = servicedescr;
+            this.serviceDescription = servicedescr;
             this.portType = portType;
 
             // The message namespace comes from the target namespace of the current context, so
@@ -130,11 +130,11 @@ namespace Xtee.CodeDom.Generator
         public void Build()
         {
 
-            ClientQueryClassBuilder clientQueryBuilder = new ClientQueryClassBuilder(servicedesr, namely);
+            ClientQueryClassBuilder clientQueryBuilder = new ClientQueryClassBuilder(serviceDescription, namely);
             ContractBuilder serviceContractBuilder = new ContractBuilder(useXteeStandardHeaderInsteadOfDescriptionFromWsdl);
-            OperationMetainfoListBuilder metainfoListBuilder = new OperationMetainfoListBuilder(portType, servicedesr,
+            OperationMetainfoListBuilder metainfoListBuilder = new OperationMetainfoListBuilder(portType, serviceDescription,
                                                                                                 namespaze);
-            MessageBuilder messageBuilder = new MessageBuilder(servicedesr,
+            MessageBuilder messageBuilder = new MessageBuilder(serviceDescription,
                                                                this.implOutputFolder, namespaze,
                                                                compileImplToAssembly, this.assemblyBuilder);
 
@@ -146,7 +146,7 @@ namespace Xtee.CodeDom.Generator
             AddNamespazes(clientQueryNamespace);
 
             log.Info("Generating service stubs");
-            serviceContractQueryNamespace.Types.AddRange(serviceContractBuilder.BuildObjects<CodeTypeDeclaration>(portType, servicedesr).ToArray());
+            serviceContractQueryNamespace.Types.AddRange(serviceContractBuilder.BuildObjects<CodeTypeDeclaration>(portType, serviceDescription).ToArray());
             AddNamespazes(serviceContractQueryNamespace);
 
             log.Info("Some operation metainfo");
